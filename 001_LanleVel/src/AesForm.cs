@@ -690,7 +690,7 @@ namespace LanleVel
             try
             {
                 RegistryKey rKey = Registry.CurrentUser;
-                RegistryKey rKey2 = rKey.OpenSubKey("SOFTWARE\\SP Widget");
+                RegistryKey rKey2 = rKey.OpenSubKey("SOFTWARE\\JALVAVEL Widget");
                 if (rKey2 != null)
                 {
                     object obj = rKey2.GetValue("Language");

@@ -65,6 +65,15 @@ namespace PrilaNor._0
 
         }
 
+        // Constructor for a caller that knows the ID (the decryptor): fills the texts and selects
+        // the list, without reading or writing the stored ID.
+        public Language(int ID)
+        {
+            this.language = ID;
+            initialContent();
+            selectLanguage();
+        }
+
         // Language content switch function
         public void selectLanguage()
         {

@@ -51,6 +51,7 @@ namespace PrilaNor._0
         public bool autoClose;                                  // ¬O§_¦Û°ÊÃö³¬ for backup
 
         public int sameFileMode;                                // ¬Û¦P¥Ø¿ý¤U¬Û¦P¦WºÙªºÀɮװ_ order 
+        public static class SAMEFILEMODE { public const int NEW = 0, SKIP = 1, OVERRIDE = 2; }   // sameFileMode values: copy when newer, skip, overwrite
         public int explorerType;                                // ¬°¦Ê³ø¸Ô²Ó¸ê®Æ«Ê¥]¤¤Åã¥Ü¼Ò¦¡      for favority
 
         private DeviceInfo devices = new DeviceInfo();          // ¨t²Î²{¦³ÁÙºÐ¸Ë¸mªº¸ê°T

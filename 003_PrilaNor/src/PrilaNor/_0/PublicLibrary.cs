@@ -22,6 +22,8 @@ namespace PrilaNor._0
 {
     class PublicLibrary
     {
+        public enum Wm { WM_COPYDATA = 0x4A, WM_NCHITTEST = 0x84 }
+        public enum HitTest { HTCLIENT = 1, HTCAPTION = 2 }
         /// <summary>
         /// Returns true if str contains any character not allowed in a file name. A null str throws
         /// from Regex.IsMatch.
