@@ -4,6 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build tests/Tests.csproj -c Release -nologo -v q
-runner="$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+# The runner is copied beside the tests, so that the programs' Application.StartupPath (where
+# they keep Task Info, Backup Info and their other folders) is the test folder.
+cp -u "$HOME"/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/* tests/bin/Release/
 cd tests/bin/Release
-xvfb-run -a mono "$runner" Tests.dll -parallel none -noshadow "$@"
+xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe Tests.dll -parallel none -noshadow "$@"
