@@ -231,7 +231,7 @@ namespace Setup
             timer1.Stop();
 
             string localPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string path = System.IO.Path.Combine(localPath, @"Temp\SP Widget 3.0"); // install in LOCALAPPDATA
+            string path = System.IO.Path.Combine(localPath, "Temp", "SP Widget 3.0"); // install in LOCALAPPDATA
 
             if (!System.IO.Directory.Exists(path))
             {

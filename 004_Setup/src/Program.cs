@@ -22,8 +22,21 @@ namespace Setup
 
             foreach ( System.Diagnostics.Process proc in p)
             {
+                string name;
+                string[] command;
+                try
+                {
+                    name = proc.ProcessName;
+                    // Under Mono a program's process is named after mono; its program is in its
+                    // command line.
+                    command = name.StartsWith("mono") && System.IO.File.Exists("/proc/" + proc.Id + "/cmdline") ? System.IO.File.ReadAllText("/proc/" + proc.Id + "/cmdline").Split('\0') : new string[0];
+                }
+                catch (Exception)
+                {
+                    continue; // it ended after the list was taken
+                }
                 // Any process whose name contains this text counts as a running copy.
-                if (proc.ProcessName.IndexOf("SP Widget 3.0") != -1)
+                if (name.IndexOf("SP Widget 3.0") != -1 || Array.Exists(command, a => System.IO.Path.GetFileNameWithoutExtension(a.Replace('\\', '/')).IndexOf("SP Widget 3.0") != -1))
                 {
                     procs.Add(proc);
                 }
