@@ -145,7 +145,9 @@ namespace PrilaNor._0
             pictureBox_info.Controls.Add(explorer_ie);
             // explorerList order must match the type codes 0 = IE, 1 = Chrome, 2 = Edge and the
             // favorityFolder entries. Code reads it by type.
-            explorerList.Add(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Favorites));
+            // Mono has no Favorites folder (""); there it is <home>/Favorites.
+            string favorites = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Favorites);
+            explorerList.Add(favorites != "" ? favorites : Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "Favorites"));
 
             explorer_google.Click += new System.EventHandler(explorer_google_Click);
             if (flag) explorer_google.Location = new Point(320, 70);
@@ -319,7 +321,8 @@ namespace PrilaNor._0
             try
             {
                 DriveInfo di = new DriveInfo(diskNow);
-                return di.IsReady;
+                // Mono gives the drive that holds any path, so the name must be the drive's own.
+                return di.IsReady && di.Name == diskNow;
             }
             catch
             {
@@ -631,9 +634,9 @@ namespace PrilaNor._0
                     if (!checkDiskExist(comboBoxDevice.Text))
                     {
                         pause = true;
-                        // The first two characters of the drive text, a letter and a colon such as
-                        // "E:", name the missing drive.
-                        System.Windows.Forms.MessageBox.Show(languageBase.ReadString("Device not found", true) + " " + comboBoxDevice.Text.Substring(0, 2), languageBase.ReadString("Notice", true), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                        // The drive text less its trailing backslash, such as "E:" (or a mount
+                        // point), names the missing drive.
+                        System.Windows.Forms.MessageBox.Show(languageBase.ReadString("Device not found", true) + " " + comboBoxDevice.Text.TrimEnd('\\'), languageBase.ReadString("Notice", true), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                         comboBoxDevice.Items.Clear();
                         DeviceInfo deviceInfo = new DeviceInfo();
                         List<string> disklist = new List<string>();
