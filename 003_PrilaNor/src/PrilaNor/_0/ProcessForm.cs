@@ -336,6 +336,8 @@ namespace PrilaNor._0
                                         {
                                             targetFolder = Path.Combine(targetFolder, taskName);
                                             DateTime nowTime = DateTime.Now;
+                                            // Tasks queued together (one-touch backup) can start within one second: each takes a second whose info file is free.
+                                            while (File.Exists(Path.Combine(Application.StartupPath, "Backup Info", nowTime.ToString("yyyy-MM-dd_H-mm-ss", new CultureInfo("en-US")) + ".ini"))) nowTime = nowTime.AddSeconds(1);
                                             string debugString = nowTime.ToString("yyyy-MM-dd_H-mm-ss", new CultureInfo("en-US"));
                                             infoFile = Path.Combine(Application.StartupPath, "Backup Info") + "\\" + debugString + ".ini";
                                             targetFolder = Path.Combine(targetFolder, debugString);
@@ -586,7 +588,7 @@ namespace PrilaNor._0
                 }
 
                 List<string> entry = expandList[i];
-                string[] split = entry[0].Split('\\');
+                string[] split = entry[0].Split('\\', '/');
                 string rootName = split[split.Length - 1];      // ¨ú±oÂ²¶§¦WºÙ
                 string rootPath = entry[0].Substring(0, entry[0].Length - rootName.Length);
 
@@ -712,7 +714,7 @@ namespace PrilaNor._0
                                         progressBar1.Value = 100;
 
                                         // ÀɦW*
-                                        string debugName = entry[j].Substring(rootPath.Length) + '*';
+                                        string debugName = entry[j].Substring(rootPath.Length).Replace('/', '\\') + '*';
                                         byte[] nameBuf = Encoding.Unicode.GetBytes(debugName);
                                         Array.Copy(nameBuf, 0, headerBuf, offset, nameBuf.Length);
                                         offset += nameBuf.Length;
@@ -1167,8 +1169,7 @@ namespace PrilaNor._0
 
                                 string filename = Path.GetFileName(nowRunningFile);    // Ãö¾ÉÀɦW
                                 string dirName = Path.GetDirectoryName(nowRunningFile); // ÀɮפơÀøªº¤À¥Ø¿ý
-                                string[] divide = dirName.Split(':');
-                                archFile = targetFolder + "\\" + divide[0] + divide[1];
+                                archFile = targetFolder + "\\" + dirName.Replace(":", "").TrimStart('/');
 
                                 if (createTaskFolder(archFile))
                                 {
@@ -1409,7 +1410,7 @@ namespace PrilaNor._0
 
                                 // ¶}©l²z§ë¥¿½T¥Øªü¦a
                                 // Ã`·N­×¥¿¦¹¤§«e³Ð«Ø¿ùªº¦a¤è.
-                                if (origin[1].Equals('\\'))
+                                if (Path.DirectorySeparatorChar == '/' || origin[1].Equals('\\'))
                                 {
                                     if (arc.ArchiveFileData[i].IsDirectory == false)
                                     {
@@ -1417,7 +1418,7 @@ namespace PrilaNor._0
 
                                         if (destFolder == "")
                                         {
-                                            temp = origin[0] + ":" + origin.Substring(1);
+                                            temp = Path.DirectorySeparatorChar == '/' ? "/" + origin : origin[0] + ":" + origin.Substring(1);
                                         }
                                         else
                                         {
@@ -1528,11 +1529,11 @@ namespace PrilaNor._0
 
                 foreach (string filename in entry)
                 {
-                    string file = filename.Replace(taskFile + "\\", "");
+                    string file = filename.Substring(taskFile.Length + 1).Replace('/', '\\');
                     
                     if (destFolder == "")
                     {
-                        file = file[0] + ":" + file.Substring(1);
+                        file = Path.DirectorySeparatorChar == '/' ? "/" + file : file[0] + ":" + file.Substring(1);
                     }
                     else
                     {

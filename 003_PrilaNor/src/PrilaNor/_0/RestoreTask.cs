@@ -236,7 +236,7 @@ namespace PrilaNor._0
         				for(int i=0; i<backupInfo.Length; i++){
         					if(Path.GetExtension(backupInfo[i]) == ".ini"){
         						IniFileReader iniFile = new IniFileReader(backupInfo[i]);
-        						string section = "JALVAVEL Widget backup info";
+        						string section = "SP Widget backup info";
         						string str = iniFile.GetString(section, "ID");
         						// Only backups whose ID equals the ninth comma-separated field of
         						// the decrypted task info are listed. Fewer than nine fields
@@ -392,7 +392,7 @@ namespace PrilaNor._0
                     if (File.Exists(destFilePath))
                     {
                         IniFileReader iniFile = new IniFileReader(destFilePath);
-                        string section = "JALVAVEL Widget backup info";
+                        string section = "SP Widget backup info";
 
                         ProcessForm progForm = new ProcessForm(this.languageBase, taskQueue, null, ProcessMode.RESTORE);
                         progForm.startPos = this.Location;
@@ -457,7 +457,7 @@ namespace PrilaNor._0
                     string destFilePath = Path.Combine(Application.StartupPath, "Backup Info");
                     destFilePath = Path.Combine(destFilePath, this.listView1.SelectedItems[0].Text + ".ini");
                     IniFileReader iniFile = new IniFileReader(destFilePath);
-                    string section = "JALVAVEL Widget backup info";
+                    string section = "SP Widget backup info";
                     string str = iniFile.GetString(section, "Target");
                     if (str != "")
                         folders.Add(str);
