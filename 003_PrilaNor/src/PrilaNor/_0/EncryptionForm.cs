@@ -291,6 +291,7 @@ namespace PrilaNor._0
 			decryption.Refresh();
 
             setupEncryptionForm();
+            isEncryption = true;
 
             explorerForm.Visible = true;
         }
@@ -541,11 +542,11 @@ namespace PrilaNor._0
                                     {
                                         if (item.Index - i < folderCount)
                                         {
-                                            scanFile(Delimon.Win32.IO.Path.Combine(path, item.Text));
+                                            scanFile(path + '\\' + item.Text);
                                         }
                                         else
                                         {
-                                            selectedList.Add(Delimon.Win32.IO.Path.Combine(path, item.Text));
+                                            selectedList.Add(path + '\\' + item.Text);
                                         }
                                     }
                                 }
@@ -710,7 +711,7 @@ namespace PrilaNor._0
                 byte[] temp = new byte[16];
                 fs.Read(temp, 0, temp.Length);
                 string fileHead = System.Text.Encoding.ASCII.GetString(temp);
-                if (fileHead == "<JALVAVEL Widget 1.00>")
+                if (fileHead == "<SP Widget 1.00>")
                 {
                     type = 1;
                 }

@@ -348,9 +348,9 @@ namespace PrilaNor._0
             for (int i = 0; i < devicesList.Count; i++)
             {
                 TreeNode node1 = new TreeNode();
-                // The node text keeps only the first two characters of the drive path, while Name
-                // keeps the full path.
-                node1.Text = devicesList[i].Substring(0, 2);
+                // The node text is the drive path less its trailing backslash ("C:", or a mount
+                // point such as "/"), while Name keeps the full path.
+                node1.Text = devicesList[i].TrimEnd('\\');
                 node1.Name = devicesList[i];
                 rootNode.Nodes.Add(node1);
                 // Non-removable drives keep the tree's default image.
@@ -1270,7 +1270,7 @@ namespace PrilaNor._0
 
         /// <summary>
         /// Records (true) or drops (false) an "f+" entry for each file directly inside setPath;
-        /// dropping also removes setPath's own "d+" entry. File names are lowercased, and removal
+        /// dropping also removes setPath's own "d+" entry. File names keep their case, and removal
         /// in updateSelectedList ignores case.
         /// </summary>
         private void SelectFilesByPath(string setPath, bool IsClearSelected)
@@ -1280,7 +1280,7 @@ namespace PrilaNor._0
                 string[] files = Directory.GetFiles(setPath);
                 for (int j = 0; j < files.Length; j++)
                 {
-                    string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]).ToLower());
+                    string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
                     updateSelectedList(tmp_path, true);
                 }
             }
@@ -1291,7 +1291,7 @@ namespace PrilaNor._0
                 string[] files = Directory.GetFiles(setPath);
                 for (int j = 0; j < files.Length; j++)
                 {
-                    string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]).ToLower());
+                    string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
                     updateSelectedList(tmp_path, false);
                 }
             }
