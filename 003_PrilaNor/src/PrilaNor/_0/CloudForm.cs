@@ -911,8 +911,8 @@ namespace PrilaNor._0
             scanForm = null;
             if (fileList.Count != 0)
             {
-                // 掃瞄用的檔名一定要用\，無法用C:/的模式，所以檔名用\分割
-                string[] folderTemp = folderList[0].Split(new Char[] { '\\' });
+                // 掃瞄用的檔名以\分割(Linux上為/)
+                string[] folderTemp = folderList[0].Split(new Char[] { '\\', '/' });
                 dropCopyFie(folderList[0].Substring(0, folderList[0].Length - folderTemp[folderTemp.Length - 1].Length - 1));
             }
         }
