@@ -328,11 +328,11 @@ namespace LanleVel
                                 {
                                     if (item.Index - i < folderCount)
                                     {
-                                        scanFile(Path.Combine(path, item.Text));
+                                        scanFile(path + "\\" + item.Text);
                                     }
                                     else
                                     {
-                                        selectedList.Add(Path.Combine(path, item.Text));
+                                        selectedList.Add(path + "\\" + item.Text);
                                     }
                                 }
                             }
