@@ -63,7 +63,8 @@ namespace PrilaNor._0
             Process[] temp = Process.GetProcesses();
             foreach (Process p in temp)
             {
-                if (p.ProcessName == "SP Widget 3.0")
+                // Under Mono another copy is named after mono; its program is in its command line.
+                if (p.ProcessName == "SP Widget 3.0" || p.ProcessName.StartsWith("mono") && System.IO.File.Exists("/proc/" + p.Id + "/cmdline") && Array.Exists(System.IO.File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0'), a => System.IO.Path.GetFileNameWithoutExtension(a) == "SP Widget 3.0"))
                     procNum.Add(p);
             }
 
