@@ -246,6 +246,18 @@ namespace PrilaNor._0
             return Path.Combine(procPath, System.Environment.MachineName + "_logo.txt");
         }
 
+        /// <summary>
+        /// Opens a file with the desktop's handler for its type. Mono's shell execute on Linux does
+        /// not hand a data file to xdg-open, so there xdg-open is run by name.
+        /// </summary>
+        public static void openFile(string path)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "\"" + path + "\"");
+            else
+                System.Diagnostics.Process.Start(path);
+        }
+
          /// <summary>
          /// This walks the tree depth first. The first folder that throws stops the walk and
          /// returns false, but the files already added stay in list.

@@ -327,7 +327,7 @@ namespace PrilaNor._0
         private void pictureBox_record_Click(object sender, EventArgs e)
         {
             // Opens the log with the program the shell associates with its file type.
-            System.Diagnostics.Process.Start(PublicLibrary.getLogFileName());
+            PublicLibrary.openFile(PublicLibrary.getLogFileName());
         }
 
         /// <summary>
@@ -403,6 +403,7 @@ namespace PrilaNor._0
                         WebClient wc = new WebClient();
                         wc.DownloadProgressChanged += this.wc_DownloadProgressChanged;
                         wc.DownloadFileCompleted += this.wc_DownloadFileCompleted;
+                        Directory.CreateDirectory(to_folder);
                         // For example, index 1 picks the big5 folder, so the address is the base
                         // in http, then big5/, then the PDF name.
                         string from = http + folder[comboBoxLanguage.SelectedIndex] + "/JALVAVEL Widget V3.0 Manual.pdf";
@@ -426,7 +427,7 @@ namespace PrilaNor._0
             }
             else if (fi)
             {
-                System.Diagnostics.Process.Start(to);
+                PublicLibrary.openFile(to);
             }
         }
 
@@ -446,7 +447,7 @@ namespace PrilaNor._0
             }
             if (fi)
             {
-                System.Diagnostics.Process.Start(to);
+                PublicLibrary.openFile(to);
             }
             else
             {
