@@ -313,9 +313,9 @@ namespace PrilaNor._0
 
         void taskList_SelectionChanged(object sender, EventArgs e)
         {
-            // Selection can change while rows are added or cleared. Nothing is shown until a row
-            // is selected and the pool holds tasks.
-            if (taskList.SelectedRows.Count == 0 || taskPool.Count == 0)
+            // Selection can change while rows are added, removed or cleared. Nothing is shown until
+            // a row is selected and the pool holds its task.
+            if (taskList.SelectedRows.Count == 0 || taskList.SelectedRows[0].Index >= taskPool.Count)
                 return;
             setupTaskInfo();
         }
@@ -573,7 +573,7 @@ namespace PrilaNor._0
                 // Only scheduler tasks whose Creator is exactly "VelleNor" belong to this window.
                 if (task.Creator.Equals("VelleNor"))
                 {
-                    string fileName = Path.Combine(Application.StartupPath, "Task Info\\" + task.Name + ".bin");
+                    string fileName = Path.Combine(Application.StartupPath, "Task Info", task.Name + ".bin");
                     // check information
                     bool check = false;
                     for (int i = 0; i < files.Count; i++)
@@ -741,7 +741,7 @@ namespace PrilaNor._0
         {
             string result = "";
             IniFileReader readTarget = new IniFileReader(fileName);
-            string sectionName = "JALVAVEL Widget backup info";
+            string sectionName = "SP Widget backup info";
             string fail = readTarget.GetString(sectionName, "Fail");
             // Only a "Fail" value of exactly "0" counts as finished. Any other value is reported
             // as failed.
@@ -817,7 +817,7 @@ namespace PrilaNor._0
                     if (File.Exists(path))
                     {
                         IniFileReader settingReader = new IniFileReader(path);
-                        string settingName = settingReader.GetString("JALVAVEL Widget backup info", "Name");
+                        string settingName = settingReader.GetString("SP Widget backup info", "Name");
                         if (settingName == taskName)
                             File.Delete(path);
                     }
@@ -831,7 +831,7 @@ namespace PrilaNor._0
                         for (int i = 0; i < taskFiles.Count; i++)
                         {
                             IniFileReader readTarget = new IniFileReader(taskFiles[i]);
-                            string sectionName = "JALVAVEL Widget backup info";
+                            string sectionName = "SP Widget backup info";
                             string target = readTarget.GetString(sectionName, "Target");
                             if (target != "")
                                 storageTargets.Add(target);
@@ -904,7 +904,7 @@ namespace PrilaNor._0
                             string contentString = Encoding.Unicode.GetString(outputContent);
                             string[] temp = contentString.Split(',');
                             bool otb = temp[3] == "YES";
-                            scanTaskResult(temp[6]);
+                            scanTaskResult(temp[8]);
                             string resultDate = "";
                             if (taskFiles.Count != 0)
                             {
@@ -922,6 +922,7 @@ namespace PrilaNor._0
                     // refresh triggers
                     taskQueue.checkTaskContent();
                     taskList.Rows.Clear();
+                    taskPool.Clear();
                     scanTaskPool();
                     
                 }
@@ -955,7 +956,7 @@ namespace PrilaNor._0
                 if (Path.GetExtension(info[i]) == ".ini")
                 {
                     IniFileReader readTarget = new IniFileReader(info[i]);
-                    string sectionName = "JALVAVEL Widget backup info";
+                    string sectionName = "SP Widget backup info";
                     string targetID = readTarget.GetString(sectionName, "ID");
                     if (targetID == ID)
                     {
@@ -1000,11 +1001,11 @@ namespace PrilaNor._0
                             string contentString = Encoding.Unicode.GetString(outputContent);
                             string[] temp = contentString.Split(',');
                             bool otb = temp[3] == "YES";
-                            scanTaskResult(temp[6]);
+                            scanTaskResult(temp[8]);
                             string resultDate = "";
                             if (taskFiles.Count != 0)
                             {
-                                getResult(taskFiles[taskFiles.Count - 1]);
+                                taskList.Rows[index].Cells[2].Value = getResult(taskFiles[taskFiles.Count - 1]);
                                 resultDate = languageBase.ReadString("Last backup date", true) + " : ";
                                 resultDate += getDateTime(taskFiles[taskFiles.Count - 1]);
                             }

@@ -204,7 +204,7 @@ namespace PrilaNor._0
                     {
                         if (t.Creator.Equals("VelleNor"))
                         {
-                            string fn = Path.Combine(Application.StartupPath, "Task Info\\" + t.Name + ".bin");
+                            string fn = Path.Combine(Application.StartupPath, "Task Info", t.Name + ".bin");
                             bool check = false;
                             // The path comparison is exact and case-sensitive; a matched file is
                             // removed from tFiles so it can match only once.
