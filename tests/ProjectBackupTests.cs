@@ -258,6 +258,36 @@ namespace Tests
         }
 
         [Fact]
+        public void EditingATaskKeepsItsIdAndDestinationAndTakesTheNewSchedule()
+        {
+            MakeTask(name, "", false);
+            Scheduler scheduler = new Scheduler();
+            BackupTask editor = new BackupTask(language, new TaskQueue(), scheduler, scheduler.Tasks.OpenTask(name));
+            using (Answerer(false))
+            {
+                editor.Show();
+                Pump(() => Field<Panel[]>(editor, "pages")[0].Visible);
+                // Name and sources as saved; the destination's tree reopens at the saved folder.
+                Next(editor);
+                Next(editor);
+                TreeView tree = Field<ExplorerFileBox>(editor, "explorerTarget").Controls.OfType<TreeView>().First();
+                Pump(() => tree.SelectedNode != null && tree.SelectedNode.Name == dest);
+                Assert.Equal(dest, tree.SelectedNode.Name);
+                Next(editor);
+                Field<ComboBox>(editor, "comboBox_trigger").SelectedIndex = 1;
+                Next(editor);
+                Next(editor);
+            }
+            editor.Dispose();
+            Assert.Empty(boxes);
+            Assert.True(editor.isChange);
+            string[] record = ReadRecord();
+            Assert.Equal(dest, record[5]);
+            Assert.Equal(id, record[8]);
+            Assert.IsType<DailyTrigger>(new Scheduler().Tasks.OpenTask(name).Triggers[0]);
+        }
+
+        [Fact]
         public void TheListTogglesOneTouchAndDeletesTheTaskWithItsBackups()
         {
             // A second task lists below it: a row removed with one below it moves the selection

@@ -1601,13 +1601,13 @@ namespace PrilaNor._0
         /// </summary>
         private void AddUnderNodes(string fullpath)
         {
-            string[] paths = fullpath.Split('\\');
+            string[] paths = fullpath.Split(Path.DirectorySeparatorChar);
             string path = "";
             for (int i = 0; i < paths.Length; i++)
             {
                 if (i == 0)
                 {
-                    path = path + paths[i] + '\\';
+                    path = path + paths[i] + Path.DirectorySeparatorChar;
                 }
                 else if (i == 1)
                 {
@@ -1615,7 +1615,7 @@ namespace PrilaNor._0
                 }
                 else
                 {
-                    path = path + '\\' + paths[i];
+                    path = path + Path.DirectorySeparatorChar + paths[i];
                 }
 
                 // Find searches the whole tree, so a folder shown both under a special folder and
