@@ -1,10 +1,10 @@
 /*
  * Stand-in for Interop.IWshRuntimeLibrary, the COM interop of the Windows Script Host, of which
- * the program uses only the shortcut: WshShell (or WshShellClass), CreateShortcut and
- * IWshShortcut with TargetPath, Arguments, WorkingDirectory, Description, IconLocation and Save.
+ * the program uses only the shortcut: WshShell, CreateShortcut and IWshShortcut with TargetPath,
+ * Arguments, WorkingDirectory, Description and Save.
  * There are no .lnk files off Windows: Save writes, at the .lnk path given, a small text file in
  * the freedesktop .desktop form ([Desktop Entry], Type=Application, Name=<file name>,
- * Exec=mono "<TargetPath>" <Arguments>, and Path, Comment, Icon when set).
+ * Exec=mono "<TargetPath>" <Arguments>, and Path, Comment when set).
  */
 using System;
 using System.IO;
@@ -25,17 +25,12 @@ namespace IWshRuntimeLibrary
         }
     }
 
-    public class WshShellClass : WshShell
-    {
-    }
-
     public interface IWshShortcut
     {
         string TargetPath { get; set; }
         string Arguments { get; set; }
         string WorkingDirectory { get; set; }
         string Description { get; set; }
-        string IconLocation { get; set; }
         void Save();
     }
 
@@ -47,12 +42,11 @@ namespace IWshRuntimeLibrary
         public string Arguments { get; set; }
         public string WorkingDirectory { get; set; }
         public string Description { get; set; }
-        public string IconLocation { get; set; }
 
         internal WshShortcut(string fullName)
         {
             this.fullName = fullName;
-            TargetPath = Arguments = WorkingDirectory = Description = IconLocation = "";
+            TargetPath = Arguments = WorkingDirectory = Description = "";
         }
 
         public void Save()
@@ -71,13 +65,6 @@ namespace IWshRuntimeLibrary
                 text.Append("Path=" + OneLine(WorkingDirectory) + "\n");
             if (!string.IsNullOrEmpty(Description))
                 text.Append("Comment=" + OneLine(Description) + "\n");
-            // IconLocation is "file,index"; a .desktop file takes the file only.
-            string icon = IconLocation ?? "";
-            int comma = icon.LastIndexOf(',');
-            if (comma >= 0)
-                icon = icon.Substring(0, comma);
-            if (icon.Length != 0)
-                text.Append("Icon=" + OneLine(icon) + "\n");
             File.WriteAllText(fullName, text.ToString(), new UTF8Encoding(false));
         }
 

@@ -76,11 +76,6 @@ namespace SevenZip
             this.fileName = fileName;
         }
 
-        public string FileName
-        {
-            get { return fileName; }
-        }
-
         /// <summary>Set to stop the compression before this file; the archive keeps what it had.</summary>
         public bool Cancel { get; set; }
     }

@@ -84,11 +84,6 @@ namespace TaskScheduler
             return true;
         }
 
-        public string[] GetTaskNames()
-        {
-            return TaskFiles().Select(f => Path.GetFileNameWithoutExtension(f)).ToArray();
-        }
-
         /// <summary>
         /// Every saved task, read afresh from its file.
         /// </summary>
@@ -139,24 +134,6 @@ namespace TaskScheduler
         }
     }
 
-    [Flags]
-    public enum TaskFlags
-    {
-        Interactive = 0x1,
-        DeleteWhenDone = 0x2,
-        Disabled = 0x4,
-        StartOnlyIfIdle = 0x10,
-        KillOnIdleEnd = 0x20,
-        DontStartIfOnBatteries = 0x40,
-        KillIfGoingOnBatteries = 0x80,
-        RunOnlyIfDocked = 0x100,
-        Hidden = 0x200,
-        RunIfConnectedToInternet = 0x400,
-        RestartOnIdleResume = 0x800,
-        SystemRequired = 0x1000,
-        RunOnlyIfLoggedOn = 0x2000
-    }
-
     /// <summary>
     /// One task: the program it would start and when. Changes are kept by Save.
     /// </summary>
@@ -171,7 +148,6 @@ namespace TaskScheduler
         public string WorkingDirectory = "";
         public string Comment = "";
         public string Creator = "";
-        public TaskFlags Flags = 0;
 
         internal Task(TaskList owner, string name)
         {
@@ -203,16 +179,8 @@ namespace TaskScheduler
                 new XElement("WorkingDirectory", WorkingDirectory ?? ""),
                 new XElement("Comment", Comment ?? ""),
                 new XElement("Creator", Creator ?? ""),
-                new XElement("Flags", ((int)Flags).ToString(CultureInfo.InvariantCulture)),
                 list));
             owner.Write(this, doc);
-        }
-
-        /// <summary>
-        /// Nothing is held open between calls, so there is nothing to release.
-        /// </summary>
-        public void Close()
-        {
         }
 
         internal static Task Load(TaskList owner, string file)
@@ -224,7 +192,6 @@ namespace TaskScheduler
             task.WorkingDirectory = (string)root.Element("WorkingDirectory") ?? "";
             task.Comment = (string)root.Element("Comment") ?? "";
             task.Creator = (string)root.Element("Creator") ?? "";
-            task.Flags = (TaskFlags)((int?)root.Element("Flags") ?? 0);
             XElement list = root.Element("Triggers");
             if (list != null)
                 foreach (XElement e in list.Elements())
@@ -246,11 +213,6 @@ namespace TaskScheduler
                 throw new ArgumentNullException("trigger");
             list.Add(trigger);
             return list.Count - 1;
-        }
-
-        public void RemoveAt(int index)
-        {
-            list.RemoveAt(index);
         }
 
         public void Clear()
@@ -284,23 +246,6 @@ namespace TaskScheduler
         Thursday = 0x10,
         Friday = 0x20,
         Saturday = 0x40
-    }
-
-    [Flags]
-    public enum MonthsOfTheYear : short
-    {
-        January = 0x1,
-        February = 0x2,
-        March = 0x4,
-        April = 0x8,
-        May = 0x10,
-        June = 0x20,
-        July = 0x40,
-        August = 0x80,
-        September = 0x100,
-        October = 0x200,
-        November = 0x400,
-        December = 0x800
     }
 
     /// <summary>
@@ -353,13 +298,13 @@ namespace TaskScheduler
             switch (e.Name.LocalName)
             {
                 case "DailyTrigger":
-                    return new DailyTrigger(hour, minutes, (short)(int)e.Attribute("DaysInterval"));
+                    return new DailyTrigger(hour, minutes);
                 case "WeeklyTrigger":
-                    return new WeeklyTrigger(hour, minutes, (DaysOfTheWeek)(int)e.Attribute("WeekDays"), (short)(int)e.Attribute("WeeksInterval"));
+                    return new WeeklyTrigger(hour, minutes, (DaysOfTheWeek)(int)e.Attribute("WeekDays"));
                 case "MonthlyTrigger":
                     string days = (string)e.Attribute("Days");
                     int[] list = days.Length == 0 ? new int[0] : days.Split(',').Select(d => int.Parse(d, CultureInfo.InvariantCulture)).ToArray();
-                    return new MonthlyTrigger(hour, minutes, list, (MonthsOfTheYear)(int)e.Attribute("Months"));
+                    return new MonthlyTrigger(hour, minutes, list);
                 default:
                     throw new InvalidDataException("Unknown trigger " + e.Name.LocalName + ".");
             }
@@ -367,43 +312,37 @@ namespace TaskScheduler
     }
 
     /// <summary>
-    /// Every daysInterval days at the start time.
+    /// Every day at the start time.
     /// </summary>
     public class DailyTrigger : Trigger
     {
-        public short DaysInterval;
-
-        public DailyTrigger(short hour, short minutes, short daysInterval = 1) : base(hour, minutes)
+        public DailyTrigger(short hour, short minutes) : base(hour, minutes)
         {
-            DaysInterval = daysInterval;
         }
 
         internal override XElement ToXml()
         {
             XElement e = Element("DailyTrigger");
-            e.Add(new XAttribute("DaysInterval", DaysInterval));
             return e;
         }
     }
 
     /// <summary>
-    /// On the given weekdays, every weeksInterval weeks, at the start time.
+    /// On the given weekdays at the start time.
     /// </summary>
     public class WeeklyTrigger : Trigger
     {
         public DaysOfTheWeek WeekDays;
-        public short WeeksInterval;
 
-        public WeeklyTrigger(short hour, short minutes, DaysOfTheWeek daysOfTheWeek, short weeksInterval = 1) : base(hour, minutes)
+        public WeeklyTrigger(short hour, short minutes, DaysOfTheWeek daysOfTheWeek) : base(hour, minutes)
         {
             WeekDays = daysOfTheWeek;
-            WeeksInterval = weeksInterval;
         }
 
         internal override XElement ToXml()
         {
             XElement e = Element("WeeklyTrigger");
-            e.Add(new XAttribute("WeekDays", (int)WeekDays), new XAttribute("WeeksInterval", WeeksInterval));
+            e.Add(new XAttribute("WeekDays", (int)WeekDays));
             return e;
         }
     }
@@ -414,12 +353,10 @@ namespace TaskScheduler
     public class MonthlyTrigger : Trigger
     {
         private int[] days;
-        public MonthsOfTheYear Months;
 
-        public MonthlyTrigger(short hour, short minutes, int[] daysOfMonth, MonthsOfTheYear months = (MonthsOfTheYear)0xFFF) : base(hour, minutes)
+        public MonthlyTrigger(short hour, short minutes, int[] daysOfMonth) : base(hour, minutes)
         {
             Days = daysOfMonth;
-            Months = months;
         }
 
         public int[] Days
@@ -439,8 +376,7 @@ namespace TaskScheduler
         internal override XElement ToXml()
         {
             XElement e = Element("MonthlyTrigger");
-            e.Add(new XAttribute("Days", string.Join(",", days.Select(d => d.ToString(CultureInfo.InvariantCulture)))),
-                new XAttribute("Months", (int)Months));
+            e.Add(new XAttribute("Days", string.Join(",", days.Select(d => d.ToString(CultureInfo.InvariantCulture)))));
             return e;
         }
     }
