@@ -142,7 +142,7 @@ namespace Tests
 
                     // Held: nothing yet; released: both one-touch tasks, each with its own result.
                     File.WriteAllText(state, device + " down");
-                    Pump(() => false, 1);
+                    Pump(() => false, 3);
                     Assert.Empty(queue.taskPool);
                     File.WriteAllText(state, device + " up");
                     runs += 2;

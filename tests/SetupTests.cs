@@ -40,7 +40,10 @@ namespace Tests
             finally
             {
                 if (widget != null && !widget.HasExited)
+                {
                     widget.Kill();
+                    widget.WaitForExit(10000);
+                }
                 if (!form.IsDisposed)
                     form.Dispose();
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", old);
