@@ -174,8 +174,9 @@ namespace Tests
 
                     Assert.Equal(label[id], shown);
                     Assert.Equal(setup[id], (string)Field(main, "setting").GetType().GetField("text").GetValue(Field(main, "setting")));
-                    // The key and value the decryptor reads.
-                    Assert.Equal(id, Registry.CurrentUser.OpenSubKey(Key).GetValue("Language"));
+                    // The decryptor takes the same language.
+                    using (LanleVel.AesForm decryptor = new LanleVel.AesForm(new[] { "none.spe" }))
+                        Assert.Equal(id, (int)Field(decryptor, "language"));
                     Language restarted = new Language();
                     restarted.initialContent();
                     Assert.Equal(id, restarted.language);
