@@ -1,7 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using PrilaNor._0;
 using SevenZip;
@@ -154,15 +155,90 @@ namespace Tests
             Assert.Equal(new[] { "a backup", "b backup", "c backup" }, Read(src));
         }
 
+        /// <summary>
+        /// RestoreTask as the tasks list opens it, on a task with two backups recorded as type 3
+        /// records them: it lists both, and its Delete, confirmed, removes one backup's folder,
+        /// record and row.
+        /// </summary>
         [Fact]
-        public void DeleteRemovesTheBackupFolderThatRestoreTaskNames()
+        public void RestoreTaskListsTheTasksBackupsAndDeletesOne()
         {
-            File.WriteAllText(Path.Combine(target, "20240501120000000.7z"), "archive");
-            DialogDelete dialog = new DialogDelete(new Language(0), null, "", 1, new List<string> { target });
-            dialog.ShowDialog();
-            dialog.Dispose();
-            Assert.False(Directory.Exists(target));
-            Assert.True(File.Exists(Path.Combine(src, "a.txt")));
+            string name = "rt " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string id = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+            string taskFile = Path.Combine(Application.StartupPath, "Task Info", name + ".bin");
+            string backupInfo = Path.Combine(Application.StartupPath, "Backup Info");
+            Directory.CreateDirectory(Path.GetDirectoryName(taskFile));
+            Directory.CreateDirectory(backupInfo);
+            // The task's record, as the task editor saves it; RestoreTask reads its ID, [8].
+            string dest = Path.Combine(root, "dest");
+            using (FileStream file = File.Create(taskFile))
+            {
+                SharpAESCrypt crypt = new SharpAESCrypt("TASK_INFO_PASSWORD_PLACEHOLDER", file, OperationMode.Encrypt, false);
+                byte[] data = Encoding.Unicode.GetBytes(string.Join(",", name, "NO", "", "NO", "NO", dest, "1", "1", id, "Source Start", "d+" + src, "Source End"));
+                crypt.Write(data, 0, data.Length);
+                crypt.FlushFinalBlock();
+            }
+            string[] times = { "2024-05-01_12-00-00", "2024-05-02_12-00-00" };
+            string[] folders = { target, Path.Combine(dest, "task", times[1]) };
+            string[] inis = { Path.Combine(backupInfo, times[0] + ".ini"), Path.Combine(backupInfo, times[1] + ".ini") };
+            string[] sizes = { "2048", "3" }, flags = { "NO", "YES" };
+            for (int i = 0; i < 2; i++)
+            {
+                Directory.CreateDirectory(folders[i]);
+                File.WriteAllText(Path.Combine(folders[i], id + ".7z"), "archive");
+                File.WriteAllText(inis[i], "[SP Widget backup info]\r\nID=" + id + "\r\nFiles=1\r\nSize=" + sizes[i] + "\r\nFail=0\r\nEncrypt="
+                    + flags[i] + "\r\nCompress=" + flags[i] + "\r\nTarget=" + folders[i] + "\r\n");
+            }
+
+            RestoreTask restore = new RestoreTask(new Language(0), new TaskQueue(), name);
+            Timer yes = new Timer { Interval = 100 };
+            yes.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    if (open.Visible && open.DialogResult == DialogResult.None && open.GetType().FullName.StartsWith("System.Windows.Forms.MessageBox"))
+                    {
+                        open.DialogResult = DialogResult.Yes;
+                        return;
+                    }
+                }
+            };
+            try
+            {
+                restore.Show();
+                ListView list = (ListView)typeof(RestoreTask).GetField("listView1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(restore);
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (list.Items.Count < 2 && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                Func<ListViewItem, string[]> row = item => item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text).ToArray();
+                ListViewItem[] rows = list.Items.Cast<ListViewItem>().OrderBy(item => item.Text).ToArray();
+                Assert.Equal(2, rows.Length);
+                Assert.Equal(new[] { times[0], "2 KB", "No", "No" }, row(rows[0]).Take(4));
+                Assert.Equal(new[] { times[1], "3 bytes", "Yes", "Yes" }, row(rows[1]).Take(4));
+                // The destination column shows the destination folder (on Linux, the whole Target).
+                Assert.StartsWith(dest, rows[0].SubItems[4].Text);
+
+                rows[0].Selected = true;
+                yes.Start();
+                typeof(RestoreTask).GetMethod("pictureBox_delete_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(restore, new object[] { null, EventArgs.Empty });
+                Assert.Equal(new[] { times[1] }, list.Items.Cast<ListViewItem>().Select(item => item.Text));
+                Assert.False(Directory.Exists(folders[0]));
+                Assert.False(File.Exists(inis[0]));
+                Assert.True(File.Exists(Path.Combine(folders[1], id + ".7z")));
+                Assert.True(File.Exists(inis[1]));
+            }
+            finally
+            {
+                yes.Dispose();
+                restore.Close();
+                restore.Dispose();
+                File.Delete(taskFile);
+                File.Delete(inis[0]);
+                File.Delete(inis[1]);
+            }
         }
     }
 }
