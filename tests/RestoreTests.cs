@@ -218,8 +218,8 @@ namespace Tests
                 Assert.Equal(2, rows.Length);
                 Assert.Equal(new[] { times[0], "2 KB", "No", "No" }, row(rows[0]).Take(4));
                 Assert.Equal(new[] { times[1], "3 bytes", "Yes", "Yes" }, row(rows[1]).Take(4));
-                // The destination column shows the destination folder (on Linux, the whole Target).
-                Assert.StartsWith(dest, rows[0].SubItems[4].Text);
+                // The destination column shows the Target less its task and time folders.
+                Assert.Equal(dest, rows[0].SubItems[4].Text);
 
                 rows[0].Selected = true;
                 yes.Start();

@@ -264,11 +264,11 @@ namespace PrilaNor._0
         							// "D:".
         							if(str.Length != 0){
         								string folder = "";
-        								string[] item2 = str.Split('\\');
+        								string[] item2 = str.Split(System.IO.Path.DirectorySeparatorChar);
         								folder = item2[0];
         								if(item2.Length>3){
         									for (int j=1; j < item2.Length-2; j++) {
-        										folder += "\\"+ item2[j] ;
+        										folder += System.IO.Path.DirectorySeparatorChar + item2[j] ;
         									}
         								}
         								item.SubItems.Add(folder);
