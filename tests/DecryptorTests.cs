@@ -30,6 +30,10 @@ namespace Tests
             File.WriteAllBytes(Path.Combine(folder, "sub1", "data.bin"), data);
             File.WriteAllText(Path.Combine(folder, "sub1", "numbers.txt"), string.Join(",", Enumerable.Range(0, 3000)));
             File.WriteAllText(Path.Combine(folder, "sub2", "hello.txt"), "hello");
+            // names that start with a ticked entry's name, beside it
+            Directory.CreateDirectory(Path.Combine(folder, "sub10"));
+            File.WriteAllText(Path.Combine(folder, "sub10", "other.txt"), "other");
+            File.WriteAllText(Path.Combine(folder, "top.txt.bak"), "backup");
             File.SetLastWriteTime(Path.Combine(folder, "sub1", "numbers.txt"), new DateTime(2020, 3, 4, 5, 6, 7));
             File.SetLastAccessTime(Path.Combine(folder, "top.txt"), new DateTime(2021, 1, 2, 3, 4, 5));
         }
@@ -97,9 +101,18 @@ namespace Tests
             return Path.Combine(output, "Folder1.spe");
         }
 
-        // Opens the .spe in the decryptor's window, goes into Folder1, checks sub1 and top.txt and
-        // decrypts them with the password; returns the list shown in Folder1. Other forms that
-        // open meanwhile (a notice) go to other.
+        List<string> shownInSub1;
+
+        static List<string> Open(AesForm form, ListView list, string name)
+        {
+            list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+            Private(form, "listViewFile_ItemActivate", list, EventArgs.Empty);
+            return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+        }
+
+        // Opens the .spe in the decryptor's window, goes into Folder1 (and into sub1 and back),
+        // checks sub1 and top.txt and decrypts them with the password; returns the list shown in
+        // Folder1. Other forms that open meanwhile (a notice) go to other.
         List<string> Decrypt(string spe, string password, Action<AesForm, Form> other)
         {
             AesForm form = new AesForm(new[] { spe });
@@ -110,9 +123,9 @@ namespace Tests
                 for (DateTime end = DateTime.Now.AddSeconds(10); list.Items.Count == 0 && DateTime.Now < end; Thread.Sleep(20))
                     Application.DoEvents();
                 Assert.Equal(new[] { "Folder1" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
-                list.Items[0].Selected = true;
-                Private(form, "listViewFile_ItemActivate", list, EventArgs.Empty);
-                List<string> shown = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+                List<string> shown = Open(form, list, "Folder1");
+                shownInSub1 = Open(form, list, "sub1");
+                Open(form, list, "..");
                 foreach (ListViewItem item in list.Items)
                     item.Checked = item.Text == "sub1" || item.Text == "top.txt";
                 WithTimer(f =>
@@ -145,7 +158,9 @@ namespace Tests
             string spe = WriteSpe("secret1");
             List<string> shown = Decrypt(spe, "secret1", (form, f) => { });
 
-            Assert.Equal(new[] { "..", "sub1", "sub2", "top.txt" }, shown);
+            Assert.Equal(new[] { "..", "sub1", "sub10", "sub2" }, shown.Take(4));
+            Assert.Equal(new[] { "top.txt", "top.txt.bak" }, shown.Skip(4).OrderBy(n => n));
+            Assert.Equal(new[] { "..", "data.bin", "numbers.txt" }, shownInSub1.OrderBy(n => n));
             Assert.Equal(new DateTime(2021, 1, 2, 3, 4, 5), File.GetLastAccessTime(Path.Combine(output, "Folder1", "top.txt")));
             foreach (string name in new[] { "top.txt", Path.Combine("sub1", "data.bin"), Path.Combine("sub1", "numbers.txt") })
             {
@@ -156,6 +171,8 @@ namespace Tests
                 Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(copy));
             }
             Assert.False(Directory.Exists(Path.Combine(output, "Folder1", "sub2")));
+            Assert.False(Directory.Exists(Path.Combine(output, "Folder1", "sub10")));
+            Assert.False(File.Exists(Path.Combine(output, "Folder1", "top.txt.bak")));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -121,6 +122,7 @@ namespace Tests
             string single = Path.Combine(root, "single.txt");
             Write(Path.Combine(data, "sub1", "a.txt"), Encoding.ASCII.GetBytes("hello"));
             Write(Path.Combine(data, "sub2", "deep", "b.bin"), Bytes(5000, 1));
+            Write(Path.Combine(data, "sub2", "empty.txt"), new byte[0]);
             Write(single, Bytes(33, 2));
 
             Encrypt(new List<string> { "d+" + data, "f+" + single }, "secret", true);
@@ -141,6 +143,8 @@ namespace Tests
 
             Assert.False(File.Exists(Path.Combine(data, "sub1", "a.txt")));
             Assert.False(File.Exists(Path.Combine(data, "sub2", "deep", "b.bin")));
+            Assert.False(File.Exists(Path.Combine(data, "sub2", "empty.txt")));
+            Assert.True(Directory.Exists(Path.Combine(data, "sub2", "deep")));
             Assert.False(File.Exists(single));
         }
 
@@ -187,6 +191,79 @@ namespace Tests
             Assert.Equal(a, File.ReadAllBytes(Path.Combine(fresh, "data", "sub1", "a.txt")));
             Assert.Equal(b, File.ReadAllBytes(Path.Combine(fresh, "data", "sub2", "deep", "b.bin")));
             Assert.Equal(written, File.GetLastWriteTime(Path.Combine(fresh, "data", "sub2", "deep", "b.bin")));
+        }
+
+        /// <summary>
+        /// Runs a modal step while a timer answers what it opens: Mono's file dialog with the
+        /// path, the password dialog with the password, the worker's window once it has finished.
+        /// </summary>
+        static void Answer(string path, string password, Action modal)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (open.GetType().DeclaringType == typeof(CommonDialog))
+                    {
+                        open.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                        open.Controls.OfType<Button>().First(b => b.Text.Contains("Open")).PerformClick();
+                    }
+                    else if (open is DialogDecryption d)
+                    {
+                        d.transport = password;
+                        d.DialogResult = DialogResult.OK;
+                    }
+                    else if (open is ProcessForm p && (bool)typeof(ProcessForm).GetField("isFinished", Private).GetValue(p))
+                        p.DialogResult = DialogResult.OK;
+                }
+            };
+            timer.Start();
+            try
+            {
+                modal();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        [Fact]
+        public void DecryptionTabTakesATickedEntryAndWhatLiesBelowItAlone()
+        {
+            string data = Path.Combine(root, "data");
+            Write(Path.Combine(data, "docs", "a.txt"), Encoding.ASCII.GetBytes("a"));
+            Write(Path.Combine(data, "docs2", "b.txt"), Encoding.ASCII.GetBytes("b"));
+            Write(Path.Combine(data, "note.txt"), Encoding.ASCII.GetBytes("note"));
+            Write(Path.Combine(data, "note.txt.bak"), Encoding.ASCII.GetBytes("bak"));
+            Encrypt(new List<string> { "d+" + data }, "secret", true);
+            string spe = Directory.GetFiles(root, "*.spe")[0];
+
+            using (EncryptionForm form = new EncryptionForm(language, queue))
+            {
+                form.Show();
+                typeof(EncryptionForm).GetMethod("decryption_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty });
+                Answer(spe, null, () => typeof(EncryptionForm).GetMethod("buttonBrowse_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty }));
+                ListView list = (ListView)form.Controls.Find("listViewFile", true)[0];
+                Func<string, List<string>> open = name =>
+                {
+                    list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+                    typeof(EncryptionForm).GetMethod("listViewFile_ItemActivate", Private).Invoke(form, new object[] { list, EventArgs.Empty });
+                    return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+                };
+                open("data");
+                Assert.Equal(new[] { "..", "a.txt" }, open("docs"));
+                open("..");
+                foreach (ListViewItem item in list.Items)
+                    item.Checked = item.Text == "docs" || item.Text == "note.txt";
+                Answer(null, "secret", () => typeof(EncryptionForm).GetMethod("pictureBox_action_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty }));
+            }
+
+            Assert.Equal("a", File.ReadAllText(Path.Combine(data, "docs", "a.txt")));
+            Assert.Equal("note", File.ReadAllText(Path.Combine(data, "note.txt")));
+            Assert.False(File.Exists(Path.Combine(data, "docs2", "b.txt")));
+            Assert.False(File.Exists(Path.Combine(data, "note.txt.bak")));
         }
     }
 }

@@ -361,7 +361,7 @@ namespace LanleVel
         {
             for (int i = 0; i < files.Count; i++)
             {
-                if (files[i].IndexOf(path) == 0)
+                if ((files[i] + "\\").IndexOf(path + "\\") == 0)
                 {
                     selectedList.Add(files[i]);
                 }
@@ -592,7 +592,7 @@ namespace LanleVel
                 listViewFile.Items.Add(lvItem);
                 for (int i = 0; i < folders.Count; i++)
                 {
-                    if (folders[i].IndexOf(path) == 0)
+                    if ((folders[i] + "\\").IndexOf(path + "\\") == 0)
                     {
                         string[] list = folders[i].Split('\\');
                         if (list.Length == folderList.Length + 1)
@@ -608,7 +608,7 @@ namespace LanleVel
                 folderCount = listViewFile.Items.Count - 1;
                 for (int i = 0; i < files.Count; i++)
                 {
-                    if (files[i].IndexOf(path) == 0)
+                    if ((files[i] + "\\").IndexOf(path + "\\") == 0)
                     {
                         string[] list = files[i].Split('\\');
                         if (list.Length == folderList.Length + 1)

@@ -881,7 +881,7 @@ namespace PrilaNor._0
 
                 for (int i = 0; i < folders.Count; ++i)
                 {
-                    if (folders[i].IndexOf(tempName) == 0)
+                    if ((folders[i] + '\\').IndexOf(tempName + '\\') == 0)
                     {
                         string[] tempStr = folders[i].Split('\\');
                         if (tempStr.Length == tempPath.Length + 1)
@@ -897,7 +897,7 @@ namespace PrilaNor._0
 
                 for (int i = 0; i < files.Count; ++i)
                 {
-                    if (files[i].IndexOf(tempName) == 0)
+                    if ((files[i] + '\\').IndexOf(tempName + '\\') == 0)
                     {
                         string[] tempStr = files[i].Split('\\');
                         if (tempStr.Length == tempPath.Length + 1)
@@ -954,7 +954,7 @@ namespace PrilaNor._0
         {
             for (int i = 0; i < files.Count; ++i)
             {
-                if (files[i].IndexOf(path) == 0)
+                if ((files[i] + '\\').IndexOf(path + '\\') == 0)
                 {
                     selectedList.Add(files[i]);
                 }

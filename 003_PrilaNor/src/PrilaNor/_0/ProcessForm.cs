@@ -787,7 +787,7 @@ namespace PrilaNor._0
                                     byte[] buffer = new byte[4096];
                                     Array.Clear(buffer, 0, buffer.Length);
 
-                                    double read_size = (double)(4096.0 / fsDest.Length * 100.0);
+                                    double read_size = (double)(4096.0 / Math.Max(fsDest.Length, 1) * 100.0);
                                     double process_ratio = 0.0;
                                     double bak_ratio = 0.0;
 
