@@ -167,5 +167,68 @@ namespace Tests
                 }
             }
         }
+
+        /// <summary>
+        /// Project backup as the main window opens it: the task's OTB image is clicked in the
+        /// list, then Back.
+        /// </summary>
+        void ToggleInList(MainForm form, string name)
+        {
+            System.Windows.Forms.Timer click = new System.Windows.Forms.Timer { Interval = 200 };
+            click.Tick += delegate
+            {
+                TaskBackupForm list = Application.OpenForms.OfType<TaskBackupForm>().FirstOrDefault();
+                DataGridView grid = list == null ? null : (DataGridView)typeof(TaskBackupForm).GetField("taskList", Private).GetValue(list);
+                if (grid == null || grid.RowCount != 2)
+                    return;
+                click.Stop();
+                int row = grid.Rows.Cast<DataGridViewRow>().First(r => ((string)r.Cells[1].Value).StartsWith(prefix + name + "\n")).Index;
+                grid.Rows[row].Selected = true;
+                typeof(TaskBackupForm).GetMethod("taskList_CellContentClick", Private).Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(0, row) });
+                list.Close();
+            };
+            click.Start();
+            typeof(MainForm).GetMethod("backup_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+            click.Dispose();
+        }
+
+        [Fact]
+        public void TurningATasksOneTouchOffOrOnInTheListCountsFromTheNextPress()
+        {
+            MakeTask("A", true);
+            MakeTask("B", true);
+            closer.Start();
+            File.WriteAllText(state, "asmedia up");
+            MainForm form = new MainForm(new string[0]);
+            TaskQueue queue = (TaskQueue)typeof(MainForm).GetField("taskQueue", Private).GetValue(form);
+            try
+            {
+                form.Show();
+                Control setting = (Control)typeof(MainForm).GetField("setting", Private).GetValue(form);
+                Pump(() => setting.Visible, 20);
+                Pump(() => false, 1);
+                int runs = 0;
+                foreach (string[] expected in new[] { new[] { prefix + "A" }, new[] { prefix + "A", prefix + "B" } })
+                {
+                    ToggleInList(form, "B");
+                    File.WriteAllText(state, "asmedia down");
+                    Pump(() => false, 2);
+                    File.WriteAllText(state, "asmedia up");
+                    runs += expected.Length;
+                    Pump(() => left.Count != 0 || Results().Length == runs && queue.taskPool.Count == 0, 30);
+                    Pump(() => false, 1);
+                    Assert.Empty(left);
+                    Assert.Equal(runs, Results().Length);
+                    Assert.Equal(expected.Length, Results().Distinct().Count());
+                }
+            }
+            finally
+            {
+                foreach (FieldInfo timer in typeof(TaskQueue).GetFields(Private).Where(f => f.FieldType == typeof(System.Windows.Forms.Timer)))
+                    ((System.Windows.Forms.Timer)timer.GetValue(queue)).Stop();
+                form.Close();
+                form.Dispose();
+            }
+        }
     }
 }

@@ -303,6 +303,7 @@ namespace PrilaNor._0
                         // The cell image changes only after the rewrite succeeds. An exception
                         // skips this line and leaves the old image.
                         taskList.Rows[index].Cells[0].Value = change ? Properties.Resources.OTB_Yes : Properties.Resources.OTB_No;
+                        taskQueue.checkTaskContent();
                     }
                 }
                 catch
