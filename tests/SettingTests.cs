@@ -191,6 +191,30 @@ namespace Tests
         }
 
         [Fact]
+        public void AFirstStartTakesTheSystemLanguageInBothPrograms()
+        {
+            string locale = Environment.GetEnvironmentVariable("LC_ALL");
+            try
+            {
+                string[] system = { "en_US.UTF-8", "zh_TW.UTF-8", "zh_CN.UTF-8", "ja_JP.UTF-8", "ru_RU.UTF-8" };
+                for (int id = 0; id < system.Length; id++)
+                {
+                    Environment.SetEnvironmentVariable("LC_ALL", system[id]);
+                    Registry.CurrentUser.CreateSubKey(Key).SetValue("Language", -1);
+                    Assert.Equal(id, new Language().language);
+                    Assert.Equal(id, Registry.CurrentUser.CreateSubKey(Key).GetValue("Language"));
+                    Registry.CurrentUser.CreateSubKey(Key).SetValue("Language", -1);
+                    using (LanleVel.AesForm decryptor = new LanleVel.AesForm(new[] { "none.spe" }))
+                        Assert.Equal(id, (int)Field(decryptor, "language"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LC_ALL", locale);
+            }
+        }
+
+        [Fact]
         public void ViewLogFileHandsTheLogThatBackupsWriteToTheDesktopHandler()
         {
             Type library = typeof(MainForm).Assembly.GetType("PrilaNor._0.PublicLibrary");

@@ -93,6 +93,11 @@ namespace LanleVel
             if (language == -1)
             {
                 int languageID = GetSystemDefaultLangID() & 0xffff;
+                // both Chinese IDs keep the whole ID, every other only its primary language
+                if (languageID != 0x0404 && languageID != 0x0804)
+                {
+                    languageID &= 0x3ff;
+                }
                 switch (languageID)
                 {
                     case 0x09:

@@ -137,8 +137,12 @@ namespace PrilaNor._0
         {
             // The mask keeps only the low 16 bits, the size of a LANGID.
             int i=GetSystemDefaultLangID() & 0xFFFF;
-            // The whole masked value is compared, so only a system ID exactly equal to a case
-            // value picks that language; every other value falls to English.
+            // Both Chinese IDs share primary language 4 and keep the whole ID; every other keeps
+            // only its primary language (1041 becomes 17), and one with no case falls to English.
+            if (i != 1028 && i != 2052)
+            {
+                i &= 0x3ff;
+            }
             switch  (i)
             {
               
