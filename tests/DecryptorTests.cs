@@ -52,7 +52,7 @@ namespace Tests
         }
 
         // Runs a modal step while a timer answers the forms it opens; gives up after 30 seconds.
-        static void WithTimer(Action<Form> answer, Action modal)
+        internal static void WithTimer(Action<Form> answer, Action modal)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
             DateTime end = DateTime.Now.AddSeconds(30);

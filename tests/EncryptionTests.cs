@@ -199,34 +199,21 @@ namespace Tests
         /// </summary>
         static void Answer(string path, string password, Action modal)
         {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 };
-            timer.Tick += (s, e) =>
+            DecryptorTests.WithTimer(open =>
             {
-                foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                if (open.GetType().DeclaringType == typeof(CommonDialog))
                 {
-                    if (open.GetType().DeclaringType == typeof(CommonDialog))
-                    {
-                        open.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                        open.Controls.OfType<Button>().First(b => b.Text.Contains("Open")).PerformClick();
-                    }
-                    else if (open is DialogDecryption d)
-                    {
-                        d.transport = password;
-                        d.DialogResult = DialogResult.OK;
-                    }
-                    else if (open is ProcessForm p && (bool)typeof(ProcessForm).GetField("isFinished", Private).GetValue(p))
-                        p.DialogResult = DialogResult.OK;
+                    open.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                    open.Controls.OfType<Button>().First(b => b.Text.Contains("Open")).PerformClick();
                 }
-            };
-            timer.Start();
-            try
-            {
-                modal();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
+                else if (open is DialogDecryption d)
+                {
+                    d.transport = password;
+                    d.DialogResult = DialogResult.OK;
+                }
+                else if (open is ProcessForm p && (bool)typeof(ProcessForm).GetField("isFinished", Private).GetValue(p))
+                    p.DialogResult = DialogResult.OK;
+            }, modal);
         }
 
         [Fact]

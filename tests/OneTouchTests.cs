@@ -116,6 +116,32 @@ namespace Tests
                 .Select(t => t.Split('\n').First(l => l.StartsWith("ID=")).Substring(3).Trim()).OrderBy(s => s).ToArray();
         }
 
+        /// <summary>
+        /// Starts the main window as the program does, waits for its device check, runs the
+        /// steps, then stops the queue's timers (they outlive the form) and closes it.
+        /// </summary>
+        static void WithMainForm(Action<MainForm, TaskQueue> steps)
+        {
+            MainForm form = new MainForm(new string[0]);
+            TaskQueue queue = (TaskQueue)typeof(MainForm).GetField("taskQueue", Private).GetValue(form);
+            try
+            {
+                form.Show();
+                // The device check runs when the five functions show.
+                Control setting = (Control)typeof(MainForm).GetField("setting", Private).GetValue(form);
+                Pump(() => setting.Visible, 20);
+                Pump(() => false, 1);
+                steps(form, queue);
+            }
+            finally
+            {
+                foreach (FieldInfo timer in typeof(TaskQueue).GetFields(Private).Where(f => f.FieldType == typeof(System.Windows.Forms.Timer)))
+                    ((System.Windows.Forms.Timer)timer.GetValue(queue)).Stop();
+                form.Close();
+                form.Dispose();
+            }
+        }
+
         [Fact]
         public void APressOfEitherDeviceRunsEveryOneTouchTaskInTurn()
         {
@@ -129,15 +155,8 @@ namespace Tests
             {
                 // The device is there when the program starts, its button up.
                 File.WriteAllText(state, device + " up");
-                MainForm form = new MainForm(new string[0]);
-                TaskQueue queue = (TaskQueue)typeof(MainForm).GetField("taskQueue", Private).GetValue(form);
-                try
+                WithMainForm((form, queue) =>
                 {
-                    form.Show();
-                    // The device check runs when the five functions show.
-                    Control setting = (Control)typeof(MainForm).GetField("setting", Private).GetValue(form);
-                    Pump(() => setting.Visible, 20);
-                    Pump(() => false, 1);
                     Assert.Empty(Results().Skip(runs));
 
                     // Held: nothing yet; released: both one-touch tasks, each with its own result.
@@ -156,15 +175,7 @@ namespace Tests
                     // The main window shows the last one's result.
                     string last = ((TextBox)typeof(MainForm).GetField("textBox_name", Private).GetValue(form)).Text;
                     Assert.Contains(last, expected);
-                }
-                finally
-                {
-                    // The queue's timers outlive the form; stop them so they poll no more.
-                    foreach (FieldInfo timer in typeof(TaskQueue).GetFields(Private).Where(f => f.FieldType == typeof(System.Windows.Forms.Timer)))
-                        ((System.Windows.Forms.Timer)timer.GetValue(queue)).Stop();
-                    form.Close();
-                    form.Dispose();
-                }
+                });
             }
         }
 
@@ -199,14 +210,8 @@ namespace Tests
             MakeTask("B", true);
             closer.Start();
             File.WriteAllText(state, "asmedia up");
-            MainForm form = new MainForm(new string[0]);
-            TaskQueue queue = (TaskQueue)typeof(MainForm).GetField("taskQueue", Private).GetValue(form);
-            try
+            WithMainForm((form, queue) =>
             {
-                form.Show();
-                Control setting = (Control)typeof(MainForm).GetField("setting", Private).GetValue(form);
-                Pump(() => setting.Visible, 20);
-                Pump(() => false, 1);
                 int runs = 0;
                 foreach (string[] expected in new[] { new[] { prefix + "A" }, new[] { prefix + "A", prefix + "B" } })
                 {
@@ -221,14 +226,7 @@ namespace Tests
                     Assert.Equal(runs, Results().Length);
                     Assert.Equal(expected.Length, Results().Distinct().Count());
                 }
-            }
-            finally
-            {
-                foreach (FieldInfo timer in typeof(TaskQueue).GetFields(Private).Where(f => f.FieldType == typeof(System.Windows.Forms.Timer)))
-                    ((System.Windows.Forms.Timer)timer.GetValue(queue)).Stop();
-                form.Close();
-                form.Dispose();
-            }
+            });
         }
     }
 }
