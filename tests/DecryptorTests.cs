@@ -34,6 +34,10 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(folder, "sub10"));
             File.WriteAllText(Path.Combine(folder, "sub10", "other.txt"), "other");
             File.WriteAllText(Path.Combine(folder, "top.txt.bak"), "backup");
+            // a name whose UTF-16 holds the byte 2A of '*', and a folder that holds only a folder
+            File.WriteAllText(Path.Combine(folder, "sub1", "\u4e2a.txt"), "ge");
+            Directory.CreateDirectory(Path.Combine(folder, "sub1", "deep", "inner"));
+            File.WriteAllText(Path.Combine(folder, "sub1", "deep", "inner", "x.txt"), "x");
             File.SetLastWriteTime(Path.Combine(folder, "sub1", "numbers.txt"), new DateTime(2020, 3, 4, 5, 6, 7));
             File.SetLastAccessTime(Path.Combine(folder, "top.txt"), new DateTime(2021, 1, 2, 3, 4, 5));
         }
@@ -160,9 +164,9 @@ namespace Tests
 
             Assert.Equal(new[] { "..", "sub1", "sub10", "sub2" }, shown.Take(4));
             Assert.Equal(new[] { "top.txt", "top.txt.bak" }, shown.Skip(4).OrderBy(n => n));
-            Assert.Equal(new[] { "..", "data.bin", "numbers.txt" }, shownInSub1.OrderBy(n => n));
+            Assert.Equal(new[] { "..", "data.bin", "deep", "numbers.txt", "\u4e2a.txt" }, shownInSub1.OrderBy(n => n, StringComparer.Ordinal));
             Assert.Equal(new DateTime(2021, 1, 2, 3, 4, 5), File.GetLastAccessTime(Path.Combine(output, "Folder1", "top.txt")));
-            foreach (string name in new[] { "top.txt", Path.Combine("sub1", "data.bin"), Path.Combine("sub1", "numbers.txt") })
+            foreach (string name in new[] { "top.txt", Path.Combine("sub1", "data.bin"), Path.Combine("sub1", "numbers.txt"), Path.Combine("sub1", "\u4e2a.txt"), Path.Combine("sub1", "deep", "inner", "x.txt") })
             {
                 string source = Path.Combine(folder, name);
                 string copy = Path.Combine(output, "Folder1", name);

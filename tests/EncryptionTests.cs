@@ -221,17 +221,21 @@ namespace Tests
         {
             string data = Path.Combine(root, "data");
             Write(Path.Combine(data, "docs", "a.txt"), Encoding.ASCII.GetBytes("a"));
+            // a name whose UTF-16 holds the byte 2A of '*', and a folder that holds only a folder
+            Write(Path.Combine(data, "docs", "\u4e2a.txt"), Encoding.ASCII.GetBytes("ge"));
+            Write(Path.Combine(data, "docs", "deep", "inner", "x.txt"), Encoding.ASCII.GetBytes("x"));
             Write(Path.Combine(data, "docs2", "b.txt"), Encoding.ASCII.GetBytes("b"));
             Write(Path.Combine(data, "note.txt"), Encoding.ASCII.GetBytes("note"));
             Write(Path.Combine(data, "note.txt.bak"), Encoding.ASCII.GetBytes("bak"));
             Encrypt(new List<string> { "d+" + data }, "secret", true);
             string spe = Directory.GetFiles(root, "*.spe")[0];
+            // a single-stream file, opened first
+            Write(Path.Combine(root, "one.txt.spe"), Bytes(40, 4));
 
             using (EncryptionForm form = new EncryptionForm(language, queue))
             {
                 form.Show();
                 typeof(EncryptionForm).GetMethod("decryption_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty });
-                Answer(spe, null, () => typeof(EncryptionForm).GetMethod("buttonBrowse_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty }));
                 ListView list = (ListView)form.Controls.Find("listViewFile", true)[0];
                 Func<string, List<string>> open = name =>
                 {
@@ -239,8 +243,11 @@ namespace Tests
                     typeof(EncryptionForm).GetMethod("listViewFile_ItemActivate", Private).Invoke(form, new object[] { list, EventArgs.Empty });
                     return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
                 };
+                Answer(Path.Combine(root, "one.txt.spe"), null, () => typeof(EncryptionForm).GetMethod("buttonBrowse_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty }));
+                Assert.Equal(new[] { "one.txt" }, open("one.txt"));
+                Answer(spe, null, () => typeof(EncryptionForm).GetMethod("buttonBrowse_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty }));
                 open("data");
-                Assert.Equal(new[] { "..", "a.txt" }, open("docs"));
+                Assert.Equal(new[] { "..", "a.txt", "deep", "\u4e2a.txt" }, open("docs").OrderBy(n => n, StringComparer.Ordinal));
                 open("..");
                 foreach (ListViewItem item in list.Items)
                     item.Checked = item.Text == "docs" || item.Text == "note.txt";
@@ -248,6 +255,8 @@ namespace Tests
             }
 
             Assert.Equal("a", File.ReadAllText(Path.Combine(data, "docs", "a.txt")));
+            Assert.Equal("ge", File.ReadAllText(Path.Combine(data, "docs", "\u4e2a.txt")));
+            Assert.Equal("x", File.ReadAllText(Path.Combine(data, "docs", "deep", "inner", "x.txt")));
             Assert.Equal("note", File.ReadAllText(Path.Combine(data, "note.txt")));
             Assert.False(File.Exists(Path.Combine(data, "docs2", "b.txt")));
             Assert.False(File.Exists(Path.Combine(data, "note.txt.bak")));

@@ -342,6 +342,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ADamagedTaskRecordIsReportedAndNothingIsBackedUp()
+        {
+            MakeTask(name, "", false);
+            string record = Path.Combine(taskInfo, name + ".bin");
+            byte[] bytes = File.ReadAllBytes(record);
+            bytes[bytes.Length - 1] ^= 0xff;   // its HMAC no longer matches
+            File.WriteAllBytes(record, bytes);
+            MainForm main = new MainForm(new[] { name });
+            using (Answerer(false))
+            {
+                main.Show();
+                Pump(() => boxes.Count != 0 && !Application.OpenForms.OfType<ProcessForm>().Any());
+            }
+            main.Close();
+            main.Dispose();
+            Assert.Equal(new[] { language.ReadString("Notice", true) }, boxes);
+            Assert.False(Directory.Exists(Path.Combine(dest, name)));
+        }
+
+        [Fact]
         public void QueuedRunBacksUpTheNamedTaskAndTheMainWindowShowsIt()
         {
             MakeTask(name, "", false);

@@ -331,7 +331,7 @@ namespace LanleVel
                                 ListViewItem item = listViewFile.Items[i];
                                 if (item.Checked)
                                 {
-                                    if (item.Index - i < folderCount)
+                                    if (i - 1 < folderCount)
                                     {
                                         scanFile(path + "\\" + item.Text);
                                     }
@@ -447,7 +447,9 @@ namespace LanleVel
                 while (pos != data.Length)
                 {
                     // 区切り文字 '*' があったら
-                    if (data[pos] == '*')
+                    // The names are UTF-16, so the '*' that ends one is the two bytes 2A 00 at an
+                    // even offset.
+                    if (data[pos] == '*' && data[pos + 1] == 0)
                     {
                         byte[] filename = new byte[pos - startPos];
                         Array.Copy(data, startPos, filename, 0, filename.Length);
@@ -479,7 +481,7 @@ namespace LanleVel
                         }
                         continue;
                     }
-                    pos++;
+                    pos += 2;
                 }
                 ret = true;
             }
@@ -530,6 +532,8 @@ namespace LanleVel
             if (!isExists)
             {
                 folders.Add(folderPath);
+                // Its parents are listed too, also one that holds only folders.
+                checkFolderList(folderPath);
             }
         }
 

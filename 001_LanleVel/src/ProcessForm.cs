@@ -201,6 +201,12 @@ namespace LanleVel
 
                 for (int i = 0; i < fileList.Count; i++)
                 {
+                    if (worker.CancellationPending)
+                    {
+                        e.Cancel = true;
+                        break;
+                    }
+
                     string file_dest = System.IO.Path.Combine(this.destFolder, fileList[i]);
 
                     // 260 is the classic Windows MAX_PATH. Longer targets are listed and skipped
@@ -326,6 +332,10 @@ namespace LanleVel
                                                 bytesRead = aes.Read(buf, 0, buf.Length);
                                             }
 
+                                            if (bytesRead == 0)
+                                            {
+                                                throw new EndOfStreamException();
+                                            }
                                             dstSize -= bytesRead;
 
                                             outputFS.Write(buf, 0, bytesRead);

@@ -180,7 +180,7 @@ namespace Setup
                                     break;
                                 }
                             }
-                            if (i != fileList.Length)
+                            if (i < fileList.Length)
                             {
                                 timer1.Start();
                             }
@@ -270,7 +270,7 @@ namespace Setup
                             point += len;
                             // Percent of the whole bundle. For example, 500000 of 1000000 bytes
                             // gives 50.
-                            progressBar1.Value = (point * 100) / VelleNor.Length;
+                            progressBar1.Value = (int)((long)point * 100 / VelleNor.Length);
                             Application.DoEvents();
                         }
                         else

@@ -2,7 +2,8 @@
  * Stand-in for the few Windows API calls (user32, kernel32, shell32) that the programs make and
  * Mono on Linux lacks. Loaded in their place through the <dllmap> entries in App.config.
  * Window calls do nothing here; the language ID comes from the locale; the INI calls read and
- * write INI files for real; SHGetFileInfo hands back a blank icon made by libgdiplus.
+ * write INI files for real; SHGetFileInfo hands back a blank icon made by libgdiplus, and
+ * DestroyIcon frees it.
  */
 #include <ctype.h>
 #include <dlfcn.h>
@@ -197,6 +198,8 @@ typedef struct {
 #define FILE_ATTRIBUTE_DIRECTORY 0x10
 #define SHGFI_USEFILEATTRIBUTES 0x10
 
+static int (*dispose_image)(void *);
+
 static void *blank_icon(void)
 {
     static void *lib;
@@ -208,12 +211,23 @@ static void *blank_icon(void)
         if (lib == NULL) return NULL;
         create_bitmap = (int (*)(int, int, int, int, void *, void **))dlsym(lib, "GdipCreateBitmapFromScan0");
         create_icon = (int (*)(void *, void **))dlsym(lib, "GdipCreateHICONFromBitmap");
+        dispose_image = (int (*)(void *))dlsym(lib, "GdipDisposeImage");
     }
     void *bmp = NULL, *icon = NULL;
     if (create_bitmap == NULL || create_icon == NULL || create_bitmap(16, 16, 0, 0x26200A, NULL, &bmp) != 0)
         return NULL;
     create_icon(bmp, &icon);
+    if (dispose_image != NULL)
+        dispose_image(bmp);
     return icon;
+}
+
+/* user32: the icon is a libgdiplus image of its own (GdipCreateHICONFromBitmap copies) */
+int DestroyIcon(void *icon)
+{
+    if (icon == NULL || dispose_image == NULL)
+        return 0;
+    return dispose_image(icon) == 0;
 }
 
 intptr_t SHGetFileInfo(const char *path, uint32_t attributes, SHFILEINFO *info, uint32_t size, uint32_t flags)

@@ -27,9 +27,11 @@ namespace PrilaNor._0
             int i;
 
 
-            // The caller's list is emptied first, so after each call it holds only the drives
-            // found by this scan.
+            // The caller's list and both own lists are emptied first, so after each call they hold
+            // only the drives found by this scan.
             disk.Clear();
+            info.Clear();
+            removable.Clear();
 
             for (i = 0; i < alldrives.Length; i++)
             {

@@ -118,9 +118,9 @@ namespace PrilaNor._0
                     string[] folders = Directory.GetDirectories(path);
                     foreach (var folder in folders)
                     {
-                        // This is an exact string match, so skipFolder must match the form
-                        // GetDirectories returns, or it is deleted too.
-                        if (skipFolder != folder)
+                        // Full paths are compared without regard to case, so skipFolder is kept
+                        // whatever form of it GetDirectories returns.
+                        if (string.Compare(System.IO.Path.GetFullPath(skipFolder), System.IO.Path.GetFullPath(folder), true) != 0)
                         {
                             Directory.Delete(folder, true);
                         }

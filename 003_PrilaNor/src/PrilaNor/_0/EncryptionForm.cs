@@ -540,7 +540,7 @@ namespace PrilaNor._0
                                     ListViewItem item = listViewFile.Items[i];
                                     if (item.Checked)
                                     {
-                                        if (item.Index - i < folderCount)
+                                        if (i - 1 < folderCount)
                                         {
                                             scanFile(path + '\\' + item.Text);
                                         }
@@ -591,6 +591,8 @@ namespace PrilaNor._0
                 folders.Clear();
                 files.Clear();
                 filesInfo.Clear();
+                ver2_0 = false;
+                folderCount = 0;
 
                 rootNode.Nodes.Clear();
                 rootNode.Text = Delimon.Win32.IO.Path.GetFileName(dlg.FileName);
@@ -610,6 +612,7 @@ namespace PrilaNor._0
                         if (type == 0) // new ver.
                         {
                             ver2_0 = true;
+                            selectedNode = rootNode;
 
                             files.Add(Delimon.Win32.IO.Path.GetFileName(dlg.FileName));
                             
@@ -756,7 +759,9 @@ namespace PrilaNor._0
                 long fileLength = length;
                 while (nameLength != temp.Length)
                 {
-                    if (temp[nameLength] == 0x2a)
+                    // The names are UTF-16, so the '*' that ends one is the two bytes 2A 00 at an
+                    // even offset.
+                    if (temp[nameLength] == 0x2a && temp[nameLength + 1] == 0)
                     {
                         byte[] tempName = new byte[nameLength - oldIndex];
                         Array.Copy(temp, oldIndex, tempName, 0, tempName.Length);
@@ -783,7 +788,7 @@ namespace PrilaNor._0
                     }
                     else
                     {
-                        ++nameLength;
+                        nameLength += 2;
                     }
                 }
                 
@@ -816,6 +821,8 @@ namespace PrilaNor._0
             if (!add)
             {
                 folders.Add(tempName);
+                // Its parents are listed too, also one that holds only folders.
+                checkFolderList(tempName);
             }
         }
         private void buildNode(string path)

@@ -43,6 +43,9 @@ namespace PrilaNor._0
         [DllImport("user32.dll")]
         private static extern IntPtr SendMessage(IntPtr hWnd, UInt32 Msg, IntPtr wParam, IntPtr lParam);
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         [DllImport("Shell32.dll")]
         public static extern IntPtr SHGetFileInfo(
              string pszPath,
@@ -373,6 +376,18 @@ namespace PrilaNor._0
                             // rename
                             Directory.Move(oldname, newname);
                             e.Node.Name = newname;
+                            // Loaded subfolders are read again under the new path, and ticked
+                            // entries inside the folder take it too.
+                            e.Node.Collapse();
+                            e.Node.Nodes.Clear();
+                            updateFolderList(e.Node);
+                            for (int k = 0; k < selectedList.Count; k++)
+                            {
+                                if ((selectedList[k] + Path.DirectorySeparatorChar).IndexOf(selectedList[k].Substring(0, 2) + oldname + Path.DirectorySeparatorChar) == 0)
+                                {
+                                    selectedList[k] = selectedList[k].Substring(0, 2) + newname + selectedList[k].Substring(2 + oldname.Length);
+                                }
+                            }
                             e.Node.EndEdit(false);
                         }
                         catch (Exception w)
@@ -414,6 +429,12 @@ namespace PrilaNor._0
             {
                 string name = languageBase.ReadString("New Folder", true);
                 int otherCount = 0;
+                // A node still holding only the placeholder gets its real subfolders first, so the
+                // new node joins them.
+                if (selectedNode.GetNodeCount(false) == 1 && selectedNode.Nodes[0].Text == "JALVAVEL Widget Empty Nmae (Placeholder)")
+                {
+                    updateFolderList(selectedNode);
+                }
 
                 // find all new folder count
                 foreach (TreeNode item in selectedNode.Nodes)
@@ -423,7 +444,7 @@ namespace PrilaNor._0
                         if (item.Text.Length > name.Length)
                         {
                             string tail = item.Text.Substring(name.Length);
-                            if (tail.Substring(1, 1) == "(" && tail.Substring(tail.Length - 1, 1) == ")")
+                            if (tail.Length > 1 && tail.Substring(1, 1) == "(" && tail.Substring(tail.Length - 1, 1) == ")")
                             {
                                 otherCount++;
                             }
@@ -482,10 +503,10 @@ namespace PrilaNor._0
             }
         }
 
-        // delete node
+        // delete node; as with renaming, the root, the special folders and the drives are kept
         public void deleteNode()
         {
-            if (selectedNode != null)
+            if (selectedNode != null && selectedNode.Level > 1)
             {
                 DialogResult execute = MessageBox.Show(languageBase.ReadString("Are you sure to delete folder ?", true) + " (Y/N)", languageBase.ReadString("Notice", true), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (execute == DialogResult.Yes)
@@ -496,6 +517,7 @@ namespace PrilaNor._0
                         // Removes the folder and everything beneath it before the node is dropped.
                         Directory.Delete(path, true);
                         selectedNode.Remove();
+                        listViewContent.Items.Clear();
                         selectedNode = null;
                     }
                     catch (Exception e)
@@ -1006,6 +1028,7 @@ namespace PrilaNor._0
 
             SHGetFileInfo(document, FILE_ATTRIBUTE_DIRECTORY, ref shfi, (uint)Marshal.SizeOf(shfi), (SHGFI_TYPENAME | SHGFI_ICON | SHGFI_LARGEICON | SHGFI_USEFILEATTRIBUTES));
             defaultIconType[0] = shfi.szTypeName;
+            DestroyIcon(shfi.hIcon);
 
             // SHGFI_USEFILEATTRIBUTES makes the shell answer from the given attributes and name
             // without opening a file, so a bare extension such as ".txt" is enough.
@@ -1026,6 +1049,7 @@ namespace PrilaNor._0
                     listImage.Images.Add(Properties.Resources.VelleNor_64);
                     defaultIconType[i + 1] = "null";
                 }
+                DestroyIcon(shfi.hIcon);
             }
 
             // setup listview featrue
@@ -1197,25 +1221,33 @@ namespace PrilaNor._0
         /// </summary>
         private void SelectFilesByPath(string setPath, bool IsClearSelected)
         {
-            if (IsClearSelected)
+            // A folder that cannot be read has no files to record.
+            try
             {
-                string[] paths = Directory.GetFiles(setPath);
-                for (int i = 0; i < paths.Length; i++)
+                if (IsClearSelected)
                 {
-                    string fileNode = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
+                    string[] paths = Directory.GetFiles(setPath);
+                    for (int i = 0; i < paths.Length; i++)
+                    {
+                        string fileNode = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
 
-                    updateSelectedList(fileNode, true);
+                        updateSelectedList(fileNode, true);
+                    }
+                }
+                else
+                {
+                    updateSelectedList("d+" + setPath, false);
+                    string[] paths = Directory.GetFiles(setPath);
+                    for (int i = 0; i < paths.Length; i++)
+                    {
+                        string fileNode = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
+                        updateSelectedList(fileNode, false);
+                    }
                 }
             }
-            else
+            catch (Exception e)
             {
-                updateSelectedList("d+" + setPath, false);
-                string[] paths = Directory.GetFiles(setPath);
-                for (int i = 0; i < paths.Length; i++)
-                {
-                    string fileNode = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
-                    updateSelectedList(fileNode, false);
-                }
+                e.ToString();
             }
         }
 
@@ -1454,6 +1486,7 @@ namespace PrilaNor._0
                             {
                                 item.SubItems.Add("");
                             }
+                            DestroyIcon(shfi.hIcon);
                         }
                         else
                         {

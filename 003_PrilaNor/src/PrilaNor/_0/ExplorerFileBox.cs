@@ -90,6 +90,11 @@ namespace PrilaNor._0
         /// </summary>
         [DllImport("user32.dll")]
         private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+        /// <summary>
+        /// Frees an icon handle that SHGetFileInfo handed back, once the image list holds its copy.
+        /// </summary>
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
         [DllImport("shell32.DLL", CharSet = CharSet.Auto)]
         public static extern IntPtr SHGetFileInfo(string pszPath,
                     uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
@@ -456,6 +461,18 @@ namespace PrilaNor._0
                                 // stays unchanged.
                                 Directory.Move(oldName, newName);
                                 e.Node.Name = newName;
+                                // Loaded subfolders are read again under the new path, and ticked
+                                // entries inside the folder take it too.
+                                e.Node.Collapse();
+                                e.Node.Nodes.Clear();
+                                updateFolderList(e.Node);
+                                for (int k = 0; k < selectedList.Count; k++)
+                                {
+                                    if ((selectedList[k] + Path.DirectorySeparatorChar).IndexOf(selectedList[k].Substring(0, 2) + oldName + Path.DirectorySeparatorChar) == 0)
+                                    {
+                                        selectedList[k] = selectedList[k].Substring(0, 2) + newName + selectedList[k].Substring(2 + oldName.Length);
+                                    }
+                                }
                                 e.Node.EndEdit(false);
                             }
                             catch (Exception ee)
@@ -493,6 +510,12 @@ namespace PrilaNor._0
             {
                 string newFolder = this.languageBase.ReadString("New Folder", true);
                 int mCount = 0;
+                // A node still holding only the placeholder gets its real subfolders first, so the
+                // new node joins them.
+                if (selectedNode.GetNodeCount(false) == 1 && selectedNode.Nodes[0].Text == "JALVAVEL Widget Empty Nmae (Dana)")
+                {
+                    updateFolderList(selectedNode);
+                }
                 // Counts loaded children named exactly like the base text, or like the base text
                 // followed by a suffix whose second character is "(" and last character is ")",
                 // such as " (2)".
@@ -503,7 +526,7 @@ namespace PrilaNor._0
                         if (child.Text.Length > newFolder.Length)
                         {
                             string lastWord = child.Text.Substring(newFolder.Length);
-                            if (lastWord.Substring(1, 1) == "(" && lastWord.Substring(lastWord.Length - 1, 1) == ")")
+                            if (lastWord.Length > 1 && lastWord.Substring(1, 1) == "(" && lastWord.Substring(lastWord.Length - 1, 1) == ")")
                             {
                                 mCount++;
                             }
@@ -567,11 +590,12 @@ namespace PrilaNor._0
 
         /// <summary>
         /// After a Yes answer, deletes the selected folder with all its contents, then removes its
-        /// node and clears selectedNode so later calls see no selection.
+        /// node, empties the list and clears selectedNode so later calls see no selection. As
+        /// with renaming, the root, the special folders and the drives cannot be deleted.
         /// </summary>
         public void deleteNode()
         {
-            if (selectedNode != null)
+            if (selectedNode != null && selectedNode.Level > 1)
             {
                 DialogResult result = MessageBox.Show(this.languageBase.ReadString("Are you sure to delete folder ?", true) + " (Y/N)",
                                                         this.languageBase.ReadString("Notice", true), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -581,6 +605,7 @@ namespace PrilaNor._0
                     {
                         Directory.Delete(selectedNode.Name, true);
                         selectedNode.Remove();
+                        listViewContent.Items.Clear();
                         selectedNode = null;
                     }
                     catch (Exception ee)
@@ -1087,6 +1112,7 @@ namespace PrilaNor._0
                     (uint)Marshal.SizeOf(shinfo),
                     SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_TYPENAME);
             this.defaultIconType[0] = shinfo.szTypeName;
+            ExplorerFileBox.DestroyIcon(shinfo.hIcon);
 
             for (int i = 0; i < this.defaultType.Length; i++)
             {
@@ -1109,6 +1135,7 @@ namespace PrilaNor._0
                     this.listImage.Images.Add(Properties.Resources.VelleNor_64);
                     this.defaultIconType[i + 1] = "null";
                 }
+                ExplorerFileBox.DestroyIcon(shinfo.hIcon);
             }
             this.listViewContent.SmallImageList = this.listImage;
         }
@@ -1275,25 +1302,33 @@ namespace PrilaNor._0
         /// </summary>
         private void SelectFilesByPath(string setPath, bool IsClearSelected)
         {
-            if (IsClearSelected == true)
+            // A folder that cannot be read has no files to record.
+            try
             {
-                string[] files = Directory.GetFiles(setPath);
-                for (int j = 0; j < files.Length; j++)
+                if (IsClearSelected == true)
                 {
-                    string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
-                    updateSelectedList(tmp_path, true);
+                    string[] files = Directory.GetFiles(setPath);
+                    for (int j = 0; j < files.Length; j++)
+                    {
+                        string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
+                        updateSelectedList(tmp_path, true);
+                    }
+                }
+                else
+                {
+                    updateSelectedList("d+" + setPath, false);
+
+                    string[] files = Directory.GetFiles(setPath);
+                    for (int j = 0; j < files.Length; j++)
+                    {
+                        string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
+                        updateSelectedList(tmp_path, false);
+                    }
                 }
             }
-            else
+            catch (Exception e)
             {
-                updateSelectedList("d+" + setPath, false);
-
-                string[] files = Directory.GetFiles(setPath);
-                for (int j = 0; j < files.Length; j++)
-                {
-                    string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
-                    updateSelectedList(tmp_path, false);
-                }
+                e.ToString();
             }
         }
 
@@ -1509,6 +1544,7 @@ namespace PrilaNor._0
                                     (uint)Marshal.SizeOf(shinfo),
                                     SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_TYPENAME);
                             this.listImage.Images.Add(Icon.FromHandle(shinfo.hIcon));
+                            ExplorerFileBox.DestroyIcon(shinfo.hIcon);
                             item.ImageIndex = this.listImage.Images.Count - 1;
                             item.SubItems.Add(shinfo.szTypeName);
                         }

@@ -487,10 +487,11 @@ namespace PrilaNor._0
             BackgroundWorker worker = sender as BackgroundWorker;
             // Redraws at least once, then every 2 seconds until cancelled. Cancellation is checked
             // only after each sleep, so the loop can run up to 2 s after CancelAsync. pause
-            // suppresses drawing in that window and while a progress dialog is open.
+            // suppresses drawing in that window and while a progress dialog is open. The drawing
+            // runs on the UI thread, which owns the controls it changes.
             do
             {
-                if (!pause) this.drawDiskBar();
+                if (!pause) this.Invoke(new MethodInvoker(this.drawDiskBar));
                 Thread.Sleep(2000);
             } while (!worker.CancellationPending); // Check if the asynchronous operation has been canceled
         }
@@ -620,8 +621,8 @@ namespace PrilaNor._0
 
         private void drawDiskBar()
         {
-            // drawDiskBar runs from the worker loop as well as from UI handlers. The lock keeps
-            // those calls from overlapping on the shared image and combo box.
+            // drawDiskBar runs on the UI thread, for the worker loop through Invoke as well as
+            // from UI handlers, so the calls never overlap on the shared image and combo box.
             lock (thisLock)
             {
                 if (comboBoxDevice.Items.Count == 0) return;
@@ -654,6 +655,7 @@ namespace PrilaNor._0
                         else
                         {
                             level = 0;
+                            diskWorker.CancelAsync();
                             displayScreen();
                         }
                         return;
@@ -664,7 +666,9 @@ namespace PrilaNor._0
                     using (Graphics g = Graphics.FromImage(b))
                     {
                         DriveInfo di = new DriveInfo(comboBoxDevice.Text);
-                        Size imageSize = Properties.Resources.diskbar1.Size;
+                        // Each resource read makes a new bitmap, so both are freed after drawing.
+                        Bitmap diskbar = global::PrilaNor._0.Properties.Resources.diskbar1, screen = global::PrilaNor._0.Properties.Resources.main_screen;
+                        Size imageSize = diskbar.Size;
                         // A device with no free space skips the division and shows a full bar at
                         // 100%.
                         if (di.TotalFreeSpace == 0)
@@ -690,8 +694,8 @@ namespace PrilaNor._0
                         // at the picture box position plus 3, and the filled part of the bar is
                         // laid over it.
                         g.FillRectangle(System.Drawing.Brushes.Black, new Rectangle(new Point(3, 3), new Size(686, 12)));
-                        g.DrawImage(global::PrilaNor._0.Properties.Resources.main_screen, 3, 3, new Rectangle(new Point(this.pictureBox_disk.Location.X + 3, this.pictureBox_disk.Location.Y + 3), new System.Drawing.Size(686, 12)), GraphicsUnit.Pixel);
-                        g.DrawImage(global::PrilaNor._0.Properties.Resources.diskbar1, 5, 5, new Rectangle(new Point(0, 0), new Size(length, imageSize.Height)), System.Drawing.GraphicsUnit.Pixel);
+                        g.DrawImage(screen, 3, 3, new Rectangle(new Point(this.pictureBox_disk.Location.X + 3, this.pictureBox_disk.Location.Y + 3), new System.Drawing.Size(686, 12)), GraphicsUnit.Pixel);
+                        g.DrawImage(diskbar, 5, 5, new Rectangle(new Point(0, 0), new Size(length, imageSize.Height)), System.Drawing.GraphicsUnit.Pixel);
                         Font font = new Font("Verdana", 8, FontStyle.Bold);
                         String strShow = freeSpacePercentage.ToString() + "%";
                         int x = 640;
@@ -706,8 +710,13 @@ namespace PrilaNor._0
                                 g.DrawString(strShow.Substring(w, 1), font, Brushes.Black, new Point(x, 3));
                             x += 7;
                         }
+                        font.Dispose();
+                        diskbar.Dispose();
+                        screen.Dispose();
                     }
+                    Image old = this.pictureBox_disk.Image;
                     this.pictureBox_disk.Image = b;
+                    if (old != null) old.Dispose();
                 }
                 catch (Exception ex2)
                 {

@@ -748,7 +748,7 @@ namespace PrilaNor._0
             content_eng.Add("Sunday");
             content_tw.Add("星期日");
             content_cn.Add("星期日");
-            content_jp.Add("日付");
+            content_jp.Add("日");
             content_ru.Add("Вс");
 
             labelName.Add("No backup data");//Label.Text
@@ -1149,7 +1149,7 @@ namespace PrilaNor._0
 
             labelName.Add("Schedule");
             // Lookups use the key "Schedule"; the English text stored here is what is shown.
-            content_eng.Add("Schedlue");
+            content_eng.Add("Schedule");
             content_tw.Add("排程");
             content_cn.Add("排程");
             content_jp.Add("スケジュール");

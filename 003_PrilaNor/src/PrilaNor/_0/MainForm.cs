@@ -126,7 +126,7 @@ namespace PrilaNor._0
 			backup.Location = new System.Drawing.Point(60,130);
 			backup.Size = new System.Drawing.Size(260,80);
 			backup.Image = global::PrilaNor._0.Properties.Resources.func_backup;
-			backup.text = languageBase.ReadString("Project Backup",true);
+			backup.text = languageBase.ReadString("Project backup",true);
 			backup.fontName = "Verdana";
 			if (languageBase.language == 3) {
 				backup.fontSize = 9;
@@ -615,7 +615,7 @@ namespace PrilaNor._0
 					drawContant = languageBase.ReadString(strTitle[i],true);
 					drawContant += " : ";
 					infoPanel.DrawString(drawContant,titleFont1,Brushes.Black,drawPoint);
-					tilteSize = infoPanel.MeasureString(drawContant,font);
+					tilteSize = infoPanel.MeasureString(drawContant,titleFont1);
 					drawPoint.X += Convert.ToInt16(tilteSize.Width);
 					switch(i){
 						case 0:

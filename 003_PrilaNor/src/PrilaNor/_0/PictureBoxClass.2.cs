@@ -281,7 +281,7 @@ namespace PrilaNor._0
                 Graphics g = CreateGraphics();
                 Font font = new Font(fontName, fontSize);
                 SizeF tmpSize = g.MeasureString(text, font);
-                if (tmpSize.Width > (this.Size.Width - Image.Size.Width - 10))
+                if (tmpSize.Width > (this.Size.Width - 10))
                 {
                     string[] strList = text.Split(' ');
                     List<string> tmpStrList = new List<string>();

@@ -289,9 +289,9 @@ namespace PrilaNor._0
                     Graphics g = CreateGraphics();
                     Font font = new Font(fontName, fontSize);
                     SizeF size = g.MeasureString(text, font);
-                    // The same wrap without an image, measured against the control width less 10
-                    // px.
-                    if (size.Width > Size.Width - 10)    //two line
+                    // The same wrap without an image, measured against the width right of x 78,
+                    // where the lines are drawn.
+                    if (size.Width > Size.Width - 78)    //two line
                     {
                         string[] words = text.Split(' ');
                         List<string> strs = new List<string>();
@@ -304,7 +304,7 @@ namespace PrilaNor._0
                             str = gap;
                             str += words[i];
                             size = g.MeasureString(str, font);
-                            if (size.Width > Size.Width - 10)
+                            if (size.Width > Size.Width - 78)
                             {
                                 if (gap.Length != 0)
                                     strs.Add(gap);
@@ -409,7 +409,7 @@ namespace PrilaNor._0
                 Graphics g = this.CreateGraphics();
                 Font font = new Font(fontName, fontSize);
                 SizeF size = g.MeasureString(text, font);
-                if (size.Width > Size.Width - Image.Size.Width - 10)        //two line
+                if (size.Width > Size.Width - 10)        //two line
                 {
                     string[] words = text.Split(' ');
                     List<string> strs = new List<string>();

@@ -445,7 +445,7 @@ namespace PrilaNor._0
                     {
                         try
                         {
-                            using (FileStream fsIn = new FileStream(taskFile, FileMode.Open))
+                            using (FileStream fsIn = new FileStream(taskFile, FileMode.Open, FileAccess.Read))
                             {
                                 byte[] info = null;
                                 if (PublicLibrary.decryptionTaskInfo(fsIn, ref info))
@@ -535,6 +535,10 @@ namespace PrilaNor._0
                                     {
                                         checkResult = 3;
                                     }
+                                }
+                                else
+                                {
+                                    checkResult = 2;
                                 }
                             }
                         }
@@ -751,6 +755,8 @@ namespace PrilaNor._0
                     {
                         long dataPosition = headBuffer.Length;
                         int headPointer = 20;
+                        // Sources that were not stored are kept by "Delete original files".
+                        List<string> failed = new List<string>();
                         for (int j = 0; j < filesNow.Count; j++)
                         {
                             #region Check cancel
@@ -810,6 +816,7 @@ namespace PrilaNor._0
                                     catch (System.Security.Cryptography.CryptographicException)
                                     {
                                          isFailOpen = false;
+                                         failed.Add(filesNow[j]);
                                     }
 
                                     #region isFailOpen
@@ -850,6 +857,7 @@ namespace PrilaNor._0
                                 {
                                     ex2.ToString();
                                     updateStatusView(filesNow[j], languageBase.ReadString("Failed", true));
+                                    failed.Add(filesNow[j]);
                                     fsIn.Dispose();
                                 }
                             }
@@ -857,6 +865,7 @@ namespace PrilaNor._0
                             {
                                 ex1.ToString();
                                 updateStatusView(filesNow[j], languageBase.ReadString("Failed", true));
+                                failed.Add(filesNow[j]);
                             }
                         }
                         if ((worker.CancellationPending == false))
@@ -868,6 +877,10 @@ namespace PrilaNor._0
                             {
                                 for (int j = 0; j < filesNow.Count; j++)
                                 {
+                                    if (failed.Contains(filesNow[j]))
+                                    {
+                                        continue;
+                                    }
                                     textBoxFile.Text = languageBase.ReadString("Delete", true) + " : " + filesNow[j];
                                     textBoxFile.Refresh();
                                     Delimon.Win32.IO.FileInfo di = new Delimon.Win32.IO.FileInfo(filesNow[j]);
@@ -954,7 +967,17 @@ namespace PrilaNor._0
                 List<string> files = expandList[0];
                 for (int i = 0; i < files.Count; i++)
                 {
+                    if (worker.CancellationPending == true)
+                    {
+                        e.Cancel = true;
+                        break;
+                    }
                     string outFile = Path.Combine(destFolder, files[i]);
+                    if (hasParentSegment(files[i]) || Path.IsPathRooted(files[i]))
+                    {
+                        updateStatusView(outFile, languageBase.ReadString("Failed", true));
+                        continue;
+                    }
                     textBoxFile.Text = outFile;
                     if (createDirectory(outFile))
                     {
@@ -1035,6 +1058,10 @@ namespace PrilaNor._0
                                         else
                                         {
                                             backVal = encSteam.Read(inBuffer, 0, inBuffer.Length);
+                                        }
+                                        if (backVal == 0)
+                                        {
+                                            throw new EndOfStreamException();
                                         }
                                         totalLength -= backVal;
                                         fsOut.Write(inBuffer, 0, backVal);     // Write the data to the stream.

@@ -261,7 +261,7 @@ namespace PrilaNor._0
                     {
                         try
                         {
-                            using (FileStream fs = new FileStream(taskFile, FileMode.Open))
+                            using (FileStream fs = new FileStream(taskFile, FileMode.Open, FileAccess.Read))
                             {
                                 byte[] debugBuf = null;
 
@@ -380,6 +380,10 @@ namespace PrilaNor._0
                                     {
                                         initial_ret = 3;
                                     }
+                                }
+                                else
+                                {
+                                    initial_ret = 2;
                                 }
                             }
                         }
@@ -640,6 +644,8 @@ namespace PrilaNor._0
                     long position = headerBuf.Length;
 
                     int offset = 20;
+                    // Sources that were not stored are kept by "Delete original files".
+                    List<string> failed = new List<string>();
                     for (int j = 0; j < entry.Count; j++)
                     {
                         if (worker.CancellationPending == true)
@@ -706,6 +712,7 @@ namespace PrilaNor._0
                                     catch (System.Security.Cryptography.CryptographicException)
                                     {
                                         ret_val = false;
+                                        failed.Add(entry[j]);
                                     }
 
                                     if (ret_val == true && worker.CancellationPending == false)
@@ -754,6 +761,7 @@ namespace PrilaNor._0
                             {
                                 err.ToString();
                                 updateStatusView(entry[j], languageBase.ReadString("Failed", true));
+                                failed.Add(entry[j]);
                                 fsSource.Dispose();
                             }
                         }
@@ -761,6 +769,7 @@ namespace PrilaNor._0
                         {
                             err.ToString();
                             updateStatusView(entry[j], languageBase.ReadString("Failed", true));
+                            failed.Add(entry[j]);
                             continue;
                         }
                     }
@@ -775,6 +784,10 @@ namespace PrilaNor._0
                         {
                             for (int j = 0; j < entry.Count; j++)
                             {
+                                if (failed.Contains(entry[j]))
+                                {
+                                    continue;
+                                }
                                 textBoxFile.Text = languageBase.ReadString("Delete", true) + " : " + entry[j];
                                 textBoxFile.Refresh();
 
@@ -865,6 +878,12 @@ namespace PrilaNor._0
 
                 for (int i = 0; i < entry.Count; i++)
                 {
+                    if (worker.CancellationPending == true)
+                    {
+                        e.Cancel = true;
+                        break;
+                    }
+
                     string fileOut = Path.Combine(destFolder, entry[i]);
 
                     if (!isInsideFolder(destFolder, fileOut))
@@ -973,6 +992,10 @@ namespace PrilaNor._0
                                                 read = aes.Read(buf, 0, buf.Length);
                                             }
 
+                                            if (read == 0)
+                                            {
+                                                throw new EndOfStreamException();
+                                            }
                                             fileLength -= read;
 
                                             fsDest.Write(buf, 0, read);

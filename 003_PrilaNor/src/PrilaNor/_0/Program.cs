@@ -92,9 +92,9 @@ namespace PrilaNor._0
                             COPYDATASTRUCT cd = new COPYDATASTRUCT();
 
                             cd.dwData = (IntPtr)3;
-                            // cbData counts the characters plus one for the terminating null of
-                            // the ANSI string that lpData is marshalled to; e.g. "abc" gives 4.
-                            cd.cbData = args[0].Length + 1;
+                            // cbData counts the bytes plus one for the terminating null of the
+                            // ANSI string that lpData is marshalled to; e.g. "abc" gives 4.
+                            cd.cbData = System.Text.Encoding.Default.GetByteCount(args[0]) + 1;
                             cd.lpData = args[0];
                             // SendMessage blocks until that window has handled the message; only
                             // args[0] is forwarded.

@@ -224,7 +224,7 @@ namespace PrilaNor._0
         	// A missing task file, failed decryption or missing Backup Info folder leaves the list
         	// empty, with no message shown.
         	try{
-        		using (FileStream fs = new FileStream( Path.Combine(Application.StartupPath, "Task Info\\"+ taskName +".bin"), FileMode.Open)){
+        		using (FileStream fs = new FileStream( Path.Combine(Application.StartupPath, "Task Info\\"+ taskName +".bin"), FileMode.Open, FileAccess.Read)){
         			byte[] plainText = null;
         			if(PublicLibrary.decryptionTaskInfo(fs, ref plainText)){
         				string data = System.Text.Encoding.Unicode.GetString(plainText);

@@ -268,7 +268,7 @@ namespace PrilaNor._0
                     {
                         bool change = false;
                         string content = "";
-                        using (FileStream fileReader = new FileStream(fileName, FileMode.Open))
+                        using (FileStream fileReader = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                         {
                             byte[] outputContent = null;
                             if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))
@@ -338,7 +338,7 @@ namespace PrilaNor._0
                 string fileName = Path.Combine(Application.StartupPath, "Task Info\\" + currentTask.Name + ".bin");
                 if (File.Exists(fileName))
                 {
-                    using (FileStream fileReader = new FileStream(fileName, FileMode.Open))
+                    using (FileStream fileReader = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
                         List<string> information = new List<string>();
                         try
@@ -595,7 +595,7 @@ namespace PrilaNor._0
                     {
                         try
                         {
-                            using (FileStream fileReader = new FileStream(fileName, FileMode.Open))
+                            using (FileStream fileReader = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                             {
                                 byte[] outputContent = null;
                                 if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))
@@ -897,7 +897,7 @@ namespace PrilaNor._0
             {
                 try
                 {
-                    using (FileStream fileReader = new FileStream(fileName, FileMode.Open))
+                    using (FileStream fileReader = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
                         byte[] outputContent = null;
                         if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))
@@ -994,7 +994,7 @@ namespace PrilaNor._0
                     Location = backupProcess.Location;
                     // After the run the record is read again, to refresh the one-touch image and
                     // last date in this row.
-                    using (FileStream fileReader = new FileStream(Path.Combine(Application.StartupPath, "Task Info\\" + taskPool[index].Name + ".bin"), FileMode.Open))
+                    using (FileStream fileReader = new FileStream(Path.Combine(Application.StartupPath, "Task Info\\" + taskPool[index].Name + ".bin"), FileMode.Open, FileAccess.Read))
                     {
                         byte[] outputContent = null;
                         if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))

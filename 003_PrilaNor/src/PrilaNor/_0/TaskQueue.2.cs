@@ -175,7 +175,7 @@ namespace PrilaNor._0
                             {
                                 try
                                 {
-                                    using (FileStream inFs = new FileStream(taskFile, System.IO.FileMode.Open))
+                                    using (FileStream inFs = new FileStream(taskFile, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                                     {
                                         byte[] sourceByte = null;
 

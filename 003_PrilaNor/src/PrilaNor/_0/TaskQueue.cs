@@ -222,7 +222,7 @@ namespace PrilaNor._0
                             {
                                 try
                                 {
-                                    FileStream fs = new FileStream(fn, FileMode.Open);
+                                    FileStream fs = new FileStream(fn, FileMode.Open, FileAccess.Read);
                                     try
                                     {
                                         byte[] tmpA = null;
