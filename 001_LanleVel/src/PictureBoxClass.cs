@@ -99,11 +99,11 @@ namespace LanleVel
                     textPos.Y = letY;
                     if (isMoveIn)
                     {
-                        e.Graphics.DrawString(textList[j], font, new SolidBrush(Color.White), textPos);
+                        e.Graphics.DrawString(textList[j], font, Brushes.White, textPos);
                     }
                     else
                     {
-                        e.Graphics.DrawString(textList[j], font, new SolidBrush(Color.Black), textPos);
+                        e.Graphics.DrawString(textList[j], font, Brushes.Black, textPos);
                     }
                     letY += font.Height;
                 }
@@ -114,13 +114,15 @@ namespace LanleVel
                 textPos.Y = (this.Image.Height - font.Height) / 2;
                 if (isMoveIn)
                 {
-                    e.Graphics.DrawString(this.text, font, new SolidBrush(Color.White), textPos);
+                    e.Graphics.DrawString(this.text, font, Brushes.White, textPos);
                 }
                 else
                 {
-                    e.Graphics.DrawString(this.text, font, new SolidBrush(Color.Black), textPos);
+                    e.Graphics.DrawString(this.text, font, Brushes.Black, textPos);
                 }
             }
+            g.Dispose();
+            font.Dispose();
         }
 
         /// <summary>

@@ -660,6 +660,9 @@ namespace PrilaNor._0
 					}
 					drawPoint.Y += 30;
 				}
+				titleFont.Dispose();
+				font.Dispose();
+				titleFont1.Dispose();
 			}finally{
 				if (infoPanel != null)
 					infoPanel.Dispose();

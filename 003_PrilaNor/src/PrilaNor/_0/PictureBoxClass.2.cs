@@ -58,6 +58,7 @@ namespace PrilaNor._0
                     else e.Graphics.DrawString(strList[i], font, bMoveOut, textPos);
                     y += font.Height;
                 }
+                g.Dispose();
             }
             else if (type == 1)                                                //structure/ScrList
             {
@@ -157,6 +158,7 @@ namespace PrilaNor._0
                         }
                         textPos.Y += 20;
                     }
+                    g.Dispose();
                 }
 
             }
@@ -217,6 +219,7 @@ namespace PrilaNor._0
                     if (isMoveIn) e.Graphics.DrawString(text, font, bMoveIn, textPos);
                     else e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
+                g.Dispose();
             }
             else if (type == 5)                                        //Button "Return"
             {
@@ -272,6 +275,7 @@ namespace PrilaNor._0
                     if (isMoveIn) e.Graphics.DrawString(text, font, bMoveIn, textPos);
                     else e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
+                g.Dispose();
             }
             else if (type == 6)                                            //general button upper image
             {
@@ -324,6 +328,7 @@ namespace PrilaNor._0
                     textPos.Y = (Image.Height - font.Height) / 2;
                     e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
+                g.Dispose();
             }
             else if (type == 7)                                                //General button background image
             {
@@ -382,6 +387,7 @@ namespace PrilaNor._0
                     else e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
 
+                g.Dispose();
             }
 
         }

@@ -106,6 +106,7 @@ namespace PrilaNor._0
 
                     y += font.Height;
                 }
+                g.Dispose();
             }
             else if (type == 1)
             {
@@ -214,6 +215,7 @@ namespace PrilaNor._0
                             textPos.Y += 30;
                         textPos.Y += 20;
                     }
+                    g.Dispose();
                 }
             }
             else if (type == 4)   //update block
@@ -283,6 +285,7 @@ namespace PrilaNor._0
                         else
                             e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                     }
+                    g.Dispose();
                 }
                 else
                 {
@@ -338,6 +341,7 @@ namespace PrilaNor._0
                         else
                             e.Graphics.DrawString(text, font, new SolidBrush(Color.FromArgb(0, 129, 179)), textPos);
                     }
+                    g.Dispose();
                 }
             }
             else if (type == 5)
@@ -399,6 +403,7 @@ namespace PrilaNor._0
                     else
                         e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
+                g.Dispose();
             }
             else if (type == 6)
             {
@@ -452,6 +457,7 @@ namespace PrilaNor._0
                     textPos.Y = (Image.Height - font.Height) / 2;
                     e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
+                g.Dispose();
             }
             else if (type == 7)
             {
@@ -513,6 +519,7 @@ namespace PrilaNor._0
                     else
                         e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
+                g.Dispose();
             }
         }
 

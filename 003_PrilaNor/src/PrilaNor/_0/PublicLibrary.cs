@@ -68,6 +68,7 @@ namespace PrilaNor._0
             Pen r_pen = new Pen(Color.Red,4);
             g.DrawRectangle(r_pen, new Rectangle(control.Location,control.Size));
             r_pen.Dispose();
+            g.Dispose();
 
             ToolTip tip = new ToolTip();
             tip.IsBalloon = true;

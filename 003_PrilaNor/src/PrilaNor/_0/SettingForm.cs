@@ -435,6 +435,7 @@ namespace PrilaNor._0
         {
             // Runs after every download, failed or not; success is judged only by whether the file
             // exists and is not empty.
+            ((WebClient)sender).Dispose();
             dg_progress.Dispose();
             dg_progress = null;
             changeButtonState(true);
@@ -508,8 +509,12 @@ namespace PrilaNor._0
                 Font font2 = new Font("Verdana", 9f);
                 g.DrawString("CopyRight@ 2015 Example Storage Co.", font2, Brushes.Black, new Point(0, 80));
                 g.DrawString("Allrights reserved.", font2, Brushes.Black, new Point(80, 100));
+                font1.Dispose();
+                font2.Dispose();
             }
+            Image old = this.logo.Image;
             this.logo.Image = bmp;
+            if (old != null) old.Dispose();
         }
     }
 }
