@@ -383,7 +383,7 @@ namespace PrilaNor._0
                             updateFolderList(e.Node);
                             for (int k = 0; k < selectedList.Count; k++)
                             {
-                                if ((selectedList[k] + Path.DirectorySeparatorChar).IndexOf(selectedList[k].Substring(0, 2) + oldname + Path.DirectorySeparatorChar) == 0)
+                                if (CheckIsParentOrSame(selectedList[k], oldname))
                                 {
                                     selectedList[k] = selectedList[k].Substring(0, 2) + newname + selectedList[k].Substring(2 + oldname.Length);
                                 }

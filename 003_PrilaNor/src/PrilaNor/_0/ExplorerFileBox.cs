@@ -468,7 +468,7 @@ namespace PrilaNor._0
                                 updateFolderList(e.Node);
                                 for (int k = 0; k < selectedList.Count; k++)
                                 {
-                                    if ((selectedList[k] + Path.DirectorySeparatorChar).IndexOf(selectedList[k].Substring(0, 2) + oldName + Path.DirectorySeparatorChar) == 0)
+                                    if (CheckIsParentOrSame(selectedList[k], oldName))
                                     {
                                         selectedList[k] = selectedList[k].Substring(0, 2) + newName + selectedList[k].Substring(2 + oldName.Length);
                                     }
