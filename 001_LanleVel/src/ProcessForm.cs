@@ -221,7 +221,7 @@ namespace LanleVel
                     }
                     else
                     {
-                        textBoxFile.Text = file_dest;
+                        Invoke((MethodInvoker)(() => textBoxFile.Text = file_dest));
 
                         if (createDirectory(file_dest))
                         {
@@ -292,7 +292,7 @@ namespace LanleVel
                                             // have accumulated, and it is capped at 100.
                                             if ((currentPercent - prevPercent) > 10)
                                             {
-                                                this.progressBar1.Value = (int)currentPercent > 100 ? 100 : (int)currentPercent;
+                                                Invoke((MethodInvoker)(() => this.progressBar1.Value = (int)currentPercent > 100 ? 100 : (int)currentPercent));
                                                 prevPercent = currentPercent;
                                             }
 
@@ -343,7 +343,7 @@ namespace LanleVel
                                             currentPercent += percent;
                                             if ((currentPercent - prevPercent) > 10)
                                             {
-                                                this.progressBar1.Value = (int)currentPercent > 100 ? 100 : (int)currentPercent;
+                                                Invoke((MethodInvoker)(() => this.progressBar1.Value = (int)currentPercent > 100 ? 100 : (int)currentPercent));
                                                 prevPercent = currentPercent;
                                             }
 
@@ -369,7 +369,7 @@ namespace LanleVel
                                             File.SetLastAccessTime(file_dest, new DateTime(accTime));
                                             File.SetLastWriteTime(file_dest, new DateTime(wrtTime));
 
-                                            this.progressBar1.Value = 100;
+                                            Invoke((MethodInvoker)(() => this.progressBar1.Value = 100));
                                         }
                                     }
                                     else
@@ -577,6 +577,12 @@ namespace LanleVel
         /// </summary>
         private void updateStatusView(string file, string status)
         {
+            if (InvokeRequired)
+            {
+                Invoke((MethodInvoker)(() => updateStatusView(file, status)));
+                return;
+            }
+
             ListViewItem i = new ListViewItem();
             i.Text = file;
             i.SubItems.Add(status);

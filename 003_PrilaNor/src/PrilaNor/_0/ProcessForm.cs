@@ -656,7 +656,7 @@ namespace PrilaNor._0
 
                         try
                         {
-                            textBoxFile.Text = entry[j];
+                            Invoke((MethodInvoker)(() => textBoxFile.Text = entry[j]));
 
                             fsDest.Seek(position, SeekOrigin.Begin);
                             DateTime dt = File.GetCreationTime(entry[j]);
@@ -696,7 +696,7 @@ namespace PrilaNor._0
                                             process_ratio += read_size;
                                             if ((process_ratio - bak_ratio) > 10.0)
                                             {
-                                                progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio;
+                                                Invoke((MethodInvoker)(() => progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio));
                                                 bak_ratio = process_ratio;
                                             }
 
@@ -718,7 +718,7 @@ namespace PrilaNor._0
                                     if (ret_val == true && worker.CancellationPending == false)
                                     {
                                         // seek ¨ì§¹¦¨ªº¦ì¸m¨Ã¤£·|ÀısetLength
-                                        progressBar1.Value = 100;
+                                        Invoke((MethodInvoker)(() => progressBar1.Value = 100));
 
                                         // ÀɦW*
                                         string debugName = entry[j].Substring(rootPath.Length).Replace('/', '\\') + '*';
@@ -788,8 +788,8 @@ namespace PrilaNor._0
                                 {
                                     continue;
                                 }
-                                textBoxFile.Text = languageBase.ReadString("Delete", true) + " : " + entry[j];
-                                textBoxFile.Refresh();
+                                Invoke((MethodInvoker)(() => textBoxFile.Text = languageBase.ReadString("Delete", true) + " : " + entry[j]));
+                                Invoke((MethodInvoker)textBoxFile.Refresh);
 
                                 FileInfo fi = new FileInfo(entry[j]);
                                 fi.IsReadOnly = false;
@@ -821,14 +821,14 @@ namespace PrilaNor._0
                                         process_ratio += read_size;
                                         if ((process_ratio - bak_ratio) > 10.0)
                                         {
-                                            progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio;
+                                            Invoke((MethodInvoker)(() => progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio));
                                             bak_ratio = process_ratio;
                                         }
                                     }
                                     while (tempSize != 0);
 
                                     fsDest.Close();
-                                    progressBar1.Value = 100;
+                                    Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                                 }
 
                                 deleteFile(entry[j]);
@@ -898,7 +898,7 @@ namespace PrilaNor._0
                         continue;
                     }
 
-                    textBoxFile.Text = fileOut;
+                    Invoke((MethodInvoker)(() => textBoxFile.Text = fileOut));
                     if (createDirectory(fileOut) == true)
                     {
                         FileStream fsDest = null;
@@ -957,7 +957,7 @@ namespace PrilaNor._0
                                         process_ratio += read_size;
                                         if ((process_ratio - bak_ratio) > 10.0)
                                         {
-                                            progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio;
+                                            Invoke((MethodInvoker)(() => progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio));
                                             bak_ratio = process_ratio;
                                         }
 
@@ -1003,7 +1003,7 @@ namespace PrilaNor._0
                                             process_ratio += read_size;
                                             if ((process_ratio - bak_ratio) > 10.0)
                                             {
-                                                progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio;
+                                                Invoke((MethodInvoker)(() => progressBar1.Value = (int)process_ratio > 100 ? 100 : (int)process_ratio));
                                                 bak_ratio = process_ratio;
                                             }
 
@@ -1025,7 +1025,7 @@ namespace PrilaNor._0
                                             File.SetCreationTime(fileOut, new DateTime(createTime));
                                             File.SetLastAccessTime(fileOut, new DateTime(LastAccessTime));
                                             File.SetLastWriteTime(fileOut, new DateTime(lastWriteTime));
-                                            progressBar1.Value = 100;
+                                            Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                                         }
                                     }
                                     else
@@ -1143,7 +1143,7 @@ namespace PrilaNor._0
                                 FileInfo fi = new FileInfo(nowRunningFile);
                                 size += fi.Length;
                                  
-                                progressBar1.Value = 100;
+                                Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                             }
                             catch (Exception err)
                             {
@@ -1198,7 +1198,7 @@ namespace PrilaNor._0
                                 {
                                     archFile = archFile + "\\" + filename;
 
-                                    textBoxFile.Text = nowRunningFile;
+                                    Invoke((MethodInvoker)(() => textBoxFile.Text = nowRunningFile));
 
                                     if (fiSrc.Length != 0)
                                     {
@@ -1207,7 +1207,7 @@ namespace PrilaNor._0
                                         FileLibrary.CopyFile(fiSrc, fiDest, new CopyFileCallback(myCallback));
                                         nn++;
                                         size += fiSrc.Length;
-                                        progressBar1.Value = 100;
+                                        Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                                     }
                                     else
                                     {
@@ -1334,20 +1334,20 @@ namespace PrilaNor._0
 
         private void cmp_FileCompressionStarted(object sender, FileNameEventArgs e)
         {
-            textBoxFile.Text = nowRunningFile;
-            progressBar1.Value = 0;
+            Invoke((MethodInvoker)(() => textBoxFile.Text = nowRunningFile));
+            Invoke((MethodInvoker)(() => progressBar1.Value = 0));
             e.Cancel = currentworker.CancellationPending;
         }
 
         private void cmp_Compressing(object sender, ProgressEventArgs e)
         {
-            progressBar1.Value = (int)e.PercentDone;
+            Invoke((MethodInvoker)(() => progressBar1.Value = (int)e.PercentDone));
         }
 
         private CopyFileCallbackAction myCallback(FileInfo source, FileInfo destination, object state, long totalFileSize, long totalBytesTransferred)
         {
             double rate = (double)totalBytesTransferred / (double)totalFileSize * 100.0;
-            progressBar1.Value = (int)rate;
+            Invoke((MethodInvoker)(() => progressBar1.Value = (int)rate));
 
             if (currentworker.CancellationPending == true)
             {
@@ -1472,7 +1472,7 @@ namespace PrilaNor._0
                                         }
 
                                         // ³]©wú¥Ü¦Cªí­È
-                                        textBoxFile.Text = "(" + count++ + ") " + temp;
+                                        Invoke((MethodInvoker)(() => textBoxFile.Text = "(" + count++ + ") " + temp));
 
                                         // §PÂ_¥Ø¿ý¤U¬O§_¦³ÀɦWÀɦ¹ÀɮסC
                                         if (File.Exists(temp))
@@ -1581,7 +1581,7 @@ namespace PrilaNor._0
                     }
 
                     // ³]©wú¥Ü¦Cªí­È
-                    textBoxFile.Text = file;
+                    Invoke((MethodInvoker)(() => textBoxFile.Text = file));
 
                     // §PÂ_¥Ø¿ý¤U¬O§_¦³ÀɦWÀɦ¹ÀɮסC
                     if (File.Exists(file))
@@ -1614,7 +1614,7 @@ namespace PrilaNor._0
                         FileInfo fiSource = new FileInfo(filename);
                         FileInfo fiDest = new FileInfo(file);
                         FileLibrary.CopyFile(fiSource, fiDest, new CopyFileCallback(myCallback));
-                        progressBar1.Value = 100;
+                        Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                     }
                     catch (Exception err)
                     {
@@ -1633,7 +1633,7 @@ namespace PrilaNor._0
 
         private void extr_Extracting(object sender, ProgressEventArgs e)
         {
-            progressBar1.Value = (int)e.PercentDone;
+            Invoke((MethodInvoker)(() => progressBar1.Value = (int)e.PercentDone));
         }
 
         private void backgroundWorkerRestore_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -1712,9 +1712,9 @@ namespace PrilaNor._0
                                     // ®Ø¤é¥i¯à·|¦b¦Û¤v¤w¸g¸IÀ__ÀÉ®×®É¼¶¤£µØ°ê¨t­I¯Ù¾Ô¶Ü.
                                     //【2010/09/07】
                                     FileInfo dest = new FileInfo(archFile);
-                                    textBoxFile.Text = nowRunningFile;
+                                    Invoke((MethodInvoker)(() => textBoxFile.Text = nowRunningFile));
                                     FileLibrary.CopyFile(source, dest, new CopyFileCallback(myCallback));
-                                    progressBar1.Value = 100;
+                                    Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                                 }
                             }
                             else
@@ -1966,6 +1966,12 @@ namespace PrilaNor._0
 
         private void updateStatusView(string file, string status)
         {
+            if (InvokeRequired)
+            {
+                Invoke((MethodInvoker)(() => updateStatusView(file, status)));
+                return;
+            }
+
             ListViewItem lifile = new ListViewItem();
             lifile.Text = (listViewErrorList.Items.Count + 1).ToString();
             lifile.SubItems.Add(file);
@@ -2031,7 +2037,7 @@ namespace PrilaNor._0
                     }
 
                     nowRunningFile = fileIndex[i];
-                    textBoxFile.Text = nowRunningFile;
+                    Invoke((MethodInvoker)(() => textBoxFile.Text = nowRunningFile));
 
                     string dirName = Path.GetDirectoryName(nowRunningFile);
                     if (sourceFolder != "")
@@ -2120,7 +2126,7 @@ namespace PrilaNor._0
                     }
 
                     nowRunningFile = fileIndex[i];
-                    textBoxFile.Text = nowRunningFile;
+                    Invoke((MethodInvoker)(() => textBoxFile.Text = nowRunningFile));
 
                     archFile = Path.Combine(destFolder, Path.GetFileName(nowRunningFile));
                     dropBoxStorage.DownloadFile(nowRunningFile, destFolder, new FileOperationProgressChanged(DropboxProgress));
