@@ -136,7 +136,7 @@ namespace Tests
                 {
                     if (f is LanleVel.DialogDecryption d)
                     {
-                        d.transport = password;
+                        d.password = password;
                         d.DialogResult = DialogResult.OK;
                     }
                     else if (f is LanleVel.ProcessForm p)

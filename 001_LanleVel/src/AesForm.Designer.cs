@@ -124,7 +124,7 @@ namespace LanleVel
             this.Name = "AesForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "SP Widget Decryption";
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.AesForm_Load);
             this.Shown += new System.EventHandler(this.AesForm_Shown);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox_info)).EndInit();
             this.ResumeLayout(false);

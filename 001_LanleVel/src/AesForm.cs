@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using SP_Aes_Common;
 using LanleVel.Properties;
 
 namespace LanleVel
@@ -89,7 +88,7 @@ namespace LanleVel
             pictureBox_info.Location = new Point(10, 135);
             pictureBox_info.Size = new Size(780, 359);
 
-            GetlanguageID();
+            GetLanguageID();
             if (language == -1)
             {
                 int languageID = GetSystemDefaultLangID() & 0xffff;
@@ -170,7 +169,7 @@ namespace LanleVel
             pictureBox_info.BackColor = Color.Transparent;
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void AesForm_Load(object sender, EventArgs e)
         {
             if(decryptionFile == null)
             {
@@ -636,26 +635,26 @@ namespace LanleVel
                 textBoxPath.Text = @"\";
                 if (folders.Count != 0)
                 {
-                    List<string> foldersType1 = new List<string>();
+                    List<string> topFolders = new List<string>();
                     for (int i = 0; i < folders.Count; i++)
                     {
                         string[] list = folders[i].Split('\\');
-                        bool isExists = true;
-                        for (int j = 0; j < foldersType1.Count; j++)
+                        bool isNew = true;
+                        for (int j = 0; j < topFolders.Count; j++)
                         {
-                            if (foldersType1[j] == list[0])
+                            if (topFolders[j] == list[0])
                             {
-                                isExists = false;
+                                isNew = false;
                                 break;
                             }
                         }
-                        if (isExists)
+                        if (isNew)
                         {
                             ListViewItem lvItem = new ListViewItem();
                             lvItem.Text = list[0];
                             lvItem.ImageIndex = 0;
                             listViewFile.Items.Add(lvItem);
-                            foldersType1.Add(list[0]);
+                            topFolders.Add(list[0]);
                         }
                     }
                     folderCount = listViewFile.Items.Count;
@@ -694,7 +693,7 @@ namespace LanleVel
         }
 
         // 言語IDを入手
-        private void GetlanguageID()
+        private void GetLanguageID()
         {
             try
             {

@@ -9,29 +9,28 @@ namespace LanleVel
         private PictureBoxClass pictureBox_confirm = new PictureBoxClass();
         private PictureBoxClass pictureBox_cancel = new PictureBoxClass();
 
-        public string transport;
-        private string strEmptySW;
+        public string password;
+        private string strEmptyPassword;
 
         public Point startPos;
 
         /// <summary>
-        /// Borderless, topmost password prompt. After OK, transport holds the entered text. The
+        /// Borderless, topmost password prompt. After OK, password holds the entered text. The
         /// caller sets startPos before ShowDialog, and it is applied on Load.
         /// </summary>
         public DialogDecryption(Language languageLibrary)
         {
             InitializeComponent();
 
-            this.strEmptySW = languageLibrary.ReadString("Setup password", true);
+            this.strEmptyPassword = languageLibrary.ReadString("Setup password", true);
 
             this.label_Decrypt_Password.Text = languageLibrary.ReadString("Please enter a password", true);
 
-            int letX = 0;
             // Leaves equal gaps left of, between and right of the two buttons: a 420-wide form
             // with 100-wide buttons gives 73.
-            letX = (this.Size.Width - pictureBox_confirm.Size.Width * 2) / 3;
+            int buttonGap = (this.Size.Width - pictureBox_confirm.Size.Width * 2) / 3;
 
-            this.pictureBox_confirm.Location = new Point(letX, this.Size.Height - pictureBox_confirm.Size.Height - 5);
+            this.pictureBox_confirm.Location = new Point(buttonGap, this.Size.Height - pictureBox_confirm.Size.Height - 5);
             this.pictureBox_confirm.Click += new EventHandler(this.pictureBox_confirm_Click);
             this.pictureBox_confirm.text = languageLibrary.ReadString("Confirm", true);
             this.pictureBox_confirm.fontName = "Verdana";
@@ -41,7 +40,7 @@ namespace LanleVel
             this.Controls.Add(this.pictureBox_confirm);
 
             this.pictureBox_cancel.Click += new EventHandler(this.pictureBox_cancel_Click);
-            this.pictureBox_cancel.Location = new Point(this.pictureBox_confirm.Location.X + this.pictureBox_confirm.Width + letX, this.pictureBox_confirm.Location.Y);
+            this.pictureBox_cancel.Location = new Point(this.pictureBox_confirm.Location.X + this.pictureBox_confirm.Width + buttonGap, this.pictureBox_confirm.Location.Y);
             this.pictureBox_cancel.text = languageLibrary.ReadString("Cancel", true);
             this.pictureBox_cancel.fontName = "Verdana";
             this.pictureBox_cancel.fontSize = 9;
@@ -75,13 +74,13 @@ namespace LanleVel
             // ShowDialog.
             if (this.textBox_Decrypt.Text.Length == 0)
             {
-                DrawRedFrame(this.textBox_Decrypt, this.strEmptySW);
+                DrawRedFrame(this.textBox_Decrypt, this.strEmptyPassword);
 
                 this.DialogResult = DialogResult.None;
             }
             else
             {
-                this.transport = this.textBox_Decrypt.Text;
+                this.password = this.textBox_Decrypt.Text;
 
                 this.DialogResult = DialogResult.OK;
             }
@@ -100,10 +99,10 @@ namespace LanleVel
             g.DrawRectangle(myPen, new Rectangle(control.Location, control.Size));
             myPen.Dispose();
 
-            ToolTip ToolTip1 = new ToolTip();
-            ToolTip1.IsBalloon = true;
-            ToolTip1.SetToolTip(control, note);
-            ToolTip1.Show(note, control, 10, control.Height, 4000);
+            ToolTip toolTip = new ToolTip();
+            toolTip.IsBalloon = true;
+            toolTip.SetToolTip(control, note);
+            toolTip.Show(note, control, 10, control.Height, 4000);
         }
 
         private void pictureBox_cancel_Click(object sender, EventArgs e)

@@ -90,13 +90,13 @@ namespace LanleVel
 
                 // The lines are centred vertically as one block: a 30-pixel-high image with two
                 // 14-pixel lines starts drawing at y = 1.
-                int letY = ((this.Image.Height - (textList.Count * font.Height)) / 2);
+                int lineY = ((this.Image.Height - (textList.Count * font.Height)) / 2);
 
                 for (int j = 0; j < textList.Count; j++)
                 {
                     size = g.MeasureString(textList[j], font);
                     textPos.X = (this.Image.Size.Width - Convert.ToInt16(size.Width)) / 2;
-                    textPos.Y = letY;
+                    textPos.Y = lineY;
                     if (isMoveIn)
                     {
                         e.Graphics.DrawString(textList[j], font, Brushes.White, textPos);
@@ -105,7 +105,7 @@ namespace LanleVel
                     {
                         e.Graphics.DrawString(textList[j], font, Brushes.Black, textPos);
                     }
-                    letY += font.Height;
+                    lineY += font.Height;
                 }
             }
             else

@@ -173,7 +173,7 @@ namespace LanleVel
             dlg_decrypt.startPos = new Point(this.Location.X + (this.Size.Width - dlg_decrypt.Size.Width) / 2, this.Location.Y + (this.Size.Height - dlg_decrypt.Height) / 2);
             if (dlg_decrypt.ShowDialog() == DialogResult.OK)
             {
-                this.password = dlg_decrypt.transport;
+                this.password = dlg_decrypt.password;
 
                 dlg_decrypt.Dispose();
                 dlg_decrypt = null;
@@ -244,31 +244,31 @@ namespace LanleVel
                                 // filesInfo[6k] through filesInfo[6k + 5].
                                 if (!(this.ver2_0))
                                 {
-                                    int letI = 0;
-                                    for (letI = 0; letI < this.fileIndex.Count; letI++)
+                                    int entryIndex = 0;
+                                    for (entryIndex = 0; entryIndex < this.fileIndex.Count; entryIndex++)
                                     {
-                                        if(fileList[i] == this.fileIndex[letI])
+                                        if(fileList[i] == this.fileIndex[entryIndex])
                                         {
                                             break;
                                         }
                                     }
 
-                                    seekPos = this.filesInfo[letI * 6];
-                                    srcSize = this.filesInfo[(letI * 6) + 1];
-                                    dstSize = this.filesInfo[(letI * 6) + 2];
-                                    creTime = this.filesInfo[(letI * 6) + 3];
-                                    accTime = this.filesInfo[(letI * 6) + 4];
-                                    wrtTime = this.filesInfo[(letI * 6) + 5];
+                                    seekPos = this.filesInfo[entryIndex * 6];
+                                    srcSize = this.filesInfo[(entryIndex * 6) + 1];
+                                    dstSize = this.filesInfo[(entryIndex * 6) + 2];
+                                    creTime = this.filesInfo[(entryIndex * 6) + 3];
+                                    accTime = this.filesInfo[(entryIndex * 6) + 4];
+                                    wrtTime = this.filesInfo[(entryIndex * 6) + 5];
 
                                     // Progress per 4096-byte block as a percent of the entry: a
                                     // 40960-byte entry adds 10 per block.
-                                    percent = ((double)4096 / (double)srcSize) * 100;
+                                    percent = ((double)4096 / srcSize) * 100;
                                 }
                                 else
                                 {
                                     // For ver2_0 the step is measured against the length of the
                                     // whole package.
-                                    percent = ((double)4096 / (double)fs_source.Length) * 100;
+                                    percent = ((double)4096 / fs_source.Length) * 100;
                                 }
 
                                 double currentPercent = 0;
@@ -541,8 +541,7 @@ namespace LanleVel
         {
             bool result = true;
 
-            string destPath = destFolder;
-            string[] destFolderArr = destPath.Split('\\');
+            string[] destFolderArr = destFolder.Split('\\');
             string[] filePathArr = file.Split('\\');
 
             if (filePathArr.Length > destFolderArr.Length)
