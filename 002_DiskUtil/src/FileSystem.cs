@@ -93,8 +93,6 @@ namespace DiskUtil
                 StartSectorOffset = 1;
             }
 
-            tempBuf = new byte[512];
-
             if (SetActive){
                 offset = 0x01BE;
                 tempBuf[offset] = 0x80;
@@ -711,8 +709,7 @@ namespace DiskUtil
             ulong numerator, denominator;
             numerator = FATEntrySize * (TotalSectorCount - ReservedSectorCount);
             denominator = (SectorsPerCluster * BytesPerSector) + (FATEntrySize * FATCount);
-            ulong temp = (ulong)((numerator / denominator) + 1);
-            return (uint)temp;
+            return (uint)((numerator / denominator) + 1);
         }
     }
 }
