@@ -150,16 +150,12 @@ namespace Setup
 
             ASCIIEncoding encoder = new ASCIIEncoding();
             VelleNor = Resources.Net_4_0;
-            string vellenor;
-
-            vellenor = encoder.GetString(VelleNor, 0, 9);
+            string vellenor = encoder.GetString(VelleNor, 0, 9);
             if (vellenor == "SP Widget")
             {
                 filePoint = BitConverter.ToInt32(VelleNor, 16);
-                string buf;
-
                 // string of all file names saved in a file as plain text
-                buf = encoder.GetString(VelleNor, 544, filePoint - 32 - 512);
+                string buf = encoder.GetString(VelleNor, 544, filePoint - 32 - 512);
                 if (buf.Length != 0)
                 {
                     fileList = buf.Split(',');
@@ -217,9 +213,9 @@ namespace Setup
         {
             get
             {
-                CreateParams prams = base.CreateParams;
-                prams.ClassStyle |= CS_DROPSHADOW;
-                return prams;
+                CreateParams cp = base.CreateParams;
+                cp.ClassStyle |= CS_DROPSHADOW;
+                return cp;
             }
         }
 
@@ -253,8 +249,7 @@ namespace Setup
                 // match the data order.
                 for (int i = 0; i < (fileList.Length / 2); i++)
                 {
-                    string filePath;
-                    filePath = System.IO.Path.Combine(path, fileList[i * 2]);
+                    string filePath = System.IO.Path.Combine(path, fileList[i * 2]);
                     if (createFolder(System.IO.Path.GetDirectoryName(filePath)))
                     {
                         System.IO.FileStream stream = System.IO.File.Create(filePath);
@@ -314,9 +309,7 @@ namespace Setup
         /// </summary>
         private bool createFolder(string path)
         {
-            bool result = false;
-
-            result = System.IO.Directory.Exists(path);
+            bool result = System.IO.Directory.Exists(path);
             if (result == false)
             {
                 System.IO.DirectoryInfo info = System.IO.Directory.CreateDirectory(path);

@@ -18,9 +18,7 @@ namespace Setup
         {
             List<System.Diagnostics.Process> procs = new List<System.Diagnostics.Process>();
 
-            System.Diagnostics.Process[] p = System.Diagnostics.Process.GetProcesses();
-
-            foreach ( System.Diagnostics.Process proc in p)
+            foreach ( System.Diagnostics.Process proc in System.Diagnostics.Process.GetProcesses())
             {
                 string name;
                 string[] command;
