@@ -241,7 +241,7 @@ namespace PrilaNor._0
             pictureBox_action.Visible = false;
             Controls.Add(pictureBox_action);
 
-            explorerForm = new ExplorerFileBox(1, languageBase);
+            explorerForm = new ExplorerFileBox(Define.Enum_PopupForm_Lock, languageBase);
             explorerForm.TopLevel = false;
             pictureBox_info.Controls.Add(explorerForm);
             #endregion
@@ -277,7 +277,7 @@ namespace PrilaNor._0
             buildFileImageList();
             listViewFile.SmallImageList = listImage;
 
-            stupDecryptionForm();
+            setupDecryptionForm();
             isEncryption = false;
         }
         void encryption_Click(object sender, EventArgs e)
@@ -306,7 +306,7 @@ namespace PrilaNor._0
             textBoxPath.Visible = false;
             buttonBrowse.Visible = false;
         }
-        private void stupDecryptionForm()
+        private void setupDecryptionForm()
         {
             label1.Visible = true;
             listViewFile.Visible = true;
@@ -417,7 +417,7 @@ namespace PrilaNor._0
                 return;
             }
 
-            ProcessForm processForm = new ProcessForm(languageBase, taskQueue, null, 3);
+            ProcessForm processForm = new ProcessForm(languageBase, taskQueue, null, ProcessMode.BACKUP);
             processForm.taskFile = taskFile;
             processForm.startPos = this.Location;
             processForm.taskName = taskQueue.taskPool[0];
@@ -437,8 +437,7 @@ namespace PrilaNor._0
             {
                 case WM_COPYDATA: //處理WM_COPYDATA訊息
                     COPYDATASTRUCT cds = new COPYDATASTRUCT();
-                    Type mytype = cds.GetType();
-                    cds = (COPYDATASTRUCT)m.GetLParam(mytype);
+                    cds = (COPYDATASTRUCT)m.GetLParam(cds.GetType());
                     taskQueue.addTask(cds.lpData);
                     break;
                 case WM_NCHITTEST:
@@ -554,10 +553,10 @@ namespace PrilaNor._0
                         }
                     }
 
-                    List<List<string>> tList = new List<List<string>>();
-                    tList.Add(selectedList);
+                    List<List<string>> entryList = new List<List<string>>();
+                    entryList.Add(selectedList);
 
-                    ProcessForm processForm = new ProcessForm(languageBase, taskQueue, tList, 2);
+                    ProcessForm processForm = new ProcessForm(languageBase, taskQueue, entryList, 2);
                     processForm.startPos = this.Location;
                     processForm.ver2_0 = ver2_0;
                     processForm.encryptionFile = textBoxFile.Text;
@@ -618,8 +617,8 @@ namespace PrilaNor._0
                             
                             listViewFile.Items.Clear();
                             ListViewItem item = new ListViewItem();
-                            string temp = Delimon.Win32.IO.Path.GetFileName(dlg.FileName);
-                            item.Text = temp.Substring(0, temp.Length - 4);
+                            string fileName = Delimon.Win32.IO.Path.GetFileName(dlg.FileName);
+                            item.Text = fileName.Substring(0, fileName.Length - 4);
                             item.ImageIndex = 0;                            
                             listViewFile.Items.Add(item);
                         }
@@ -673,8 +672,7 @@ namespace PrilaNor._0
         {
             if (listViewFile.SelectedItems.Count == 1)
             {
-                ListView.SelectedListViewItemCollection collect = listViewFile.SelectedItems;
-                ListViewItem item = collect[0];
+                ListViewItem item = listViewFile.SelectedItems[0];
                 int startIndex = selectedNode.Level == 0 ? 0 : 1;
 
                 // 若非根目錄，且選到第一個項目
@@ -711,9 +709,9 @@ namespace PrilaNor._0
             bool ret = false;
             try
             {
-                byte[] temp = new byte[16];
-                fs.Read(temp, 0, temp.Length);
-                string fileHead = System.Text.Encoding.ASCII.GetString(temp);
+                byte[] headBytes = new byte[16];
+                fs.Read(headBytes, 0, headBytes.Length);
+                string fileHead = System.Text.Encoding.ASCII.GetString(headBytes);
                 if (fileHead == "<SP Widget 1.00>")
                 {
                     type = 1;
@@ -736,10 +734,10 @@ namespace PrilaNor._0
 
             try
             {
-                byte[] temp = new byte[4];
-                fs.Read(temp, 0, temp.Length);
+                byte[] lengthBytes = new byte[4];
+                fs.Read(lengthBytes, 0, lengthBytes.Length);
 
-                length = BitConverter.ToInt32(temp, 0);
+                length = BitConverter.ToInt32(lengthBytes, 0);
             }
             catch (Exception ex)
             {
@@ -752,43 +750,43 @@ namespace PrilaNor._0
             bool ret = false;
             try
             {
-                byte[] temp = new byte[length - 20];
-                fs.Read(temp, 0, temp.Length);
-                int nameLength = 0;
-                int oldIndex = 0;
-                long fileLength = length;
-                while (nameLength != temp.Length)
+                byte[] listBytes = new byte[length - 20];
+                fs.Read(listBytes, 0, listBytes.Length);
+                int offset = 0;
+                int nameStart = 0;
+                long filePos = length;
+                while (offset != listBytes.Length)
                 {
                     // The names are UTF-16, so the '*' that ends one is the two bytes 2A 00 at an
                     // even offset.
-                    if (temp[nameLength] == 0x2a && temp[nameLength + 1] == 0)
+                    if (listBytes[offset] == 0x2a && listBytes[offset + 1] == 0)
                     {
-                        byte[] tempName = new byte[nameLength - oldIndex];
-                        Array.Copy(temp, oldIndex, tempName, 0, tempName.Length);
-                        files.Add(Encoding.Unicode.GetString(tempName));
+                        byte[] nameBytes = new byte[offset - nameStart];
+                        Array.Copy(listBytes, nameStart, nameBytes, 0, nameBytes.Length);
+                        files.Add(Encoding.Unicode.GetString(nameBytes));
                         checkFolderList(files[files.Count - 1]);
-                        filesInfo.Add(fileLength);
-                        nameLength += 2;
-                        if (temp.Length - nameLength >= 40)
+                        filesInfo.Add(filePos);
+                        offset += 2;
+                        if (listBytes.Length - offset >= 40)
                         {
-                            byte[] len = new byte[8];
+                            byte[] valueBytes = new byte[8];
                             for (int i = 0; i < 5; ++i)
                             {
-                                Array.Copy(temp, nameLength, len, 0, 8);
-                                long tempLength = BitConverter.ToInt64(len, 0);
+                                Array.Copy(listBytes, offset, valueBytes, 0, 8);
+                                long value = BitConverter.ToInt64(valueBytes, 0);
                                 if (i == 0)
                                 {
-                                    fileLength += tempLength;
+                                    filePos += value;
                                 }
-                                filesInfo.Add(tempLength);
-                                nameLength += 8;
+                                filesInfo.Add(value);
+                                offset += 8;
                             }
-                            oldIndex = nameLength;
+                            nameStart = offset;
                         }
                     }
                     else
                     {
-                        nameLength += 2;
+                        offset += 2;
                     }
                 }
                 
@@ -802,44 +800,44 @@ namespace PrilaNor._0
         }
         private void checkFolderList(string name)
         {
-            string[] tempPath = name.Split('\\');
-            if (tempPath.Length == 1)
+            string[] parts = name.Split('\\');
+            if (parts.Length == 1)
             {
                 return;
             }
 
-            string tempName = name.Substring(0, name.Length - tempPath[tempPath.Length - 1].Length - 1);
-            bool add = false;
+            string parentFolder = name.Substring(0, name.Length - parts[parts.Length - 1].Length - 1);
+            bool isListed = false;
             for (int i = 0; i < folders.Count; ++i)
             {
-                if (folders[i] == tempName)
+                if (folders[i] == parentFolder)
                 {
-                    add = true;
+                    isListed = true;
                     break;
                 }
             }
-            if (!add)
+            if (!isListed)
             {
-                folders.Add(tempName);
+                folders.Add(parentFolder);
                 // Its parents are listed too, also one that holds only folders.
-                checkFolderList(tempName);
+                checkFolderList(parentFolder);
             }
         }
         private void buildNode(string path)
         {
             string[] folderTree = path.Split('\\');
-            TreeNode tempNode = rootNode;
+            TreeNode currentNode = rootNode;
             int j = 0;
             bool find = false;
 
             for (; j < folderTree.Length; ++j)
             {
                 find = false;
-                for (int i = 0; i < tempNode.Nodes.Count; ++i)
+                for (int i = 0; i < currentNode.Nodes.Count; ++i)
                 {
-                    if (tempNode.Nodes[i].Text == folderTree[j])
+                    if (currentNode.Nodes[i].Text == folderTree[j])
                     {
-                        tempNode = tempNode.Nodes[i];
+                        currentNode = currentNode.Nodes[i];
                         find = true;
                         break;
                     }
@@ -852,7 +850,7 @@ namespace PrilaNor._0
             }
             for (; j < folderTree.Length; ++j)
             {
-                tempNode = addNode(tempNode, folderTree[j]);
+                currentNode = addNode(currentNode, folderTree[j]);
             }
         }
         private TreeNode addNode(TreeNode parent, string text)
@@ -867,17 +865,17 @@ namespace PrilaNor._0
             selectedNode = node;
             listViewFile.Items.Clear();
 
-            string tempName = "";
-            string[] tempPath = null;
+            string relativePath = "";
+            string[] pathParts = null;
 
             if (node.Parent != null)
             {
-                tempName = node.FullPath.Substring(rootNode.FullPath.Length + 1);
-                tempPath = tempName.Split('\\');
+                relativePath = node.FullPath.Substring(rootNode.FullPath.Length + 1);
+                pathParts = relativePath.Split('\\');
                 textBoxPath.Text = "";
-                for (int i = 0; i < tempPath.Length; ++i)
+                for (int i = 0; i < pathParts.Length; ++i)
                 {
-                    textBoxPath.Text += '\\' + tempPath[i];
+                    textBoxPath.Text += '\\' + pathParts[i];
                 }
                 textBoxPath.Text += '\\';
 
@@ -888,13 +886,13 @@ namespace PrilaNor._0
 
                 for (int i = 0; i < folders.Count; ++i)
                 {
-                    if ((folders[i] + '\\').IndexOf(tempName + '\\') == 0)
+                    if ((folders[i] + '\\').IndexOf(relativePath + '\\') == 0)
                     {
-                        string[] tempStr = folders[i].Split('\\');
-                        if (tempStr.Length == tempPath.Length + 1)
+                        string[] parts = folders[i].Split('\\');
+                        if (parts.Length == pathParts.Length + 1)
                         {
                             folder = new ListViewItem();
-                            folder.Text = tempStr[tempStr.Length - 1];
+                            folder.Text = parts[parts.Length - 1];
                             folder.ImageIndex = 0;
                             listViewFile.Items.Add(folder);
                         }
@@ -904,13 +902,13 @@ namespace PrilaNor._0
 
                 for (int i = 0; i < files.Count; ++i)
                 {
-                    if ((files[i] + '\\').IndexOf(tempName + '\\') == 0)
+                    if ((files[i] + '\\').IndexOf(relativePath + '\\') == 0)
                     {
-                        string[] tempStr = files[i].Split('\\');
-                        if (tempStr.Length == tempPath.Length + 1)
+                        string[] parts = files[i].Split('\\');
+                        if (parts.Length == pathParts.Length + 1)
                         {
                             ListViewItem file = new ListViewItem();
-                            file.Text = tempStr[tempStr.Length - 1];
+                            file.Text = parts[parts.Length - 1];
                             file.ImageIndex = 1;
                             listViewFile.Items.Add(file);
                         }
@@ -922,15 +920,15 @@ namespace PrilaNor._0
                 textBoxPath.Text = "\\";
                 if (folders.Count != 0)
                 {
-                    List<string> tempList = new List<string>();
+                    List<string> topFolders = new List<string>();
                     for (int i = 0; i < folders.Count; ++i)
                     {
-                        string[] tempStr = folders[i].Split('\\');
+                        string[] parts = folders[i].Split('\\');
 
                         bool add = true;
-                        for (int j = 0; j < tempList.Count; ++j)
+                        for (int j = 0; j < topFolders.Count; ++j)
                         {
-                            if (tempList[j] == tempStr[0])
+                            if (topFolders[j] == parts[0])
                             {
                                 add = false;
                                 break;
@@ -939,11 +937,11 @@ namespace PrilaNor._0
 
                         if (add)
                         {
-                            ListViewItem file = new ListViewItem();
-                            file.Text = tempStr[0];
-                            file.ImageIndex = 0;
-                            listViewFile.Items.Add(file);
-                            tempList.Add(tempStr[0]);
+                            ListViewItem folder = new ListViewItem();
+                            folder.Text = parts[0];
+                            folder.ImageIndex = 0;
+                            listViewFile.Items.Add(folder);
+                            topFolders.Add(parts[0]);
                         }
                     }
                     folderCount = listViewFile.Items.Count;

@@ -190,29 +190,29 @@ namespace PrilaNor._0
             // Drives added in Shown follow them, and the index checks elsewhere rely on that.
             if (type != (int)ExplorerBoxType.Device)
             {
-                TreeNode node_1 = new TreeNode();
+                TreeNode desktopNode = new TreeNode();
                 string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
                 pathList.Add(desktop);
-                node_1.Text = "Desktop";
-                node_1.Name = desktop;
-                node_1.ImageIndex = (int)TreeNodeLevel.Folder;
-                rootNode.Nodes.Add(node_1);
+                desktopNode.Text = "Desktop";
+                desktopNode.Name = desktop;
+                desktopNode.ImageIndex = (int)TreeNodeLevel.Folder;
+                rootNode.Nodes.Add(desktopNode);
 
                 string favorites = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
                 pathList.Add(favorites);
-                TreeNode node_2 = new TreeNode();
-                node_2.Text = "Favority";
-                node_2.Name = favorites;
-                node_2.ImageIndex = (int)TreeNodeLevel.Folder;
-                rootNode.Nodes.Add(node_2);
+                TreeNode favoritesNode = new TreeNode();
+                favoritesNode.Text = "Favority";
+                favoritesNode.Name = favorites;
+                favoritesNode.ImageIndex = (int)TreeNodeLevel.Folder;
+                rootNode.Nodes.Add(favoritesNode);
 
                 string document = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 pathList.Add(document);
-                TreeNode node_3 = new TreeNode();
-                node_3.Text = "Document";
-                node_3.Name = document;
-                node_3.ImageIndex = (int)TreeNodeLevel.Folder;
-                rootNode.Nodes.Add(node_3);
+                TreeNode documentsNode = new TreeNode();
+                documentsNode.Text = "Document";
+                documentsNode.Name = document;
+                documentsNode.ImageIndex = (int)TreeNodeLevel.Folder;
+                rootNode.Nodes.Add(documentsNode);
             }
         }
 
@@ -305,8 +305,7 @@ namespace PrilaNor._0
             rootNode.Expand();
             if (activeType == (int)ExplorerBoxType.Device)
             {
-                TreeNode driverTmp = rootNode.Nodes[rootNode.Nodes.Count - 1];
-                treeViewComputer.SelectedNode = driverTmp;
+                treeViewComputer.SelectedNode = rootNode.Nodes[rootNode.Nodes.Count - 1];
             }
 
             if (formReady != null)
@@ -556,28 +555,28 @@ namespace PrilaNor._0
             string targetFolder = "";
             foreach (string path in selectedList_tmp)
             {
-                string tmpPath = path.TrimEnd('\\').Substring(2);
+                string realPath = path.TrimEnd('\\').Substring(2);
 
                 if (path.Substring(0, 1) == "d")
                 {
                     // add under nodes
-                    AddUnderNodes(tmpPath);
-                    TreeNode[] nodes = treeViewComputer.Nodes.Find(tmpPath, true);
+                    AddUnderNodes(realPath);
+                    TreeNode[] nodes = treeViewComputer.Nodes.Find(realPath, true);
                     if (nodes.Length > 0)
                     {
                         this.treeViewComputer.SelectedNode = nodes[0];
                         this.treeViewComputer.SelectedNode.Checked = true;
                         updateSelectedList(path, true);
                     }
-                    targetFolder = tmpPath;
+                    targetFolder = realPath;
                 }
                 else // path is file
                 {
                     // add under nodes
-                    targetFolder = Path.GetDirectoryName(tmpPath);
+                    targetFolder = Path.GetDirectoryName(realPath);
                     AddUnderNodes(targetFolder);
 
-                    if (File.Exists(tmpPath))
+                    if (File.Exists(realPath))
                     {
                         // Added directly, without the ancestor and sort handling of
                         // updateSelectedList.
@@ -883,10 +882,10 @@ namespace PrilaNor._0
             {
                 return;
             }
-            foreach (TreeNode tempNode in currNode.Nodes)
+            foreach (TreeNode childNode in currNode.Nodes)
             {
-                tempNode.Checked = isCheckedOrNot;
-                this.ModifyChildNodeCheckedState(tempNode, isCheckedOrNot);
+                childNode.Checked = isCheckedOrNot;
+                this.ModifyChildNodeCheckedState(childNode, isCheckedOrNot);
             }
         }
         #endregion
@@ -948,7 +947,7 @@ namespace PrilaNor._0
                     if (this.fileBoxCheckedCount() + 1 == listViewContent.Items.Count && selectedNode.Text.IndexOf(":") == -1)
                     {
                         selectedNode.Checked = false;
-                        this.setParentNodeCheckedState(selectedNode, false);
+                        this.setParentNodeCheckedStateUnlessDrive(selectedNode, false);
                         updateSelectedList("d+" + selectedNode.Name, false);
                         foreach (ListViewItem item in listViewContent.Items)
                         {
@@ -1153,12 +1152,12 @@ namespace PrilaNor._0
             {
                 return;
             }
-            foreach (TreeNode tempNode in currNode.Nodes)
+            foreach (TreeNode childNode in currNode.Nodes)
             {
-                tempNode.Checked = isCheckedOrNot;
-                this.updateSelectedList("d+" + tempNode.Name, isCheckedOrNot);
-                this.SelectFilesByPath(tempNode.Name, isCheckedOrNot);
-                this.SetChildNodeCheckedState(tempNode, isCheckedOrNot);
+                childNode.Checked = isCheckedOrNot;
+                this.updateSelectedList("d+" + childNode.Name, isCheckedOrNot);
+                this.SelectFilesByPath(childNode.Name, isCheckedOrNot);
+                this.SetChildNodeCheckedState(childNode, isCheckedOrNot);
             }
         }
 
@@ -1176,17 +1175,17 @@ namespace PrilaNor._0
             }
             if (isCheckedOrNot)
             {
-                bool tempIsChecked = true;
-                foreach (TreeNode tempNode in currNode.Parent.Nodes)
+                bool checkDone = true;
+                foreach (TreeNode childNode in currNode.Parent.Nodes)
                 {
-                    if (!tempNode.Checked)
+                    if (!childNode.Checked)
                     {
-                        tempIsChecked = false;
+                        checkDone = false;
                         break;
                     }
                 }
-                currNode.Parent.Checked = tempIsChecked;
-                updateSelectedList("d+" + currNode.Parent.Name, tempIsChecked);
+                currNode.Parent.Checked = checkDone;
+                updateSelectedList("d+" + currNode.Parent.Name, checkDone);
                 this.SetParentNodeCheckedState(currNode.Parent, true);
             }
             else
@@ -1201,11 +1200,11 @@ namespace PrilaNor._0
                     currNode.Parent.Checked = false;
                     updateSelectedList("d+" + currNode.Parent.Name, false);
                     this.SetParentNodeCheckedState(currNode.Parent, false);
-                    foreach (TreeNode tempNode in currNode.Parent.Nodes)
+                    foreach (TreeNode childNode in currNode.Parent.Nodes)
                     {
-                        if (tempNode.Checked)
+                        if (childNode.Checked)
                         {
-                            updateSelectedList("d+" + tempNode.Name, true);
+                            updateSelectedList("d+" + childNode.Name, true);
                         }
                     }
                     this.SelectFilesByPath(currNode.Parent.Name, true);
@@ -1214,24 +1213,24 @@ namespace PrilaNor._0
         }
 
         /// <summary>
-        /// When IsClearSelected is true, adds an "f+" entry for each file directly in setPath. When
+        /// When isChecked is true, adds an "f+" entry for each file directly in setPath. When
         /// it is false, removes the "d+" entry of setPath and those file entries. File names are
         /// lower-cased, e.g. C:\Data\Report.TXT becomes "f+C:\Data\report.txt"; removal compares
         /// without case, so both spellings match. Subfolders are not visited.
         /// </summary>
-        private void SelectFilesByPath(string setPath, bool IsClearSelected)
+        private void SelectFilesByPath(string setPath, bool isChecked)
         {
             // A folder that cannot be read has no files to record.
             try
             {
-                if (IsClearSelected)
+                if (isChecked)
                 {
                     string[] paths = Directory.GetFiles(setPath);
                     for (int i = 0; i < paths.Length; i++)
                     {
-                        string fileNode = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
+                        string fileEntry = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
 
-                        updateSelectedList(fileNode, true);
+                        updateSelectedList(fileEntry, true);
                     }
                 }
                 else
@@ -1240,8 +1239,8 @@ namespace PrilaNor._0
                     string[] paths = Directory.GetFiles(setPath);
                     for (int i = 0; i < paths.Length; i++)
                     {
-                        string fileNode = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
-                        updateSelectedList(fileNode, false);
+                        string fileEntry = "f+" + Path.Combine(setPath, Path.GetFileName(paths[i]).ToLower());
+                        updateSelectedList(fileEntry, false);
                     }
                 }
             }
@@ -1348,31 +1347,31 @@ namespace PrilaNor._0
         /// node at index 3 or above, which outside Device mode is a drive node. Levels above the
         /// first parent continue through SetParentNodeCheckedState without this stop.
         /// </summary>
-        private void setParentNodeCheckedState(TreeNode currNode, bool isCheckedOrNot)
+        private void setParentNodeCheckedStateUnlessDrive(TreeNode currNode, bool isCheckedOrNot)
         {
             if (currNode.Parent == null)
             {
                 return;
             }
 
-            TreeNode tmp = currNode.Parent;
-            if (tmp.Level == 1 && tmp.Index > 2)
+            TreeNode nextNode = currNode.Parent;
+            if (nextNode.Level == 1 && nextNode.Index > 2)
             {
                 return;
             }
             if (isCheckedOrNot)
             {
-                bool tempIsChecked = true;
-                foreach (TreeNode tempNode in currNode.Parent.Nodes)
+                bool checkDone = true;
+                foreach (TreeNode childNode in currNode.Parent.Nodes)
                 {
-                    if (!tempNode.Checked)
+                    if (!childNode.Checked)
                     {
-                        tempIsChecked = false;
+                        checkDone = false;
                         break;
                     }
                 }
-                currNode.Parent.Checked = tempIsChecked;
-                updateSelectedList("d+" + currNode.Parent.Name, tempIsChecked);
+                currNode.Parent.Checked = checkDone;
+                updateSelectedList("d+" + currNode.Parent.Name, checkDone);
                 this.SetParentNodeCheckedState(currNode.Parent, true);
             }
             else
@@ -1382,11 +1381,11 @@ namespace PrilaNor._0
                     currNode.Parent.Checked = false;
                     updateSelectedList("d+" + currNode.Parent.Name, false);
                     this.SetParentNodeCheckedState(currNode.Parent, false);
-                    foreach (TreeNode tempNode in currNode.Parent.Nodes)
+                    foreach (TreeNode childNode in currNode.Parent.Nodes)
                     {
-                        if (tempNode.Checked)
+                        if (childNode.Checked)
                         {
-                            updateSelectedList("d+" + tempNode.Name, true);
+                            updateSelectedList("d+" + childNode.Name, true);
                         }
                     }
                     this.SelectFilesByPath(currNode.Parent.Name, true);
@@ -1513,11 +1512,11 @@ namespace PrilaNor._0
                         // checked. Otherwise only items whose own "d+" or "f+" entry is listed
                         // start checked.
                         string folderSelect = selectedNode.Name;
-                        string temp = "d+" + folderSelect;
+                        string folderEntry = "d+" + folderSelect;
                         int i = 0;
                         for (; i < selectedList.Count; i++)
                         {
-                            if (CheckIsParentOrSame(temp, selectedList[i]))
+                            if (CheckIsParentOrSame(folderEntry, selectedList[i]))
                             {
                                 break;
                             }
@@ -1554,7 +1553,7 @@ namespace PrilaNor._0
             }
         }
 
-        private int childrenNodeCount(TreeNode pNode)
+        private int childrenCheckedCount(TreeNode pNode)
         {
             int count = 0;
             foreach (TreeNode item in pNode.Nodes)
@@ -1566,12 +1565,12 @@ namespace PrilaNor._0
 
         private int fileBoxCheckedCount()
         {
-            int temp = 0;
+            int counter = 0;
             foreach (ListViewItem item in listViewContent.Items)
             {
-                temp += (item.Checked) ? 1 : 0;
+                counter += (item.Checked) ? 1 : 0;
             }
-            return temp;
+            return counter;
         }
 
         /// <summary>
@@ -1582,22 +1581,22 @@ namespace PrilaNor._0
         /// </summary>
         private void AddUnderNodes(string fullpath)
         {
-            string[] tmpNodes = fullpath.Split('\\');
+            string[] paths = fullpath.Split('\\');
             string path = "";
 
-            for (int i = 0; i < tmpNodes.Length; i++)
+            for (int i = 0; i < paths.Length; i++)
             {
                 if (i == 0)
                 {
-                    path += tmpNodes[i] + '\\';
+                    path += paths[i] + '\\';
                 }
                 else if (i == 1)
                 {
-                    path += tmpNodes[i] ;
+                    path += paths[i] ;
                 }
                 else
                 {
-                    path +='\\' + tmpNodes[i];
+                    path +='\\' + paths[i];
                 }
 
                 TreeNode[] nodes = treeViewComputer.Nodes.Find(path, true);

@@ -265,32 +265,32 @@ namespace PrilaNor._0
             // this to tell them from the drives, which follow at index 3 and up.
             if (type != Define.Enum_PopupForm_Backup_Device)
             {
-                TreeNode node1 = new TreeNode();
+                TreeNode desktopNode = new TreeNode();
                 string desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
                 pathList.Add(desktopPath);
-                node1.Text = "Desktop";
+                desktopNode.Text = "Desktop";
                 // A node's Name holds its full path; Nodes.Find, renaming and listing all look
                 // nodes up by this key.
-                node1.Name = desktopPath;
-                node1.ImageIndex = 1;
-                rootNode.Nodes.Add(node1);
+                desktopNode.Name = desktopPath;
+                desktopNode.ImageIndex = 1;
+                rootNode.Nodes.Add(desktopNode);
 
                 string favoritePath = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
                 pathList.Add(favoritePath);
-                TreeNode node2 = new TreeNode();
-                node2.Text = "Favority";
-                node2.Name = favoritePath; ;
-                node2.ImageIndex = 1;
-                rootNode.Nodes.Add(node2);
+                TreeNode favoritesNode = new TreeNode();
+                favoritesNode.Text = "Favority";
+                favoritesNode.Name = favoritePath; ;
+                favoritesNode.ImageIndex = 1;
+                rootNode.Nodes.Add(favoritesNode);
 
                 
                 string documentPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 pathList.Add(documentPath);
-                TreeNode node3 = new TreeNode();
-                node3.Text = "Document";
-                node3.Name = documentPath;
-                node3.ImageIndex = 1;
-                rootNode.Nodes.Add(node3);
+                TreeNode documentsNode = new TreeNode();
+                documentsNode.Text = "Document";
+                documentsNode.Name = documentPath;
+                documentsNode.ImageIndex = 1;
+                rootNode.Nodes.Add(documentsNode);
             }
         }
 
@@ -352,22 +352,22 @@ namespace PrilaNor._0
 
             for (int i = 0; i < devicesList.Count; i++)
             {
-                TreeNode node1 = new TreeNode();
+                TreeNode driveNode = new TreeNode();
                 // The node text is the drive path less its trailing backslash ("C:", or a mount
                 // point such as "/"), while Name keeps the full path.
-                node1.Text = devicesList[i].TrimEnd('\\');
-                node1.Name = devicesList[i];
-                rootNode.Nodes.Add(node1);
+                driveNode.Text = devicesList[i].TrimEnd('\\');
+                driveNode.Name = devicesList[i];
+                rootNode.Nodes.Add(driveNode);
                 // Non-removable drives keep the tree's default image.
                 if (this.devices.removable[i])
                 {
-                    node1.ImageIndex = 3;
+                    driveNode.ImageIndex = 3;
                 }
 
                 if (this.activeType == Define.Enum_PopupForm_Backup_Device)
                 {
                     ListViewItem item = new ListViewItem();
-                    item.Text = node1.Text;
+                    item.Text = driveNode.Text;
                     item.SubItems.Add(PublicLibrary.FormatFileSize(this.devices.info[i].TotalSize));
                     item.SubItems.Add(PublicLibrary.FormatFileSize(this.devices.info[i].TotalFreeSpace));
                     this.listViewDevice.Items.Add(item);
@@ -388,8 +388,7 @@ namespace PrilaNor._0
             // In backup mode the last drive node is preselected, which raises AfterSelect.
             if (this.activeType == Define.Enum_PopupForm_Backup_Device)
             {
-                TreeNode node = rootNode.Nodes[rootNode.Nodes.Count - 1];
-                treeViewComputer.SelectedNode = node;
+                treeViewComputer.SelectedNode = rootNode.Nodes[rootNode.Nodes.Count - 1];
             }
 
             if (this.formReady != null)
@@ -509,7 +508,7 @@ namespace PrilaNor._0
             if (selectedNode != null)
             {
                 string newFolder = this.languageBase.ReadString("New Folder", true);
-                int mCount = 0;
+                int sameNameCount = 0;
                 // A node still holding only the placeholder gets its real subfolders first, so the
                 // new node joins them.
                 if (selectedNode.GetNodeCount(false) == 1 && selectedNode.Nodes[0].Text == "JALVAVEL Widget Empty Nmae (Dana)")
@@ -528,20 +527,20 @@ namespace PrilaNor._0
                             string lastWord = child.Text.Substring(newFolder.Length);
                             if (lastWord.Length > 1 && lastWord.Substring(1, 1) == "(" && lastWord.Substring(lastWord.Length - 1, 1) == ")")
                             {
-                                mCount++;
+                                sameNameCount++;
                             }
                         }
                         else
                         {
-                            mCount++;
+                            sameNameCount++;
                         }
                     }
                 }
 
                 // Any such child forces numbering, and the first " (n)" counting up from 1 that no
                 // child uses is chosen. Example: children "New Folder" and "New Folder (1)" give
-                // mCount 2; (1) is taken, so "New Folder (2)" is used.
-                if (mCount != 0)
+                // sameNameCount 2; (1) is taken, so "New Folder (2)" is used.
+                if (sameNameCount != 0)
                 {
                     int counter = 1;
                     while (true)
@@ -1033,7 +1032,7 @@ namespace PrilaNor._0
                     if (fileBoxCheckedCount() + 1 == listViewContent.Items.Count && selectedNode.Text.IndexOf(":") == -1)  // 避免disk共有根目录被记录挂
                     {
                         selectedNode.Checked = false;
-                        setParentNodeCheckedState(selectedNode, false);
+                        setParentNodeCheckedStateUnlessDrive(selectedNode, false);
                         updateSelectedList("d+" + selectedNode.Name, false);
                         int counter = 0;
                         foreach (ListViewItem item in listViewContent.Items)
@@ -1300,18 +1299,18 @@ namespace PrilaNor._0
         /// dropping also removes setPath's own "d+" entry. File names keep their case, and removal
         /// in updateSelectedList ignores case.
         /// </summary>
-        private void SelectFilesByPath(string setPath, bool IsClearSelected)
+        private void SelectFilesByPath(string setPath, bool isChecked)
         {
             // A folder that cannot be read has no files to record.
             try
             {
-                if (IsClearSelected == true)
+                if (isChecked == true)
                 {
                     string[] files = Directory.GetFiles(setPath);
                     for (int j = 0; j < files.Length; j++)
                     {
-                        string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
-                        updateSelectedList(tmp_path, true);
+                        string fileEntry = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
+                        updateSelectedList(fileEntry, true);
                     }
                 }
                 else
@@ -1321,8 +1320,8 @@ namespace PrilaNor._0
                     string[] files = Directory.GetFiles(setPath);
                     for (int j = 0; j < files.Length; j++)
                     {
-                        string tmp_path = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
-                        updateSelectedList(tmp_path, false);
+                        string fileEntry = "f+" + Path.Combine(setPath, Path.GetFileName(files[j]));
+                        updateSelectedList(fileEntry, false);
                     }
                 }
             }
@@ -1418,7 +1417,7 @@ namespace PrilaNor._0
         /// a drive node (level one, index 3 and up), so a drive root is never ticked, recorded or
         /// unticked here. Above that level it hands over to SetParentNodeCheckedState.
         /// </summary>
-        private void setParentNodeCheckedState(TreeNode currNode, bool isCheckedOrNot)
+        private void setParentNodeCheckedStateUnlessDrive(TreeNode currNode, bool isCheckedOrNot)
         {
             if (currNode.Parent == null) return;
 
@@ -1524,13 +1523,13 @@ namespace PrilaNor._0
                         item.Text = Path.GetFileName(files[i]);
                         FileInfo fi = new FileInfo(files[i]);
                         item.SubItems.Add(PublicLibrary.FormatFileSize(fi.Length));
-                        string extend = Path.GetExtension(files[i]).ToLower();
+                        string extension = Path.GetExtension(files[i]).ToLower();
                         // A file whose extension is defaultType[n] reuses image n+1; any other
                         // file gets its own icon from the shell, appended to the list.
                         int n = 0;
                         for (; n < this.defaultType.Length; n++)
                         {
-                            if (extend == this.defaultType[n])
+                            if (extension == this.defaultType[n])
                             {
                                 break;
                             }
@@ -1578,11 +1577,11 @@ namespace PrilaNor._0
                         {
                             foreach (ListViewItem item in listViewContent.Items)
                             {
-                                string tmp_path = Path.Combine(target_path, item.Text);
-                                tmp_path = (item.Index < folderCount ? "d+" : "f+") + tmp_path;
+                                string rowEntry = Path.Combine(target_path, item.Text);
+                                rowEntry = (item.Index < folderCount ? "d+" : "f+") + rowEntry;
                                 for (int j = 0; j < selectedList.Count; j++)
                                 {
-                                    if (String.Compare(tmp_path, selectedList[j], true) == 0)
+                                    if (String.Compare(rowEntry, selectedList[j], true) == 0)
                                     {
                                         item.Checked = true;
                                         break;
@@ -1606,7 +1605,7 @@ namespace PrilaNor._0
             }
         }
 
-        private int childrenNodeCount(TreeNode pNode)
+        private int childrenCheckedCount(TreeNode pNode)
         {
             int counter = 0;
             foreach (TreeNode item in pNode.Nodes)

@@ -51,10 +51,10 @@ namespace PrilaNor._0
 
             languageBase = languageLibrary;
 
-            uint tempStyle = (uint)GetWindowLong(Handle, GWL_STYLE);
-            tempStyle &= ~WS_CAPTION;
-            tempStyle &= ~WS_THICKFRAME;
-            SetWindowLong(Handle, GWL_STYLE, tempStyle);
+            uint windowStyle = (uint)GetWindowLong(Handle, GWL_STYLE);
+            windowStyle &= ~WS_CAPTION;
+            windowStyle &= ~WS_THICKFRAME;
+            SetWindowLong(Handle, GWL_STYLE, windowStyle);
 
             Size = new Size(800, 600);
             pictureBox_info.Location = new Point(10, 135);
