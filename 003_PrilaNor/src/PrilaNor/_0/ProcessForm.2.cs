@@ -316,7 +316,7 @@ namespace PrilaNor._0
             CheckForIllegalCrossThreadCalls = false;
 
             uint dwNewLong = (uint)GetWindowLong(this.Handle, GWL_STYLE);
-            dwNewLong &= (uint)~(WS_THICKFRAME | WS_CAPTION);
+            dwNewLong &= ~(WS_THICKFRAME | WS_CAPTION);
             SetWindowLong(this.Handle, GWL_STYLE, dwNewLong);
 
             this.Size = new Size(800, 600);
@@ -407,7 +407,7 @@ namespace PrilaNor._0
                     result = encryptionForm.ShowDialog();
                     if (result == DialogResult.OK)
                     {
-                        password = encryptionForm.transport;
+                        password = encryptionForm.password;
                         encryptionForm.Dispose();
                         encryptionForm = null;
 
@@ -426,7 +426,7 @@ namespace PrilaNor._0
                     result = decryptionForm.ShowDialog();
                     if (result == DialogResult.OK)
                     {
-                        password = decryptionForm.transport;
+                        password = decryptionForm.password;
                         decryptionForm.Dispose();
                         decryptionForm = null;
 
@@ -450,14 +450,14 @@ namespace PrilaNor._0
                                 byte[] info = null;
                                 if (PublicLibrary.decryptionTaskInfo(fsIn, ref info))
                                 {
-                                    string transStr = Encoding.Unicode.GetString(info);
-                                    string[] strs = transStr.Split(',');
-                                    isOverride = (strs[1] == "YES");
-                                    taskID = strs[8];
-                                    isCompress = (strs[4] == "YES");
-                                    if (strs[2].Length != 0)
+                                    string taskInfo = Encoding.Unicode.GetString(info);
+                                    string[] taskFields = taskInfo.Split(',');
+                                    isOverride = (taskFields[1] == "YES");
+                                    taskID = taskFields[8];
+                                    isCompress = (taskFields[4] == "YES");
+                                    if (taskFields[2].Length != 0)
                                     {
-                                        password = strs[2];
+                                        password = taskFields[2];
                                         isCompress = true;
                                     }
                                     else
@@ -465,20 +465,20 @@ namespace PrilaNor._0
                                         password = "";
                                     }
                                     fileIndex = new List<string>();
-                                    if ((strs.Length > 9) && (strs[9] == "Source Start"))
+                                    if ((taskFields.Length > 9) && (taskFields[9] == "Source Start"))
                                     {
-                                        for (int i = 10; i < strs.Length; i++)
+                                        for (int i = 10; i < taskFields.Length; i++)
                                         {
-                                            if (strs[i] == "Source End")
+                                            if (taskFields[i] == "Source End")
                                             {
                                                 break;
                                             }
-                                            fileIndex.Add(strs[i]);
+                                            fileIndex.Add(taskFields[i]);
                                         }
                                     }
                                     if (fileIndex.Count != 0)
                                     {
-                                        targetFolder = strs[5];
+                                        targetFolder = taskFields[5];
                                         taskFolder = targetFolder;
 
                                         #region Device check
@@ -573,7 +573,7 @@ namespace PrilaNor._0
                         result = decryptionForm2.ShowDialog();
                         if (result == DialogResult.OK)
                         {
-                            password = decryptionForm2.transport;
+                            password = decryptionForm2.password;
                             decryptionForm2.Dispose();
                             decryptionForm2 = null;
                             currentworker = backgroundWorkerRestore;
@@ -671,7 +671,7 @@ namespace PrilaNor._0
         {
             switch (m.Msg)
             {
-                case (int)0x84:
+                case 0x84:
                     DefWndProc(ref m);
                     if (m.Result.ToInt32() == 1)
                     {
@@ -682,7 +682,7 @@ namespace PrilaNor._0
                         base.WndProc(ref m);
                     }
                     break;
-                case (int)0x4A:
+                case 0x4A:
                     COPYDATASTRUCT MyCDS = new COPYDATASTRUCT();
                     Type mytype = MyCDS.GetType();
                     MyCDS = (COPYDATASTRUCT)m.GetLParam(mytype);
@@ -784,7 +784,7 @@ namespace PrilaNor._0
                                         fsIn.Close();
                                         continue;
                                     }
-                                    bool isFailOpen = true;
+                                    bool isEncrypted = true;
                                     try
                                     {
                                          double eachTimes = (double)4096 / fsIn.Length * 100;
@@ -815,12 +815,12 @@ namespace PrilaNor._0
                                     }
                                     catch (System.Security.Cryptography.CryptographicException)
                                     {
-                                         isFailOpen = false;
+                                         isEncrypted = false;
                                          failed.Add(filesNow[j]);
                                     }
 
-                                    #region isFailOpen
-                                    if (isFailOpen && !(worker.CancellationPending == true))
+                                    #region isEncrypted
+                                    if (isEncrypted && !(worker.CancellationPending == true))
                                     {
                                          progressBar1.Value = 100;
                                          string thisFile = filesNow[j].Substring(preFolder.Length) + "*";
@@ -883,9 +883,9 @@ namespace PrilaNor._0
                                     }
                                     textBoxFile.Text = languageBase.ReadString("Delete", true) + " : " + filesNow[j];
                                     textBoxFile.Refresh();
-                                    Delimon.Win32.IO.FileInfo di = new Delimon.Win32.IO.FileInfo(filesNow[j]);
-                                    di.IsReadOnly = false;
-                                    long fileLength = di.Length;
+                                    Delimon.Win32.IO.FileInfo fi = new Delimon.Win32.IO.FileInfo(filesNow[j]);
+                                    fi.IsReadOnly = false;
+                                    long fileLength = fi.Length;
 
                                     if (createOutputFile(ref fsOut, filesNow[j]))
                                     {
@@ -946,7 +946,7 @@ namespace PrilaNor._0
             if (e.Cancelled == true)
             {
                 PublicLibrary.writeLog(languageBase.ReadString("Encryption Cancel", true));
-                DialogResult = DialogResult = DialogResult.Cancel;
+                DialogResult = DialogResult.Cancel;
             }
             else
             {
@@ -1135,7 +1135,7 @@ namespace PrilaNor._0
             if (e.Cancelled == true)
             {
                 PublicLibrary.writeLog(languageBase.ReadString("Cancel", true));
-                DialogResult = DialogResult = DialogResult.Cancel;
+                DialogResult = DialogResult.Cancel;
             }
             else
             {
@@ -1192,8 +1192,8 @@ namespace PrilaNor._0
                                 cmp.CompressFilesEncrypted(archFile, 0, this.password, compressFiles);
                                 cmpCounts++;
                                 //save origin file size
-                                Delimon.Win32.IO.FileInfo di = new FileInfo(nowRunningFile);
-                                allLength += di.Length;
+                                Delimon.Win32.IO.FileInfo fi = new FileInfo(nowRunningFile);
+                                allLength += fi.Length;
                                 progressBar1.Value = 100;
                             }
                             catch (Exception ex)
@@ -1253,7 +1253,7 @@ namespace PrilaNor._0
                                     if (fileOri.Length != 0)
                                     {
                                         Delimon.Win32.IO.FileInfo fileNow = new FileInfo(archFile);
-                                        FileLibrary.CopyFile(fileOri, fileNow, myCallback);
+                                        FileLibrary.CopyFile(fileOri, fileNow, copyProgressCallback);
                                         cmpCounts++;
                                         allLength += fileOri.Length;
                                         progressBar1.Value = 100;
@@ -1389,10 +1389,10 @@ namespace PrilaNor._0
 
         private void cmp_Compressing(object sender, ProgressEventArgs e)
         {
-            progressBar1.Value = (int)e.PercentDone;
+            progressBar1.Value = e.PercentDone;
         }
 
-        private CopyFileCallbackAction myCallback(Delimon.Win32.IO.FileInfo source, Delimon.Win32.IO.FileInfo destination, object state, long totalFileSize, long totalBytesTransferred)
+        private CopyFileCallbackAction copyProgressCallback(Delimon.Win32.IO.FileInfo source, Delimon.Win32.IO.FileInfo destination, object state, long totalFileSize, long totalBytesTransferred)
         {
             double times = (double)totalBytesTransferred / totalFileSize * 100;
             progressBar1.Value = (int)times;
@@ -1409,7 +1409,7 @@ namespace PrilaNor._0
             if (e.Cancelled == true)
             {
                 PublicLibrary.writeLog(languageBase.ReadString("Cancel", true));
-                DialogResult = DialogResult = DialogResult.Cancel;
+                DialogResult = DialogResult.Cancel;
             }
             else
             {
@@ -1438,18 +1438,18 @@ namespace PrilaNor._0
             if (Compress)
             {
                 string[] files = Delimon.Win32.IO.Directory.GetFiles(taskFile);
-                string outFile = "";
+                string archiveFile = "";
                 if (files.Length != 0)
                 {
                     for (int i = 0; i < files.Length; i++)
                     {
                         if (Path.GetExtension(files[i]) == ".7z")
                         {
-                            outFile = files[i];
+                            archiveFile = files[i];
                             break;
                         }
                     }
-                    if (outFile != "")
+                    if (archiveFile != "")
                     {
                         SevenZipCompressor.SetLibraryPath(Path7zip);
                         try
@@ -1457,14 +1457,14 @@ namespace PrilaNor._0
                             SevenZipExtractor ext;
                             if (Encrypt)
                             {
-                                ext = new SevenZipExtractor(outFile, this.password);
+                                ext = new SevenZipExtractor(archiveFile, this.password);
                             }
                             else
                             {
-                                ext = new SevenZipExtractor(outFile);
+                                ext = new SevenZipExtractor(archiveFile);
                             }
                             int fileCount = ext.ArchiveFileData.Count;
-                            int folderCount = 1;
+                            int count = 1;
                             ext.Extracting += new EventHandler<ProgressEventArgs>(extr_Extracting);
                             for (int i = 0; i < fileCount; i++)
                             {
@@ -1497,13 +1497,13 @@ namespace PrilaNor._0
                                             }
                                         }
 
-                                        textBoxFile.Text = string.Format("({0}) {1}", folderCount++, nowFile);
+                                        textBoxFile.Text = string.Format("({0}) {1}", count++, nowFile);
                                         if (Delimon.Win32.IO.File.Exists(nowFile))
                                         {
                                             if (sameFileMode == 0)
                                             {
-                                                Delimon.Win32.IO.FileInfo sourceFile = new Delimon.Win32.IO.FileInfo(nowFile);
-                                                if (ext.ArchiveFileData[i].LastWriteTime.CompareTo(sourceFile.LastWriteTime) <= 0)
+                                                Delimon.Win32.IO.FileInfo targetFile = new Delimon.Win32.IO.FileInfo(nowFile);
+                                                if (ext.ArchiveFileData[i].LastWriteTime.CompareTo(targetFile.LastWriteTime) <= 0)
                                                 {
                                                     continue;
                                                 }
@@ -1516,9 +1516,9 @@ namespace PrilaNor._0
                                         nowRunningFile = nowFile;
                                         try
                                         {
-                                            FileStream fsIn = File.Create(nowFile);
-                                            ext.ExtractFile(i, fsIn);
-                                            fsIn.Close();
+                                            FileStream fsOut = File.Create(nowFile);
+                                            ext.ExtractFile(i, fsOut);
+                                            fsOut.Close();
                                             File.SetCreationTime(nowFile, ext.ArchiveFileData[i].CreationTime);
                                             File.SetLastAccessTime(nowFile, ext.ArchiveFileData[i].LastAccessTime);
                                             File.SetLastWriteTime(nowFile, ext.ArchiveFileData[i].LastWriteTime);
@@ -1600,7 +1600,7 @@ namespace PrilaNor._0
                     {
                         Delimon.Win32.IO.FileInfo oriFile = new FileInfo(file);
                         Delimon.Win32.IO.FileInfo targetFile = new FileInfo(outFile);
-                        FileLibrary.CopyFile(oriFile, targetFile, myCallback);
+                        FileLibrary.CopyFile(oriFile, targetFile, copyProgressCallback);
                         progressBar1.Value = 100;
                     }
                     catch (Exception ex)
@@ -1633,7 +1633,7 @@ namespace PrilaNor._0
 
         private void extr_Extracting(object sender, ProgressEventArgs e)
         {
-            progressBar1.Value = (int)e.PercentDone;
+            progressBar1.Value = e.PercentDone;
         }
 
         private void backgroundWorkerRestore_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -1705,7 +1705,7 @@ namespace PrilaNor._0
                                 {
                                     Delimon.Win32.IO.FileInfo fileNow = new FileInfo(archFile);
                                     textBoxFile.Text = nowRunningFile;
-                                    FileLibrary.CopyFile(fileOri, fileNow, myCallback);
+                                    FileLibrary.CopyFile(fileOri, fileNow, copyProgressCallback);
                                     progressBar1.Value = 100;
                                 }
                             }
@@ -1751,7 +1751,7 @@ namespace PrilaNor._0
             if (e.Cancelled == true)
             {
                 PublicLibrary.writeLog(languageBase.ReadString("Cancel", true));
-                DialogResult = DialogResult = DialogResult.Cancel;
+                DialogResult = DialogResult.Cancel;
             }
             else
             {
@@ -1937,12 +1937,12 @@ namespace PrilaNor._0
 
         private bool checkDiskExist(string diskNow)
         {
-            List<string> newDriver = new List<string>();
-            DeviceInfo now = new DeviceInfo();
-            now.scanDevice(ref newDriver);
-            for (int i = 0; i < now.info.Count; i++)
+            List<string> disks = new List<string>();
+            DeviceInfo device = new DeviceInfo();
+            device.scanDevice(ref disks);
+            for (int i = 0; i < device.info.Count; i++)
             {
-                if (now.removable[i] && diskNow == newDriver[i])
+                if (device.removable[i] && diskNow == disks[i])
                 {
                     return true;
                 }
@@ -2010,7 +2010,7 @@ namespace PrilaNor._0
             if (e.Cancelled == true)
             {
                 PublicLibrary.writeLog(languageBase.ReadString("Upload Cancel", true));
-                DialogResult = DialogResult = DialogResult.Cancel;
+                DialogResult = DialogResult.Cancel;
             }
             else
             {
@@ -2077,7 +2077,7 @@ namespace PrilaNor._0
             if (e.Cancelled == true)
             {
                 PublicLibrary.writeLog(languageBase.ReadString("Download Cancel", true));
-                DialogResult = DialogResult = DialogResult.Cancel;
+                DialogResult = DialogResult.Cancel;
             }
             else
             {

@@ -218,7 +218,7 @@ namespace PrilaNor._0
                     DialogResult result = dialogEncryption.ShowDialog();
                     if (result == DialogResult.OK)
                     {
-                        password = dialogEncryption.transport;
+                        password = dialogEncryption.password;
                         dialogEncryption.Dispose();
                         dialogEncryption = null;
 
@@ -240,7 +240,7 @@ namespace PrilaNor._0
                     result = dialogDecryption.ShowDialog();
                     if (result == DialogResult.OK)
                     {
-                        password = dialogDecryption.transport;
+                        password = dialogDecryption.password;
                         dialogDecryption.Dispose();
                         dialogDecryption = null;
 
@@ -252,7 +252,7 @@ namespace PrilaNor._0
                         Close();
                     }
                     break;
-                case 3:                                 //  ³Æ¥÷
+                case ProcessMode.BACKUP:                //  ³Æ¥÷
 
                     label_hit.Text = languageBase.ReadString("Backup project", true);
 
@@ -263,14 +263,14 @@ namespace PrilaNor._0
                         {
                             using (FileStream fs = new FileStream(taskFile, FileMode.Open, FileAccess.Read))
                             {
-                                byte[] debugBuf = null;
+                                byte[] taskInfoBuf = null;
 
                                 // °õ¦æ¸ÑÁ|¥\¯à
-                                if (PublicLibrary.decryptionTaskInfo(fs, ref debugBuf) == true)
+                                if (PublicLibrary.decryptionTaskInfo(fs, ref taskInfoBuf) == true)
                                 {
-                                    string msg = Encoding.Unicode.GetString(debugBuf);
-                                    string[] temparr = msg.Split(',');
-                                    if (temparr[1] == "YES")
+                                    string taskInfo = Encoding.Unicode.GetString(taskInfoBuf);
+                                    string[] taskFields = taskInfo.Split(',');
+                                    if (taskFields[1] == "YES")
                                     {
                                         isOverride = true;
                                     }
@@ -278,8 +278,8 @@ namespace PrilaNor._0
                                     {
                                         isOverride = false;
                                     }
-                                    taskID = temparr[8];
-                                    if (temparr[4] == "YES")
+                                    taskID = taskFields[8];
+                                    if (taskFields[4] == "YES")
                                     {
                                         isCompress = true;
                                     }
@@ -288,32 +288,32 @@ namespace PrilaNor._0
                                         isCompress = false;
                                     }
 
-                                    if (temparr[2].Length == 0)
+                                    if (taskFields[2].Length == 0)
                                     {
                                         password = "";
                                     }
                                     else
                                     {
-                                        password = temparr[2];
+                                        password = taskFields[2];
                                         isCompress = true;
                                     }
 
                                     fileIndex = new List<string>();
-                                    if (temparr.Length > 9)
+                                    if (taskFields.Length > 9)
                                     {
-                                        if (temparr[9] == "Source Start")
+                                        if (taskFields[9] == "Source Start")
                                         {
-                                            for (int i = 10; i < temparr.Length; i++)
+                                            for (int i = 10; i < taskFields.Length; i++)
                                             {
-                                                if (temparr[i] == "Source End") break;
-                                                fileIndex.Add(temparr[i]);
+                                                if (taskFields[i] == "Source End") break;
+                                                fileIndex.Add(taskFields[i]);
                                             }
                                         }
                                     }
 
                                     if (fileIndex.Count != 0)
                                     {
-                                        targetFolder = temparr[5];
+                                        targetFolder = taskFields[5];
                                         taskFolder = targetFolder;
 
                                         // ¿Ë¬d¥Ø¿ý¬O§_¨¬¤U.
@@ -338,9 +338,9 @@ namespace PrilaNor._0
                                             DateTime nowTime = DateTime.Now;
                                             // Tasks queued together (one-touch backup) can start within one second: each takes a second whose info file is free.
                                             while (File.Exists(Path.Combine(Application.StartupPath, "Backup Info", nowTime.ToString("yyyy-MM-dd_H-mm-ss", new CultureInfo("en-US")) + ".ini"))) nowTime = nowTime.AddSeconds(1);
-                                            string debugString = nowTime.ToString("yyyy-MM-dd_H-mm-ss", new CultureInfo("en-US"));
-                                            infoFile = Path.Combine(Application.StartupPath, "Backup Info") + "\\" + debugString + ".ini";
-                                            targetFolder = Path.Combine(targetFolder, debugString);
+                                            string timeStamp = nowTime.ToString("yyyy-MM-dd_H-mm-ss", new CultureInfo("en-US"));
+                                            infoFile = Path.Combine(Application.StartupPath, "Backup Info") + "\\" + timeStamp + ".ini";
+                                            targetFolder = Path.Combine(targetFolder, timeStamp);
 
                                             if (createTaskFolder(targetFolder))
                                             {
@@ -412,7 +412,7 @@ namespace PrilaNor._0
 
 
                     break;
-                case 4:                                 //  «ì´_
+                case ProcessMode.RESTORE:               //  «ì´_
 
                     label_hit.Text = languageBase.ReadString("Restore project", true);
 
@@ -423,7 +423,7 @@ namespace PrilaNor._0
                         result = dialogDecryption1.ShowDialog();
                         if (result == DialogResult.OK)
                         {
-                            password = dialogDecryption1.transport;
+                            password = dialogDecryption1.password;
                             dialogDecryption1.Dispose();
                             dialogDecryption1 = null;
 
@@ -581,7 +581,7 @@ namespace PrilaNor._0
             BackgroundWorker worker = sender as BackgroundWorker;
             PublicLibrary.writeLog("Encryption Start");
 
-            string debugString = DateTime.Now.ToString("yyyy-MM-dd_H-mm-ss", new CultureInfo("en-US"));
+            string timeStamp = DateTime.Now.ToString("yyyy-MM-dd_H-mm-ss", new CultureInfo("en-US"));
 
             for (int i = 0; i < expandList.Count; i++)
             {
@@ -598,11 +598,11 @@ namespace PrilaNor._0
 
                 if (entry.Count == 1)
                 {
-                    archFile = String.Format("{0}_{1}.spe", entry[0], debugString);
+                    archFile = String.Format("{0}_{1}.spe", entry[0], timeStamp);
                 }
                 else
                 {
-                    archFile = String.Format("{0}\\{1}_{2}.spe", entry[0].Substring(0, entry[0].Length - (rootName.Length + 1)), rootName, debugString);
+                    archFile = String.Format("{0}\\{1}_{2}.spe", entry[0].Substring(0, entry[0].Length - (rootName.Length + 1)), rootName, timeStamp);
                     entry.RemoveAt(0);
                 }
 
@@ -618,8 +618,8 @@ namespace PrilaNor._0
                     long headerLength = 4 + 16;             // version + head
                     for (int j = 0; j < entry.Count; j++)
                     {
-                        string debugName = entry[j].Substring(rootPath.Length) + '*';
-                        byte[] nameBuf = Encoding.Unicode.GetBytes(debugName);
+                        string entryName = entry[j].Substring(rootPath.Length) + '*';
+                        byte[] nameBuf = Encoding.Unicode.GetBytes(entryName);
                         headerLength += (nameBuf.Length + 40);
                     }
 
@@ -627,11 +627,11 @@ namespace PrilaNor._0
                     Array.Clear(headerBuf, 0, headerBuf.Length);
 
                     // ¼g¤J¼ÐÀY°T®§
-                    byte[] debugBuf = Encoding.ASCII.GetBytes(headStr);
-                    Array.Copy(debugBuf, headerBuf, debugBuf.Length);
+                    byte[] fieldBuf = Encoding.ASCII.GetBytes(headStr);
+                    Array.Copy(fieldBuf, headerBuf, fieldBuf.Length);
 
-                    debugBuf = BitConverter.GetBytes(headerBuf.Length);
-                    Array.Copy(debugBuf, 0, headerBuf, 16, debugBuf.Length);
+                    fieldBuf = BitConverter.GetBytes(headerBuf.Length);
+                    Array.Copy(fieldBuf, 0, headerBuf, 16, fieldBuf.Length);
 
                     if (writeToOutputFile(fsDest, headerBuf) == false)
                     {
@@ -682,7 +682,7 @@ namespace PrilaNor._0
                                     bool ret_val = true;
                                     try
                                     {
-                                        double read_size = (double)(4096.0 / fsSource.Length * 100.0);
+                                        double read_size = 4096.0 / fsSource.Length * 100.0;
                                         double process_ratio = 0.0;
                                         double bak_ratio = 0.0;
 
@@ -721,34 +721,34 @@ namespace PrilaNor._0
                                         Invoke((MethodInvoker)(() => progressBar1.Value = 100));
 
                                         // ÀɦW*
-                                        string debugName = entry[j].Substring(rootPath.Length).Replace('/', '\\') + '*';
-                                        byte[] nameBuf = Encoding.Unicode.GetBytes(debugName);
+                                        string entryName = entry[j].Substring(rootPath.Length).Replace('/', '\\') + '*';
+                                        byte[] nameBuf = Encoding.Unicode.GetBytes(entryName);
                                         Array.Copy(nameBuf, 0, headerBuf, offset, nameBuf.Length);
                                         offset += nameBuf.Length;
 
                                         // filePos
-                                        debugBuf = BitConverter.GetBytes(fsDest.Length - position);
-                                        Array.Copy(debugBuf, 0, headerBuf, offset, debugBuf.Length);
+                                        fieldBuf = BitConverter.GetBytes(fsDest.Length - position);
+                                        Array.Copy(fieldBuf, 0, headerBuf, offset, fieldBuf.Length);
                                         offset += 8;
 
                                         // »s³y«e
-                                        debugBuf = BitConverter.GetBytes(fsSource.Length);
-                                        Array.Copy(debugBuf, 0, headerBuf, offset, debugBuf.Length);
+                                        fieldBuf = BitConverter.GetBytes(fsSource.Length);
+                                        Array.Copy(fieldBuf, 0, headerBuf, offset, fieldBuf.Length);
                                         offset += 8;
 
                                         // Âà´¿«e
-                                        debugBuf = BitConverter.GetBytes(fileCreateTime);
-                                        Array.Copy(debugBuf, 0, headerBuf, offset, debugBuf.Length);
+                                        fieldBuf = BitConverter.GetBytes(fileCreateTime);
+                                        Array.Copy(fieldBuf, 0, headerBuf, offset, fieldBuf.Length);
                                         offset += 8;
 
                                         // ¦sÂ_®É¶¡
-                                        debugBuf = BitConverter.GetBytes(lastAccessTime);
-                                        Array.Copy(debugBuf, 0, headerBuf, offset, debugBuf.Length);
+                                        fieldBuf = BitConverter.GetBytes(lastAccessTime);
+                                        Array.Copy(fieldBuf, 0, headerBuf, offset, fieldBuf.Length);
                                         offset += 8;
 
                                         // ©ñÂ_®É¶¡
-                                        debugBuf = BitConverter.GetBytes(lastWriteTime);
-                                        Array.Copy(debugBuf, 0, headerBuf, offset, debugBuf.Length);
+                                        fieldBuf = BitConverter.GetBytes(lastWriteTime);
+                                        Array.Copy(fieldBuf, 0, headerBuf, offset, fieldBuf.Length);
                                         offset += 8;
 
                                         position = fsDest.Length;
@@ -800,7 +800,7 @@ namespace PrilaNor._0
                                     byte[] buffer = new byte[4096];
                                     Array.Clear(buffer, 0, buffer.Length);
 
-                                    double read_size = (double)(4096.0 / Math.Max(fsDest.Length, 1) * 100.0);
+                                    double read_size = 4096.0 / Math.Max(fsDest.Length, 1) * 100.0;
                                     double process_ratio = 0.0;
                                     double bak_ratio = 0.0;
 
@@ -932,11 +932,11 @@ namespace PrilaNor._0
                                 LastAccessTime = filesInfo[index * 6 + 4];
                                 lastWriteTime = filesInfo[index * 6 + 5];
 
-                                read_size = (double)(4096.0 / srcLength * 100.0);
+                                read_size = 4096.0 / srcLength * 100.0;
                             }
                             else
                             {
-                                read_size = (double)(4096.0 / fsSource.Length * 100.0);
+                                read_size = 4096.0 / fsSource.Length * 100.0;
                             }
 
 
@@ -1092,22 +1092,22 @@ namespace PrilaNor._0
             BackgroundWorker worker = sender as BackgroundWorker;
             PublicLibrary.writeLog("Backup Task : " + taskName);
 
-            long nn = 0;
+            long fileCount = 0;
             long fail = 0;
             long size = 0;
 
             if (isCompress == true)
             {
                 SevenZipBase.SetLibraryPath(Path7zip);
-                SevenZipCompressor tmp = new SevenZipCompressor();
-                tmp.ArchiveFormat = OutArchiveFormat.SevenZip;
-                tmp.CompressionMethod = CompressionMethod.Lzma;
-                tmp.ZipEncryptionMethod = ZipEncryptionMethod.Aes256;
-                tmp.CompressionLevel = CompressionLevel.Normal;
+                SevenZipCompressor compressor = new SevenZipCompressor();
+                compressor.ArchiveFormat = OutArchiveFormat.SevenZip;
+                compressor.CompressionMethod = CompressionMethod.Lzma;
+                compressor.ZipEncryptionMethod = ZipEncryptionMethod.Aes256;
+                compressor.CompressionLevel = CompressionLevel.Normal;
 
                 archFile = Path.Combine(targetFolder, taskID + ".7z");
 
-                string[] arr = new String[1];
+                string[] compressFiles = new String[1];
                 for (int i = 0; i < expandList.Count; i++)
                 {
                     List<string> entry = expandList[i];
@@ -1119,26 +1119,26 @@ namespace PrilaNor._0
                         if (File.Exists(entry[j]))
                         {
                             nowRunningFile = entry[j];
-                            arr[0] = entry[j];
+                            compressFiles[0] = entry[j];
 
                             // Ĺ́ÀY¼Ò¦¡(third element) -> 0:append,1:³Ð«Ø·s§ë
                             // ¥ý¤£¥Î·s§ë¤£¦Y¥¢§Ò(·í¨ÃÅ£ªº­×¥¿½X¦n¤F)(­ì¥»´NÀ]¹³¬O¥´¬Gªkªº¶µ¥Ø)
                             // ·í¨ÃÅ£ªº­×¥¿½Xµ¥¦õ®æ¦¡³o°Ï®É«e­±ªºbug³£®É«áÀ³¸ӳ̦n­«·s§ë
-                            if (nn == 0)
+                            if (fileCount == 0)
                             {
-                                tmp.CompressionMode = CompressionMode.Create;
+                                compressor.CompressionMode = CompressionMode.Create;
                             }
                             else
                             {
-                                tmp.CompressionMode = CompressionMode.Append;
+                                compressor.CompressionMode = CompressionMode.Append;
                             }
 
                             try
                             {
-                                tmp.Compressing += new EventHandler<ProgressEventArgs>(cmp_Compressing);
-                                tmp.FileCompressionStarted += new EventHandler<FileNameEventArgs>(cmp_FileCompressionStarted);
-                                tmp.CompressFilesEncrypted(archFile, 0, password, arr[0]);
-                                nn++;
+                                compressor.Compressing += new EventHandler<ProgressEventArgs>(cmp_Compressing);
+                                compressor.FileCompressionStarted += new EventHandler<FileNameEventArgs>(cmp_FileCompressionStarted);
+                                compressor.CompressFilesEncrypted(archFile, 0, password, compressFiles[0]);
+                                fileCount++;
 
                                 FileInfo fi = new FileInfo(nowRunningFile);
                                 size += fi.Length;
@@ -1204,8 +1204,8 @@ namespace PrilaNor._0
                                     {
                                         // bug-fix 09/20 length==0³Bºz
                                         FileInfo fiDest = new FileInfo(archFile);
-                                        FileLibrary.CopyFile(fiSrc, fiDest, new CopyFileCallback(myCallback));
-                                        nn++;
+                                        FileLibrary.CopyFile(fiSrc, fiDest, new CopyFileCallback(copyProgressCallback));
+                                        fileCount++;
                                         size += fiSrc.Length;
                                         Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                                     }
@@ -1214,7 +1214,7 @@ namespace PrilaNor._0
                                         FileInfo fi = new FileInfo(nowRunningFile);
                                         fi.CopyTo(archFile);
 
-                                        nn++;
+                                        fileCount++;
                                     }
                                 }
                                 else
@@ -1310,7 +1310,7 @@ namespace PrilaNor._0
                     StreamWriter sw = new StreamWriter(infoFile, false, Encoding.GetEncoding(950));
                     sw.WriteLine("[SP Widget backup info]");
                     sw.WriteLine("ID={0}", taskID);
-                    sw.WriteLine("Files={0}", nn);
+                    sw.WriteLine("Files={0}", fileCount);
                     sw.WriteLine("Size={0}", size);
                     sw.WriteLine("Fail={0}", fail);
                     sw.WriteLine("Encrypt={0}", password == "" ? "NO" : "YES");
@@ -1341,12 +1341,12 @@ namespace PrilaNor._0
 
         private void cmp_Compressing(object sender, ProgressEventArgs e)
         {
-            Invoke((MethodInvoker)(() => progressBar1.Value = (int)e.PercentDone));
+            Invoke((MethodInvoker)(() => progressBar1.Value = e.PercentDone));
         }
 
-        private CopyFileCallbackAction myCallback(FileInfo source, FileInfo destination, object state, long totalFileSize, long totalBytesTransferred)
+        private CopyFileCallbackAction copyProgressCallback(FileInfo source, FileInfo destination, object state, long totalFileSize, long totalBytesTransferred)
         {
-            double rate = (double)totalBytesTransferred / (double)totalFileSize * 100.0;
+            double rate = (double)totalBytesTransferred / totalFileSize * 100.0;
             Invoke((MethodInvoker)(() => progressBar1.Value = (int)rate));
 
             if (currentworker.CancellationPending == true)
@@ -1437,28 +1437,28 @@ namespace PrilaNor._0
                                 {
                                     if (arc.ArchiveFileData[i].IsDirectory == false)
                                     {
-                                        string temp;
+                                        string outFile;
 
                                         if (destFolder == "")
                                         {
-                                            temp = Path.DirectorySeparatorChar == '/' ? "/" + origin : origin[0] + ":" + origin.Substring(1);
+                                            outFile = Path.DirectorySeparatorChar == '/' ? "/" + origin : origin[0] + ":" + origin.Substring(1);
                                         }
                                         else
                                         {
-                                            temp = destFolder + "\\" + origin;
+                                            outFile = destFolder + "\\" + origin;
                                         }
 
-                                        targetFolder = temp.Remove(temp.LastIndexOf('\\'));
+                                        targetFolder = outFile.Remove(outFile.LastIndexOf('\\'));
 
-                                        if (destFolder != "" && !isInsideFolder(destFolder, temp))
+                                        if (destFolder != "" && !isInsideFolder(destFolder, outFile))
                                         {
-                                            updateStatusView(temp, languageBase.ReadString("Failed", true));
+                                            updateStatusView(outFile, languageBase.ReadString("Failed", true));
                                             continue;
                                         }
 
-                                        if (temp.Length >= 260)
+                                        if (outFile.Length >= 260)
                                         {
-                                            updateStatusView(temp, languageBase.ReadString("Path longer than 260 characters", true));
+                                            updateStatusView(outFile, languageBase.ReadString("Path longer than 260 characters", true));
                                             continue;
                                         }
 
@@ -1466,50 +1466,50 @@ namespace PrilaNor._0
                                         {
                                             if (createTaskFolder(targetFolder) == false)
                                             {
-                                                updateStatusView(temp, languageBase.ReadString("Create Folder fail", true));
+                                                updateStatusView(outFile, languageBase.ReadString("Create Folder fail", true));
                                                 continue;
                                             }
                                         }
 
                                         // ³]©wú¥Ü¦Cªí­È
-                                        Invoke((MethodInvoker)(() => textBoxFile.Text = "(" + count++ + ") " + temp));
+                                        Invoke((MethodInvoker)(() => textBoxFile.Text = "(" + count++ + ") " + outFile));
 
                                         // §PÂ_¥Ø¿ý¤U¬O§_¦³ÀɦWÀɦ¹ÀɮסC
-                                        if (File.Exists(temp))
+                                        if (File.Exists(outFile))
                                         {
                                             // NO:0
                                             // ALL:1
                                             switch (sameFileMode)       // §Y¨ã­t¸Îªº¾÷§P¥[·s©w¸q
                                             {
-                                                case 0:
-                                                    FileInfo srcInfo = new FileInfo(temp);
+                                                case SAMEFILEMODE.NEW:
+                                                    FileInfo destInfo = new FileInfo(outFile);
 
                                                     // §P¦_ÀɮתºÀɤé,¦Ó«Dµ²§ôÀɶ¡.
-                                                    if (arc.ArchiveFileData[i].LastWriteTime.CompareTo(srcInfo.LastWriteTime) <= 0)
+                                                    if (arc.ArchiveFileData[i].LastWriteTime.CompareTo(destInfo.LastWriteTime) <= 0)
                                                     {
                                                         continue;
                                                     }
                                                     break;
-                                                case 1:
+                                                case SAMEFILEMODE.SKIP:
                                                     continue;
                                                 default:
                                                     break;
                                             }
                                         }
 
-                                        nowRunningFile = temp;
+                                        nowRunningFile = outFile;
 
                                         try
                                         {
                                             // ¶i¦æÀ£¨ú
-                                            FileStream srcStream = File.Create(temp);
-                                            arc.ExtractFile(i, srcStream);
-                                            srcStream.Close();
+                                            FileStream destStream = File.Create(outFile);
+                                            arc.ExtractFile(i, destStream);
+                                            destStream.Close();
 
-                                            File.SetCreationTime(temp, arc.ArchiveFileData[i].CreationTime);
-                                            File.SetLastAccessTime(temp, arc.ArchiveFileData[i].LastAccessTime);
-                                            File.SetLastWriteTime(temp, arc.ArchiveFileData[i].LastWriteTime);
-                                            File.SetAttributes(temp, (FileAttributes)arc.ArchiveFileData[i].Attributes);
+                                            File.SetCreationTime(outFile, arc.ArchiveFileData[i].CreationTime);
+                                            File.SetLastAccessTime(outFile, arc.ArchiveFileData[i].LastAccessTime);
+                                            File.SetLastWriteTime(outFile, arc.ArchiveFileData[i].LastWriteTime);
+                                            File.SetAttributes(outFile, (FileAttributes)arc.ArchiveFileData[i].Attributes);
                                         }
                                         catch (Exception err)
                                         {
@@ -1592,7 +1592,7 @@ namespace PrilaNor._0
                          */
                         switch (sameFileMode)       // §Y¨ã­t¸Îªº¾÷§P¥[·s©w¸q
                         {
-                            case 0:
+                            case SAMEFILEMODE.NEW:
                                 FileInfo srcInfo = new FileInfo(filename);
                                 FileInfo destInfo = new FileInfo(file);
 
@@ -1602,7 +1602,7 @@ namespace PrilaNor._0
                                     continue;
                                 }
                                 break;
-                            case 1:
+                            case SAMEFILEMODE.SKIP:
                                 continue;
                             default:
                                 break;
@@ -1613,7 +1613,7 @@ namespace PrilaNor._0
                     {
                         FileInfo fiSource = new FileInfo(filename);
                         FileInfo fiDest = new FileInfo(file);
-                        FileLibrary.CopyFile(fiSource, fiDest, new CopyFileCallback(myCallback));
+                        FileLibrary.CopyFile(fiSource, fiDest, new CopyFileCallback(copyProgressCallback));
                         Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                     }
                     catch (Exception err)
@@ -1633,7 +1633,7 @@ namespace PrilaNor._0
 
         private void extr_Extracting(object sender, ProgressEventArgs e)
         {
-            Invoke((MethodInvoker)(() => progressBar1.Value = (int)e.PercentDone));
+            Invoke((MethodInvoker)(() => progressBar1.Value = e.PercentDone));
         }
 
         private void backgroundWorkerRestore_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -1713,7 +1713,7 @@ namespace PrilaNor._0
                                     //【2010/09/07】
                                     FileInfo dest = new FileInfo(archFile);
                                     Invoke((MethodInvoker)(() => textBoxFile.Text = nowRunningFile));
-                                    FileLibrary.CopyFile(source, dest, new CopyFileCallback(myCallback));
+                                    FileLibrary.CopyFile(source, dest, new CopyFileCallback(copyProgressCallback));
                                     Invoke((MethodInvoker)(() => progressBar1.Value = 100));
                                 }
                             }
@@ -1913,14 +1913,14 @@ namespace PrilaNor._0
         {
             bool ret_val = true;
 
-            string[] buffer1 = destFolder.Split('\\');
-            string[] buffer2 = file.Split('\\');
-            if (buffer2.Length > buffer1.Length)
+            string[] destParts = destFolder.Split('\\');
+            string[] fileParts = file.Split('\\');
+            if (fileParts.Length > destParts.Length)
             {
                 string path = destFolder;
-                for (int i = buffer1.Length - 1; i < buffer2.Length - 1; i++)
+                for (int i = destParts.Length - 1; i < fileParts.Length - 1; i++)
                 {
-                    path = Path.Combine(path, buffer2[i]);
+                    path = Path.Combine(path, fileParts[i]);
                     if (!Directory.Exists(path))
                     {
                         try
@@ -1972,11 +1972,11 @@ namespace PrilaNor._0
                 return;
             }
 
-            ListViewItem lifile = new ListViewItem();
-            lifile.Text = (listViewErrorList.Items.Count + 1).ToString();
-            lifile.SubItems.Add(file);
-            lifile.SubItems.Add(status);
-            listViewErrorList.Items.Add(lifile);
+            ListViewItem item = new ListViewItem();
+            item.Text = (listViewErrorList.Items.Count + 1).ToString();
+            item.SubItems.Add(file);
+            item.SubItems.Add(status);
+            listViewErrorList.Items.Add(item);
             Application.DoEvents();
         }
 
@@ -2044,11 +2044,11 @@ namespace PrilaNor._0
                     {
                         dirName = dirName.Substring(sourceFolder.Length + 1);
 
-                        string[] adjustName = dirName.Split('\\');
+                        string[] pathParts = dirName.Split('\\');
                         dirName = "";
-                        for (int j = 0; j < adjustName.Length; j++)
+                        for (int j = 0; j < pathParts.Length; j++)
                         {
-                            dirName = dirName + "/" + adjustName[j];
+                            dirName = dirName + "/" + pathParts[j];
                         }
 
                         if (destFolder != "/")
