@@ -63,8 +63,8 @@ namespace PrilaNor._0
         private WebBrowser loginweb;
         private string user_name;
         private string user_id;
-        private string folderName;                                  // 資料夾字串
-        private string fileName;                                    // 檔案字串
+        private string folderTypeName;                              // 資料夾字串
+        private string fileTypeName;                                // 檔案字串
         private DropBoxConfiguration config;
         private DropBoxRequestToken requestToken;
         private int nowDirectoryCount;                              // 現行資料夾數量
@@ -227,8 +227,8 @@ namespace PrilaNor._0
             // 獲取資料夾種類的類型
             string demoPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             SHGetFileInfo(demoPath, FILE_ATTRIBUTE_DIRECTORY, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_TYPENAME);
-            folderName = info.szTypeName;
-            fileName = languageBase.ReadString("File", true);
+            folderTypeName = info.szTypeName;
+            fileTypeName = languageBase.ReadString("File", true);
 
             listViewContent.Columns[0].Text = languageBase.ReadString("File", true);
             listViewContent.Columns[1].Text = languageBase.ReadString("Size", true);
@@ -265,9 +265,7 @@ namespace PrilaNor._0
             {
                 // 自動備份功能
                 case WindowHelper.WM_COPYDATA:
-                    COPYDATASTRUCT st = new COPYDATASTRUCT();
-                    Type type = st.GetType();
-                    st = (COPYDATASTRUCT)m.GetLParam(type);
+                    COPYDATASTRUCT st = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
                     taskQueue.addTask(st.lpData);
                     break;
 
@@ -388,12 +386,12 @@ namespace PrilaNor._0
         {
             fileList.Clear();
             string nowFolder = textBoxPath.Text.Substring(4);
-            string folderTemp = nowFolder == "/" ? "" : "/";
+            string separator = nowFolder == "/" ? "" : "/";
             for (int i = 0; i < listViewContent.Items.Count; i++)
             {
                 if (listViewContent.Items[i].Checked)
                 {
-                    fileList.Add(nowFolder + folderTemp + listViewContent.Items[i].Text);
+                    fileList.Add(nowFolder + separator + listViewContent.Items[i].Text);
                 }
             }
             if (fileList.Count != 0)
@@ -522,7 +520,7 @@ namespace PrilaNor._0
                                 pictureBox_info.Visible = false;
                                 pictureBox_cloud.Visible = true;
                                 Application.DoEvents();
-                                loingAlreadyDropBox();
+                                loginAlreadyDropBox();
                             }
                             catch
                             {
@@ -612,7 +610,7 @@ namespace PrilaNor._0
 
                 if (res)
                 {
-                    loingAlreadyDropBox();
+                    loginAlreadyDropBox();
                 }
                 else
                 {
@@ -669,7 +667,7 @@ namespace PrilaNor._0
         }
 
         /// <summary>如果登入過就刷新資料夾</summary>
-        private void loingAlreadyDropBox()
+        private void loginAlreadyDropBox()
         {
             drawAccountName();
             changeItemState(true);
@@ -699,10 +697,10 @@ namespace PrilaNor._0
             {
                 graphics.Clear(System.Drawing.Color.White);
                 Font font = new Font("Verdana", 9);
-                string drawFile = languageBase.ReadString("Account") + " : ";
+                string accountLabel = languageBase.ReadString("Account") + " : ";
                 Point startPoint = new System.Drawing.Point(0, 0);
-                graphics.DrawString(drawFile, font, new SolidBrush(Color.FromArgb(39, 170, 225)), startPoint);
-                SizeF drawSize = graphics.MeasureString(drawFile, font);
+                graphics.DrawString(accountLabel, font, new SolidBrush(Color.FromArgb(39, 170, 225)), startPoint);
+                SizeF drawSize = graphics.MeasureString(accountLabel, font);
                 startPoint.X += Convert.ToInt16(drawSize.Width);
                 font = new Font("Verdana", 9);
                 graphics.DrawString(user_name, font, Brushes.Black, startPoint);
@@ -729,10 +727,10 @@ namespace PrilaNor._0
                     // 加入..上一層的選項
                     if (path != "/")
                     {
-                        ListViewItem item1 = new ListViewItem();
-                        item1.Text = "..";
-                        item1.ImageIndex = 0;
-                        listViewContent.Items.Insert(nowDirectoryCount++, item1);
+                        ListViewItem parentItem = new ListViewItem();
+                        parentItem.Text = "..";
+                        parentItem.ImageIndex = 0;
+                        listViewContent.Items.Insert(nowDirectoryCount++, parentItem);
                     }
 
                     foreach (ICloudFileSystemEntry entry in directory)
@@ -745,7 +743,7 @@ namespace PrilaNor._0
                             {
                                 item.ImageIndex = 0;
                                 item.SubItems.Add("");
-                                item.SubItems.Add(folderName);
+                                item.SubItems.Add(folderTypeName);
                                 item.SubItems.Add((entry.Modified).ToString());
                                 listViewContent.Items.Insert(nowDirectoryCount++, item);
                             }
@@ -753,7 +751,7 @@ namespace PrilaNor._0
                             {
                                 item.ImageIndex = 1;
                                 item.SubItems.Add(PublicLibrary.FormatFileSize(entry.Length));
-                                item.SubItems.Add(fileName);
+                                item.SubItems.Add(fileTypeName);
                                 item.SubItems.Add((entry.Modified).ToString());
                                 listViewContent.Items.Add(item);
                             }
@@ -778,15 +776,15 @@ namespace PrilaNor._0
                 ListViewItem item = listViewContent.SelectedItems[0];
                 if (item.Index == 0 && !root)
                 {
-                    string[] str = textBoxPath.Text.Split(new Char[] { '/' });
-                    if (str.Length == 2)		// 根目錄
+                    string[] segments = textBoxPath.Text.Split(new Char[] { '/' });
+                    if (segments.Length == 2)		// 根目錄
                     {
                         this.updateListViewDropBox("/");
                     }
                     else
                     {
                         // 算長度
-                        string newPath = textBoxPath.Text.Substring(4, textBoxPath.Text.Length - str[str.Length - 1].Length - 5);
+                        string newPath = textBoxPath.Text.Substring(4, textBoxPath.Text.Length - segments[segments.Length - 1].Length - 5);
                         // 更新檔目錄
                         this.updateListViewDropBox(newPath);
                     }
@@ -794,9 +792,9 @@ namespace PrilaNor._0
                 else if (item.Index < this.nowDirectoryCount)
                 {
                     // 刷新資料夾
-                    string str = textBoxPath.Text.Substring(4, textBoxPath.Text.Length - 4);
-                    str = str + (root ? "" : "/") + item.Text;
-                    this.updateListViewDropBox(str);
+                    string folderPath = textBoxPath.Text.Substring(4, textBoxPath.Text.Length - 4);
+                    folderPath = folderPath + (root ? "" : "/") + item.Text;
+                    this.updateListViewDropBox(folderPath);
                 }
             }
         }
@@ -889,7 +887,7 @@ namespace PrilaNor._0
                 }
                 else if (fileList.Count != 0)
                 {
-                    dropCopyFie("");
+                    dropCopyFile("");
                 }
             }
             catch
@@ -912,8 +910,8 @@ namespace PrilaNor._0
             if (fileList.Count != 0)
             {
                 // 掃瞄用的檔名以\分割(Linux上為/)
-                string[] folderTemp = folderList[0].Split(new Char[] { '\\', '/' });
-                dropCopyFie(folderList[0].Substring(0, folderList[0].Length - folderTemp[folderTemp.Length - 1].Length - 1));
+                string[] segments = folderList[0].Split(new Char[] { '\\', '/' });
+                dropCopyFile(folderList[0].Substring(0, folderList[0].Length - segments[segments.Length - 1].Length - 1));
             }
         }
 
@@ -955,7 +953,7 @@ namespace PrilaNor._0
         }
 
         /// <summary>傳送檔案到dropbox</summary>
-        private void dropCopyFie(string folder)
+        private void dropCopyFile(string folder)
         {
             if (type == 0)
             {

@@ -59,7 +59,7 @@ namespace PrilaNor._0
             string[] dot = { "", ".", "..", "...", "....", ".....", "......", ".......", "........", ".........", ".........." };
             // Cycles 0 to 10 and wraps, so dot[index] stays in range. For example, 9 becomes 10
             // and shows ten dots, then the next tick shows none.
-            index = (index < 10) ? index += 1 : 0;
+            index = (index < 10) ? index + 1 : 0;
             drawMessage(strDelete + " " + dot[index]);
             Application.DoEvents();
         }
@@ -143,11 +143,11 @@ namespace PrilaNor._0
                         }
                     }
                 }
-                catch (Exception ret)
+                catch (Exception ex)
                 {
                     // The first exception stops all remaining deletions. The dialog still closes
                     // through RunWorkerCompleted.
-                    ret.ToString();
+                    ex.ToString();
                 }
             }
             else
@@ -160,9 +160,9 @@ namespace PrilaNor._0
                         Directory.Delete(deleteFolder[i], true);
                     }
                 }
-                catch(Exception ret)
+                catch(Exception ex)
                 {
-                    ret.ToString();
+                    ex.ToString();
                 }
             }
         }

@@ -159,9 +159,9 @@ namespace PrilaNor._0
                 files = Directory.GetFiles(folder);
                 folders = Directory.GetDirectories(folder);
             }
-            catch (Exception ret)
+            catch (Exception ex)
             {
-                ret.ToString();
+                ex.ToString();
                 return;
             }
             Array.Sort(files, StringComparer.OrdinalIgnoreCase);
@@ -173,9 +173,9 @@ namespace PrilaNor._0
                 {
                     if ((File.GetAttributes(sub) & FileAttributes.ReparsePoint) != 0) continue;
                 }
-                catch (Exception ret)
+                catch (Exception ex)
                 {
-                    ret.ToString();
+                    ex.ToString();
                     continue;
                 }
                 addFiles(sub, entry);

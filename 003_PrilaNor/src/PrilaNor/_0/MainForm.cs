@@ -295,8 +295,8 @@ namespace PrilaNor._0
 			this.Name = "MainForm";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "SP Widget";
-			this.Load += new System.EventHandler(this.Form1_Load);
-			this.Shown += new System.EventHandler(this.Form1_Shown);
+			this.Load += new System.EventHandler(this.MainForm_Load);
+			this.Shown += new System.EventHandler(this.MainForm_Shown);
 			this.VisibleChanged += new System.EventHandler(this.MainForm_VisibleChanged);
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox_info)).EndInit();
 			this.ResumeLayout(false);
@@ -305,12 +305,12 @@ namespace PrilaNor._0
 		}
 		#endregion
 
-		private void Form1_Load(object sender, System.EventArgs e){
+		private void MainForm_Load(object sender, System.EventArgs e){
 
 
 		}
 
-		private void Form1_Shown(object sender, System.EventArgs e)
+		private void MainForm_Shown(object sender, System.EventArgs e)
 		{
 			scanForm = new DialogForm();
 			// Centres the reading dialog over this form, e.g. an 800 px form and a 300 px dialog
@@ -395,7 +395,7 @@ namespace PrilaNor._0
 			Application.DoEvents();
 			
 			// OTB function, auto backup to local devoce when plugin the external devoce.
-			taskQueue.OTBdevoceCheck();
+			taskQueue.OTBdeviceCheck();
 			
 			drawLastbackupInfo();
 
@@ -598,25 +598,25 @@ namespace PrilaNor._0
 			{	
 				infoPanel.Clear(Color.White);
 				
-				string tilteStr = languageBase.ReadString("Last backup",true);
+				string titleStr = languageBase.ReadString("Last backup",true);
 				Font titleFont = new System.Drawing.Font("Verdana", 11F);
-				SizeF tilteSize = infoPanel.MeasureString(tilteStr,titleFont);
+				SizeF textSize = infoPanel.MeasureString(titleStr,titleFont);
 				// Centres the title, e.g. a 100 px title gives x = 5 + (420 - 100) / 2 = 165.
-				infoPanel.DrawString(tilteStr,titleFont,Brushes.Black,new Point(5 + (backgroundImage.Width - (int)tilteSize.Width)/2,5));
+				infoPanel.DrawString(titleStr,titleFont,Brushes.Black,new Point(5 + (backgroundImage.Width - (int)textSize.Width)/2,5));
 				infoPanel.DrawLine(Pens.LightBlue,new Point(5,30),new Point(backgroundImage.Width - 5,30));
 				
 				string[] strTitle =new string[] {"Name","Time","Status","Destination"};				
 				Point drawPoint = new Point(10,40);
 				Font font = new System.Drawing.Font("Verdana", 9F);
-				Font titleFont1 = new System.Drawing.Font("Verdana", 9F, FontStyle.Bold);
-				string drawContant;
+				Font labelFont = new System.Drawing.Font("Verdana", 9F, FontStyle.Bold);
+				string labelText;
 				for (int i=0 ; i < 4; i++){
 					drawPoint.X = 10;
-					drawContant = languageBase.ReadString(strTitle[i],true);
-					drawContant += " : ";
-					infoPanel.DrawString(drawContant,titleFont1,Brushes.Black,drawPoint);
-					tilteSize = infoPanel.MeasureString(drawContant,titleFont1);
-					drawPoint.X += Convert.ToInt16(tilteSize.Width);
+					labelText = languageBase.ReadString(strTitle[i],true);
+					labelText += " : ";
+					infoPanel.DrawString(labelText,labelFont,Brushes.Black,drawPoint);
+					textSize = infoPanel.MeasureString(labelText,labelFont);
+					drawPoint.X += Convert.ToInt16(textSize.Width);
 					switch(i){
 						case 0:
 							drawPoint.X = 10;
@@ -662,7 +662,7 @@ namespace PrilaNor._0
 				}
 				titleFont.Dispose();
 				font.Dispose();
-				titleFont1.Dispose();
+				labelFont.Dispose();
 			}finally{
 				if (infoPanel != null)
 					infoPanel.Dispose();
@@ -678,26 +678,25 @@ namespace PrilaNor._0
 		/// </summary>
 		private string getDateTime(string str)
 		{
-			string ret = "";
-			ret = str;
+			string ret = str;
 			//input: 2012-04-12_6-58-30
 			string[] strs = str.Split('_');
 			if (strs.Length == 2) {
-				string[] strDate = strs[1].Split('-');
-				if (strDate.Length == 3){
-					int hh = Convert.ToInt16(strDate[0]);
+				string[] strTime = strs[1].Split('-');
+				if (strTime.Length == 3){
+					int hh = Convert.ToInt16(strTime[0]);
 					if (hh >= 12) {
 						if (hh == 12) {
 							ret = string.Format("{0} {1:00}-{2}-{3} PM",
-						                    strs[0],hh,strDate[1],strDate[2]);
+						                    strs[0],hh,strTime[1],strTime[2]);
 						}else{
 							ret = string.Format("{0} {1:00}-{2}-{3} PM",
-						                    strs[0],hh-12,strDate[1],strDate[2]);
+						                    strs[0],hh-12,strTime[1],strTime[2]);
 						}
 					}else{
 						// AM hours are shown as written, unpadded, e.g. "6-58-30 AM".
 						ret = string.Format("{0} {1}-{2}-{3} AM",
-						                    strs[0],strDate[0],strDate[1],strDate[2]);
+						                    strs[0],strTime[0],strTime[1],strTime[2]);
 					}
 				}
 			}

@@ -237,38 +237,37 @@ namespace PrilaNor._0
         					if(Path.GetExtension(backupInfo[i]) == ".ini"){
         						IniFileReader iniFile = new IniFileReader(backupInfo[i]);
         						string section = "SP Widget backup info";
-        						string str = iniFile.GetString(section, "ID");
+        						string value = iniFile.GetString(section, "ID");
         						// Only backups whose ID equals the ninth comma-separated field of
         						// the decrypted task info are listed. Fewer than nine fields
         						// throws into the catch, which leaves the list filled only up to
         						// that point.
-        						if(str == taskInfo[8]){
+        						if(value == taskInfo[8]){
         							ListViewItem item = new ListViewItem();
-        							string temp=Path.GetFileName(backupInfo[i]);
+        							string fileName=Path.GetFileName(backupInfo[i]);
         							// The row text is the .ini file name without its 4-character
         							// extension. Restore and delete rebuild the .ini path from
         							// this text.
-        							item.Text = temp.Substring(0, temp.Length-4);
-        							str = iniFile.GetString(section, "Size");
+        							item.Text = fileName.Substring(0, fileName.Length-4);
+        							value = iniFile.GetString(section, "Size");
         							// A sub-item is added only when its key has a value. A missing
         							// key shifts the later columns one place left.
-        							if(str.Length != 0) item.SubItems.Add(PublicLibrary.FormatFileSize(Convert.ToInt64(str)));
-        							str = iniFile.GetString(section, "Encrypt");
-        							if(str.Length != 0) item.SubItems.Add(languageBase.ReadString( (str=="YES")?"Yes":"No", true));
-        							str = iniFile.GetString(section, "Compress");
-        							if(str.Length != 0) item.SubItems.Add(languageBase.ReadString( (str=="YES")?"Yes":"No", true));
-        							str = iniFile.GetString(section, "Target");
+        							if(value.Length != 0) item.SubItems.Add(PublicLibrary.FormatFileSize(Convert.ToInt64(value)));
+        							value = iniFile.GetString(section, "Encrypt");
+        							if(value.Length != 0) item.SubItems.Add(languageBase.ReadString( (value=="YES")?"Yes":"No", true));
+        							value = iniFile.GetString(section, "Compress");
+        							if(value.Length != 0) item.SubItems.Add(languageBase.ReadString( (value=="YES")?"Yes":"No", true));
+        							value = iniFile.GetString(section, "Target");
         							// Shows the Target path without its last two segments. For
         							// example, "D:\Backup\Job\Set\file" gives "D:\Backup\Job". A
         							// path of three or fewer segments shows only its first one, as
         							// "D:".
-        							if(str.Length != 0){
-        								string folder = "";
-        								string[] item2 = str.Split(System.IO.Path.DirectorySeparatorChar);
-        								folder = item2[0];
-        								if(item2.Length>3){
-        									for (int j=1; j < item2.Length-2; j++) {
-        										folder += System.IO.Path.DirectorySeparatorChar + item2[j] ;
+        							if(value.Length != 0){
+        								string[] segments = value.Split(System.IO.Path.DirectorySeparatorChar);
+        								string folder = segments[0];
+        								if(segments.Length>3){
+        									for (int j=1; j < segments.Length-2; j++) {
+        										folder += System.IO.Path.DirectorySeparatorChar + segments[j] ;
         									}
         								}
         								item.SubItems.Add(folder);
@@ -323,7 +322,7 @@ namespace PrilaNor._0
             {
                 CreateParams CP = base.CreateParams;
                 // Adds the drop-shadow class style to the borderless window.
-                CP.ClassStyle |= 0x00020000; // CS_DROPSHADOW
+                CP.ClassStyle |= CS_DROPSHADOW;
                 return CP;
             }
         }
@@ -336,12 +335,10 @@ namespace PrilaNor._0
             switch (m.Msg)
             {
                 case WM_COPYDATA:
-                    COPYDATASTRUCT cds = new COPYDATASTRUCT();
-                    Type mytype = cds.GetType();
                     // lpData is marshalled as an ANSI (LPStr) string, so a sender must pass a
                     // null-terminated single-byte string. Each one is queued as a task name
                     // without checks.
-                    cds = (COPYDATASTRUCT)m.GetLParam(mytype);
+                    COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
                     this.taskQueue.addTask(cds.lpData);
                     break;
                 // Runs the default hit test first. A hit in the client area (1) is reported as a
@@ -400,12 +397,12 @@ namespace PrilaNor._0
                             progForm.destFolder = this.textBox_selectFolder.Text;
                         else
                             progForm.destFolder = "";
-                        string str = iniFile.GetString(section, "Encrypt");
+                        string value = iniFile.GetString(section, "Encrypt");
                         // Only the exact text "YES" counts as true. Any other value, including a
                         // missing one, means false.
-                        progForm.Encrypt = (str == "YES") ? true : false;
-                        str = iniFile.GetString(section, "Compress");
-                        progForm.Compress = (str == "YES") ? true : false;
+                        progForm.Encrypt = (value == "YES") ? true : false;
+                        value = iniFile.GetString(section, "Compress");
+                        progForm.Compress = (value == "YES") ? true : false;
 
                         // When neither of the first two buttons is checked, the mode falls back to
                         // SKIP.
@@ -458,9 +455,9 @@ namespace PrilaNor._0
                     destFilePath = Path.Combine(destFilePath, this.listView1.SelectedItems[0].Text + ".ini");
                     IniFileReader iniFile = new IniFileReader(destFilePath);
                     string section = "SP Widget backup info";
-                    string str = iniFile.GetString(section, "Target");
-                    if (str != "")
-                        folders.Add(str);
+                    string target = iniFile.GetString(section, "Target");
+                    if (target != "")
+                        folders.Add(target);
 
                     // The delete dialog opens only when the backup has a Target. The .ini file and
                     // its row are removed either way.

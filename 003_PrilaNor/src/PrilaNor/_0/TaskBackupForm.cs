@@ -129,9 +129,9 @@ namespace PrilaNor._0
             // Reading Handle creates the window if needed, so its style can be changed here.
             // WS_CAPTION and WS_THICKFRAME together are 0x00C40000, so the mask is 0xFF3BFFFF;
             // clearing them removes the title bar and the sizing border.
-            uint temp = (uint)GetWindowLong(Handle, GWL_STYLE);
-            temp = temp & (0xFFFFFFFF - (WS_CAPTION | WS_THICKFRAME));
-            SetWindowLong(Handle, GWL_STYLE, temp);
+            uint style = (uint)GetWindowLong(Handle, GWL_STYLE);
+            style = style & (0xFFFFFFFF - (WS_CAPTION | WS_THICKFRAME));
+            SetWindowLong(Handle, GWL_STYLE, style);
             // The size is set after the style change, so 800x600 covers the whole frameless
             // window.
             Size = new Size(800, 600);
@@ -242,7 +242,7 @@ namespace PrilaNor._0
 
             pictureBox_action.Click += new EventHandler(pictureBox_action_Click);
             pictureBox_action.Location = new Point(470, 505);
-            pictureBox_action.text = languageBase.ReadString("Start", true); ;
+            pictureBox_action.text = languageBase.ReadString("Start", true);
             pictureBox_action.fontName = "Verdana";
             pictureBox_action.fontSize = 9;
             pictureBox_action.InitialImage = Properties.Resources.button2_1;
@@ -274,17 +274,17 @@ namespace PrilaNor._0
                             if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))
                             {
                                 string strContent = Encoding.Unicode.GetString(outputContent);
-                                string[] temp = strContent.Split(',');
+                                string[] fields = strContent.Split(',');
                                 // Field 3 holds the one-touch flag as "YES" or "NO", and any value
                                 // other than "NO" becomes "NO". The other fields are joined back
                                 // unchanged, so "a,b,c,NO,d" is written as "a,b,c,YES,d". A comma
                                 // inside any field would shift every later index.
-                                temp[3] = temp[3] == "NO" ? "YES" : "NO";  // only for change OTB buttone
-                                change = temp[3] == "YES";
-                                content = temp[0];
-                                for (int i = 1; i < temp.Length; i++)
+                                fields[3] = fields[3] == "NO" ? "YES" : "NO";  // only for change OTB buttone
+                                change = fields[3] == "YES";
+                                content = fields[0];
+                                for (int i = 1; i < fields.Length; i++)
                                 {
-                                    content = content + "," + temp[i];
+                                    content = content + "," + fields[i];
                                 }
                             }
                         }
@@ -348,18 +348,18 @@ namespace PrilaNor._0
                             {
                                 string schedule = "";
                                 string contentString = Encoding.Unicode.GetString(outputContent);
-                                string[] temp = contentString.Split(',');
+                                string[] fields = contentString.Split(',');
 
-                                // info reads this list through type2 in this order: fields 6 and
+                                // info reads this list through infoValues in this order: fields 6 and
                                 // 7, whether field 2 is non-empty, field 4, then the trigger type
                                 // name.
-                                information.Add(temp[6]);
-                                information.Add(temp[7]);
-                                if (temp[2].Length != 0)
+                                information.Add(fields[6]);
+                                information.Add(fields[7]);
+                                if (fields[2].Length != 0)
                                     information.Add("YES");
                                 else
                                     information.Add("NO");
-                                information.Add(temp[4]);
+                                information.Add(fields[4]);
                                 // trigger type
                                 if (currentTask.Triggers.Count < 1)
                                     information.Add(languageBase.ReadString("NoneTrigger",true));
@@ -382,13 +382,13 @@ namespace PrilaNor._0
                                         information.Add(languageBase.ReadString("WeeklyTrigger",true));
                                         DateTime startTime = new DateTime(2013, 11, 15, (trigger as WeeklyTrigger).StartHour, (trigger as WeeklyTrigger).StartMinute, 0);
                                         schedule = string.Format("({0})", startTime.ToString("hh:mm tt", new System.Globalization.CultureInfo("en-US")));
-                                        int index2 = 0;
+                                        int dayCount = 0;
                                         // Each trigger adds its WeekDays text, looked up through
                                         // the language table. The first is preceded by a space and
                                         // the rest by commas.
                                         foreach (WeeklyTrigger week in currentTask.Triggers)
                                         {
-                                            schedule += index2++ == 0 ? " " : ",";
+                                            schedule += dayCount++ == 0 ? " " : ",";
                                             schedule += languageBase.ReadString(week.WeekDays.ToString(),true);
                                         }
                                     }
@@ -398,14 +398,14 @@ namespace PrilaNor._0
                                         DateTime startTime = new DateTime(2013, 11, 15, (trigger as MonthlyTrigger).StartHour, (trigger as MonthlyTrigger).StartMinute, 0);
                                         schedule = string.Format("({0})", startTime.ToString("hh:mm tt", new System.Globalization.CultureInfo("en-US")));
                                         int[] days = (trigger as MonthlyTrigger).Days;
-                                        int index2 = 0;
+                                        int dayCount = 0;
                                         for (int i = 0; i < days.Length; i++)
                                         {
                                             // Zero entries are skipped, so Days {1, 15, 0} appends
                                             // " 1,15" after the time.
                                             if (days[i] != 0)
                                             {
-                                                schedule += index2++ == 0 ? " " : ",";
+                                                schedule += dayCount++ == 0 ? " " : ",";
                                                 schedule += days[i];
                                             }
                                         }
@@ -413,7 +413,7 @@ namespace PrilaNor._0
                                     else
                                         information.Add("");
                                 }
-                                info.type2 = new List<string>(information);
+                                info.infoValues = new List<string>(information);
                                 info.Refresh();
                                 // setup schedule and target textbox
                                 Rectangle rect = new Rectangle();
@@ -430,7 +430,7 @@ namespace PrilaNor._0
                                 textBox_target.Size = new Size(rect.Width, textBox_schedule.Size.Height);
                                 textBox_target.Visible = true;
                                 // Field 5 is shown as the target.
-                                textBox_target.Text = temp[5];
+                                textBox_target.Text = fields[5];
                             }
                         }
                         catch (Exception ex)
@@ -519,10 +519,8 @@ namespace PrilaNor._0
                 // lpData is marshalled as an ANSI string and handed to the queue. cbData is not
                 // consulted, so the sender must null-terminate the data.
                 case (int)PublicLibrary.Wm.WM_COPYDATA:
-                    COPYDATASTRUCT Copy_Data = new COPYDATASTRUCT();
-                    Type GetStruct = Copy_Data.GetType();
-                    Copy_Data = (COPYDATASTRUCT)m.GetLParam(GetStruct);
-                    taskQueue.addTask(Copy_Data.lpData);
+                    COPYDATASTRUCT copyData = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+                    taskQueue.addTask(copyData.lpData);
                     break;
                 case (int)PublicLibrary.Wm.WM_NCHITTEST:
                     this.DefWndProc(ref m);
@@ -576,7 +574,7 @@ namespace PrilaNor._0
                 {
                     string fileName = Path.Combine(Application.StartupPath, "Task Info", task.Name + ".bin");
                     // check information
-                    bool check = false;
+                    bool hasRecord = false;
                     for (int i = 0; i < files.Count; i++)
                     {
                         // Paths are compared as exact strings. A record whose name differs only in
@@ -585,13 +583,13 @@ namespace PrilaNor._0
                         if (files[i] == fileName)
                         {
                             files.RemoveAt(i);
-                            check = true;
+                            hasRecord = true;
                             break;
                         }
                     }
                     // Only tasks whose record file exists are listed. Matched paths are taken out
                     // of files, so whatever remains at the end has no task.
-                    if (check)
+                    if (hasRecord)
                     {
                         try
                         {
@@ -601,13 +599,13 @@ namespace PrilaNor._0
                                 if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))
                                 {
                                     string contentString = Encoding.Unicode.GetString(outputContent);
-                                    string[] temp = contentString.Split(',');
-                                    bool otb = temp[3] == "YES";
+                                    string[] fields = contentString.Split(',');
+                                    bool otb = fields[3] == "YES";
                                     // Field 8 is the ID matched against the "ID" key of the .ini
                                     // files in Backup Info. taskID stays parallel to taskPool and
                                     // the grid rows, so one index addresses all three.
-                                    taskID.Add(temp[8]);
-                                    scanTaskResult(temp[8]);
+                                    taskID.Add(fields[8]);
+                                    scanTaskResult(fields[8]);
                                     string result = "";
                                     string resultDate = "";
                                     if (taskFiles.Count != 0)
@@ -755,11 +753,11 @@ namespace PrilaNor._0
         private string getDateTime(string fileName)
         {
             string result = "";
-            string temp = Path.GetFileName(fileName);
+            string name = Path.GetFileName(fileName);
             // Drops the four-character extension; the rest is expected as "date_HH-mm-ss". A name
             // such as "A_14-05-30.ini" gives "A 02-05-30 PM". An hour below 12 is copied as
             // written, with AM. Any other shape returns the name without its extension.
-            result = temp.Substring(0, temp.Length - 4);
+            result = name.Substring(0, name.Length - 4);
             string[] date = result.Split('_');
             if (date.Length == 2)
             {
@@ -862,8 +860,8 @@ namespace PrilaNor._0
                     else {
                         textBox_schedule.Text = "";
                         textBox_target.Text = "";
-                        // With no rows left, clearing type2 empties the info panel.
-                        info.type2 = null;
+                        // With no rows left, clearing infoValues empties the info panel.
+                        info.infoValues = null;
                         info.Refresh();
                     }
                 }
@@ -903,9 +901,9 @@ namespace PrilaNor._0
                         if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))
                         {
                             string contentString = Encoding.Unicode.GetString(outputContent);
-                            string[] temp = contentString.Split(',');
-                            bool otb = temp[3] == "YES";
-                            scanTaskResult(temp[8]);
+                            string[] fields = contentString.Split(',');
+                            bool otb = fields[3] == "YES";
+                            scanTaskResult(fields[8]);
                             string resultDate = "";
                             if (taskFiles.Count != 0)
                             {
@@ -948,20 +946,20 @@ namespace PrilaNor._0
         private void scanTaskResult(string ID)
         {       
             string path = Path.Combine(Application.StartupPath, "Backup Info");
-            string[] info = Directory.GetFiles(path);
+            string[] files = Directory.GetFiles(path);
             taskFiles.Clear();
-            for (int i = 0; i < info.Length; i++)
+            for (int i = 0; i < files.Length; i++)
             {
                 // The extension test is case-sensitive, so only files ending in exactly ".ini" are
                 // read.
-                if (Path.GetExtension(info[i]) == ".ini")
+                if (Path.GetExtension(files[i]) == ".ini")
                 {
-                    IniFileReader readTarget = new IniFileReader(info[i]);
+                    IniFileReader readTarget = new IniFileReader(files[i]);
                     string sectionName = "SP Widget backup info";
                     string targetID = readTarget.GetString(sectionName, "ID");
                     if (targetID == ID)
                     {
-                        taskFiles.Add(info[i]);
+                        taskFiles.Add(files[i]);
                     }
                 }
             }
@@ -1000,9 +998,9 @@ namespace PrilaNor._0
                         if (PublicLibrary.decryptionTaskInfo(fileReader, ref outputContent))
                         {
                             string contentString = Encoding.Unicode.GetString(outputContent);
-                            string[] temp = contentString.Split(',');
-                            bool otb = temp[3] == "YES";
-                            scanTaskResult(temp[8]);
+                            string[] fields = contentString.Split(',');
+                            bool otb = fields[3] == "YES";
+                            scanTaskResult(fields[8]);
                             string resultDate = "";
                             if (taskFiles.Count != 0)
                             {

@@ -106,7 +106,7 @@ namespace PrilaNor._0
             lock (thisLock)
             {
                 // The && short-circuits, so a vendor's status call is only made once
-                // OTBdevoceCheck has found that vendor's device; both polling methods read device
+                // OTBdeviceCheck has found that vendor's device; both polling methods read device
                 // index 0 only.
                 if ((bJmiPHD && DLLJmiOTB()) || (bAsmPHD && DLLAsmOTB()))
                 {
@@ -145,7 +145,7 @@ namespace PrilaNor._0
                 TaskScheduler.Scheduler scheduler = new TaskScheduler.Scheduler();
 
                 string taskFile;
-                bool flag;
+                bool hasRecord;
                 int i;
 
                 taskOTB.Clear();
@@ -157,7 +157,7 @@ namespace PrilaNor._0
                         if (t.Creator.Equals("VelleNor"))
                         {
                             taskFile = Path.Combine(Application.StartupPath, "Task Info\\" + t.Name + ".bin");
-                            flag = false;
+                            hasRecord = false;
 
                             // A matched file is removed from the list, so two scheduler tasks with
                             // the same name can match it only once.
@@ -166,12 +166,12 @@ namespace PrilaNor._0
                                 if (listTaskFiles[i] == taskFile)
                                 {
                                     listTaskFiles.RemoveAt(i);
-                                    flag = true;
+                                    hasRecord = true;
                                     break;
                                 }
                             }
 
-                            if (flag)
+                            if (hasRecord)
                             {
                                 try
                                 {
@@ -267,7 +267,7 @@ namespace PrilaNor._0
                 isProcess = false;
             }
         }
-        public void OTBdevoceCheck()
+        public void OTBdeviceCheck()
         {
             // The flags are only ever set here, never cleared, so a device that was once found
             // keeps being polled by OTBcheck_Tick after it is removed, with any native error
@@ -282,12 +282,11 @@ namespace PrilaNor._0
         {
             try
             {
-                int sOK;
                 AsmtUSBLib_Load();
-                sOK = AsmtUSBLib_OpenDev(ref m_DevList);
+                int ret = AsmtUSBLib_OpenDev(ref m_DevList);
                 // The library and device list stay open on success because DLLAsmOTB reads
                 // m_DevList.Devs[0] on every tick afterwards.
-                if ((sOK == ASMTUSB_NOERR) && (m_DevList.DevNums > 0))
+                if ((ret == ASMTUSB_NOERR) && (m_DevList.DevNums > 0))
                 {
                     return true;
                 }
@@ -331,7 +330,7 @@ namespace PrilaNor._0
                 err.ToString();
                 // Resetting both values to ASM_OTB_NORMAL after a failed call keeps the next
                 // ordinary reading from looking like a release edge.
-                nAsmPreRet = nAsmRet = 1;
+                nAsmPreRet = nAsmRet = ASM_OTB_NORMAL;
             }
             return false;
         }
@@ -343,8 +342,6 @@ namespace PrilaNor._0
             try
             {
                 int nRet = JMI_OTB_NORMAL;
-
-                int nDevCount = 0;
 
                 byte[] outbuffer = new byte[40];
                 byte[] outbuffer2 = new byte[21];
@@ -359,7 +356,7 @@ namespace PrilaNor._0
                     m_UsbIdList[i].instanceID = new byte[64];
                 }
 
-                nDevCount = GetUsbIdList(m_UsbIdList, MAX_USB_DEVICE_NUM);
+                int nDevCount = GetUsbIdList(m_UsbIdList, MAX_USB_DEVICE_NUM);
 
                 if (nDevCount > 0)
                 {

@@ -3,7 +3,7 @@
  * drives for a one-touch backup press that queues the flagged tasks. A one-second timer passes the
  * head of taskPool to backupEvent and sets the busy flag, and the caller must later call
  * removeFirstTask and clearTaskStatus so the next name can be dispatched. checkTaskContent fills
- * taskOTB from scheduled tasks and their encrypted info files, and OTBdevoceCheck finds a
+ * taskOTB from scheduled tasks and their encrypted info files, and OTBdeviceCheck finds a
  * supported device. A half-second timer then polls that device and appends taskOTB to taskPool
  * when its status returns from active to normal. All queue state is shared under one lock.
  */
@@ -68,7 +68,7 @@ namespace PrilaNor._0
         private bool isProcess = false;
 
         /// <summary>
-        /// Set by OTBdevoceCheck when a device of that kind is found; a kind whose flag is false is
+        /// Set by OTBdeviceCheck when a device of that kind is found; a kind whose flag is false is
         /// never polled.
         /// </summary>
         private bool bAsmPHD = false;
@@ -114,7 +114,7 @@ namespace PrilaNor._0
 
         /// <summary>
         /// Both timers start at construction, so dispatch and polling run from then on; polling
-        /// does nothing until OTBdevoceCheck sets a device flag.
+        /// does nothing until OTBdeviceCheck sets a device flag.
         /// </summary>
         public TaskQueue() 
         {
@@ -204,38 +204,38 @@ namespace PrilaNor._0
                     {
                         if (t.Creator.Equals("VelleNor"))
                         {
-                            string fn = Path.Combine(Application.StartupPath, "Task Info", t.Name + ".bin");
-                            bool check = false;
+                            string fileName = Path.Combine(Application.StartupPath, "Task Info", t.Name + ".bin");
+                            bool hasRecord = false;
                             // The path comparison is exact and case-sensitive; a matched file is
                             // removed from tFiles so it can match only once.
                             for (int i = 0; i < tFiles.Count; i++)
                             {
-                                if (tFiles[i] == fn)
+                                if (tFiles[i] == fileName)
                                 {
                                     tFiles.RemoveAt(i);
-                                    check = true;
+                                    hasRecord = true;
                                     break;
                                 }
                             }
                                 
-                            if (check == true)
+                            if (hasRecord == true)
                             {
                                 try
                                 {
-                                    FileStream fs = new FileStream(fn, FileMode.Open, FileAccess.Read);
+                                    FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                                     try
                                     {
-                                        byte[] tmpA = null;
+                                        byte[] plainText = null;
 
-                                        if (PublicLibrary.decryptionTaskInfo(fs, ref tmpA))
+                                        if (PublicLibrary.decryptionTaskInfo(fs, ref plainText))
                                         {
-                                            string m = System.Text.Encoding.Unicode.GetString(tmpA);
-                                            string[] tmpA1 = m.Split(',');
+                                            string text = System.Text.Encoding.Unicode.GetString(plainText);
+                                            string[] fields = text.Split(',');
 
                                             // Fewer than four fields throws
                                             // IndexOutOfRangeException, and the inner catch then
                                             // skips only this task.
-                                            if (tmpA1[3] == "YES")
+                                            if (fields[3] == "YES")
                                             {
                                                 taskOTB.Add(t.Name);
                                             }
@@ -326,7 +326,7 @@ namespace PrilaNor._0
         /// <summary>
         /// Flags are only ever set here and never cleared, so a device found once stays polled.
         /// </summary>
-        public void OTBdevoceCheck()
+        public void OTBdeviceCheck()
         {
             if (DLLAsmScanUSBPort())
                 bAsmPHD = true;
@@ -343,10 +343,8 @@ namespace PrilaNor._0
         {
             try
             {
-                int ret = 0;
-
                 AsmtUSBLib_Load();
-                ret = AsmtUSBLib_OpenDev(ref m_DevList);
+                int ret = AsmtUSBLib_OpenDev(ref m_DevList);
                 if (ret == ASMTUSB_NOERR && m_DevList.DevNums > 0)
                 {
                     return true;
@@ -386,7 +384,7 @@ namespace PrilaNor._0
                 e.ToString();
                 // After a failed read both values return to normal, so the next press must be seen
                 // active again before it counts.
-                nAsmPreRet = nAsmRet = 1;
+                nAsmPreRet = nAsmRet = ASM_OTB_NORMAL;
             }
             return false;
         }
@@ -400,11 +398,8 @@ namespace PrilaNor._0
             try
             {
                 int ret = JMI_OTB_NORMAL;
-                int gSuptFuncExReturn = 0;
                 byte[] SuptFunc_Data = new byte[40];
                 byte[] status = new byte[21];
-                int len = SuptFunc_Data.Length;
-                int len1 = status.Length;
 
                 for (int i = 0; i < m_UsbIdList.Length; i++)
                 {
@@ -412,15 +407,15 @@ namespace PrilaNor._0
                     // the library to fill.
                     m_UsbIdList[i].instanceID = new byte[64];
                 }
-                gSuptFuncExReturn = GetUsbIdList(m_UsbIdList, MAX_USB_DEVICE_NUM);
+                int deviceCount = GetUsbIdList(m_UsbIdList, MAX_USB_DEVICE_NUM);
                 // A count of zero or less means no device, and the method returns false.
-                if (gSuptFuncExReturn > 0)
+                if (deviceCount > 0)
                 {
-                    ret = JMGetSuptFunctionEx(ref m_UsbIdList[0], SuptFunc_Data, len);
+                    ret = JMGetSuptFunctionEx(ref m_UsbIdList[0], SuptFunc_Data, SuptFunc_Data.Length);
                     if (ret == JMI_OTB_ACTIVE && SuptFunc_Data[4] == 0x4A && SuptFunc_Data[5] == 0x4D)
                     {
                         // Its result and the status buffer are not used afterwards.
-                        JMGetFuncStatusEx(ref m_UsbIdList[0], status, len1);
+                        JMGetFuncStatusEx(ref m_UsbIdList[0], status, status.Length);
                         if (SuptFunc_Data[6] == 1)
                         {
                             return true;
@@ -445,9 +440,8 @@ namespace PrilaNor._0
             try
             {
                 byte[] status = new byte[19];
-                int len1 = status.Length;
 
-                nJmiRet = JMGetFuncStatus_SetupEx(ref m_UsbIdList[0], status, len1);
+                nJmiRet = JMGetFuncStatus_SetupEx(ref m_UsbIdList[0], status, status.Length);
 
                 // A result or status header that doesn't match leaves nJmiPreRet unchanged.
                 if (nJmiRet == JMI_OTB_ACTIVE && status[2] == 0x4A && status[3] == 0x4D)
