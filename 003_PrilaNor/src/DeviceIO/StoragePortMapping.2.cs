@@ -14,22 +14,22 @@ namespace DeviceIO
                 for (var j = 0; j < storages.Length; j++)
                     if (usbdevs[i].instanceId == storages[j].devicePath)
                     {
-                        var o = new usb_port_device_info();
-                        o.deviceHubId = usbdevs[i].hubIdx;
-                        o.devicePortId = usbdevs[i].portIdx;
-                        o.storagePath = storages[j].storage_device_path;
+                        var port_dev = new usb_port_device_info();
+                        port_dev.deviceHubId = usbdevs[i].hubIdx;
+                        port_dev.devicePortId = usbdevs[i].portIdx;
+                        port_dev.storagePath = storages[j].storage_device_path;
                         string dev = usbdevs[i].instanceId;
-                        var p1 = dev.Trim();
-                        string[] vid_pid, _p1;
+                        var trimmed_id = dev.Trim();
+                        string[] id_parts, vid_pid_parts;
                         // For example, "USB\VID_1234&PID_5678\X" gives the segment
                         // "VID_1234&PID_5678". Splitting that on '_' gives "1234" as the vendor
                         // code and "5678" as the product code. An id with fewer parts throws.
-                        vid_pid = p1.Split('\\');
-                        var _vid_pid = vid_pid[1].Trim();
-                        _p1 = _vid_pid.Split('_');
-                        o.deviceVid = _p1[1].Substring(0, 4);
-                        o.devicePid = _p1[2];
-                        list.Add(o);
+                        id_parts = trimmed_id.Split('\\');
+                        var vid_pid = id_parts[1].Trim();
+                        vid_pid_parts = vid_pid.Split('_');
+                        port_dev.deviceVid = vid_pid_parts[1].Substring(0, 4);
+                        port_dev.devicePid = vid_pid_parts[2];
+                        list.Add(port_dev);
                         break;
                     }
             port_devs = list.ToArray();

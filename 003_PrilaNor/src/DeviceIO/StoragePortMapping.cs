@@ -76,10 +76,10 @@ namespace DeviceIO
                         // on underscores gives VID, 1234&PID and 5678, so the vendor id is 1234
                         // and the product id is 5678. An id with fewer parts throws
                         // IndexOutOfRangeException.
-                        string[] strs = usbdevs[i].instanceId.Trim().Split('\\');
-                        string[] vpid = strs[1].Trim().Split('_');
-                        port_dev.deviceVid = vpid[1].Substring(0, 4);
-                        port_dev.devicePid = vpid[2];
+                        string[] id_parts = usbdevs[i].instanceId.Trim().Split('\\');
+                        string[] vid_pid_parts = id_parts[1].Trim().Split('_');
+                        port_dev.deviceVid = vid_pid_parts[1].Substring(0, 4);
+                        port_dev.devicePid = vid_pid_parts[2];
                         list_port.Add(port_dev);
                         break;
                     }

@@ -258,7 +258,7 @@ namespace DeviceIO
 		/// <summary>
 		/// Counts every hub opened by EnumUsbHub across all calls; nothing resets it.
 		/// </summary>
-		public static uint x2_cnt =0;
+		public static uint opened_hub_count =0;
 
 
 		/// <summary>
@@ -270,9 +270,7 @@ namespace DeviceIO
 			List<usb_hub_info> hub_info_list = new List<usb_hub_info>();
 
 			Guid guidDeviceInterface = new Guid("f18a0e88-c30c-11d0-8815-00a0c906bed8");
-			IntPtr hDevInfo = IntPtr.Zero;
-
-			hDevInfo = USB.SetupDiGetClassDevs(ref guidDeviceInterface, 0, IntPtr.Zero, DIGCF_PRESENT | DIGCF_DEVICEINTERFACE );
+			IntPtr hDevInfo = USB.SetupDiGetClassDevs(ref guidDeviceInterface, 0, IntPtr.Zero, DIGCF_PRESENT | DIGCF_DEVICEINTERFACE );
 
 
 			Int32 iHubIndex = 0;
@@ -331,7 +329,7 @@ namespace DeviceIO
 								// iHubIndex only advances when a hub is added. It therefore lines
 								// up with hubIdx in EnumUsbDevice.
 								hub_info.hub_id = iHubIndex;
-								x2_cnt++;
+								opened_hub_count++;
 								
 								// The root_hub20 prefix must be tested before root_hub, because
 								// every root_hub20 path also starts with root_hub and would
@@ -487,7 +485,7 @@ namespace DeviceIO
 					// Checked after the stability test, so a pass that reaches the count returns
 					// true even when it is past the deadline.
 					if(Timeout>0){
-						if((double)sw.ElapsedTicks/(double)Stopwatch.Frequency>Timeout){
+						if((double)sw.ElapsedTicks/Stopwatch.Frequency>Timeout){
 							ret=false;
 							break;
 						}
@@ -521,7 +519,7 @@ namespace DeviceIO
 				if (hHubDevice.ToInt64() != INVALID_HANDLE_VALUE)
 				{
 					// Hub ports are numbered from 1; connection index 0 is never queried.
-					for (Int32 i2 = 1; i2 <= hub_infos[i].port_num; i2++)
+					for (Int32 portIndex = 1; portIndex <= hub_infos[i].port_num; portIndex++)
 					{
 						USB.USB_NODE_CONNECTION_INFORMATION_EX conn_info= new USB.USB_NODE_CONNECTION_INFORMATION_EX();
 						
@@ -529,7 +527,7 @@ namespace DeviceIO
 						
 						IntPtr pConnInfo = Marshal.AllocHGlobal(iBufferSize);
 						
-						conn_info.ConnectionIndex = i2;
+						conn_info.ConnectionIndex = portIndex;
 						
 						Marshal.StructureToPtr(conn_info, pConnInfo, true);
 						
@@ -550,7 +548,7 @@ namespace DeviceIO
 							{
 								if(is_device_connected){
 									USB.USB_NODE_CONNECTION_DRIVERKEY_NAME driver_keyname = new USB.USB_NODE_CONNECTION_DRIVERKEY_NAME();
-									driver_keyname.ConnectionIndex=i2;
+									driver_keyname.ConnectionIndex=portIndex;
 									iBufferSize = Marshal.SizeOf(driver_keyname);
 									IntPtr pDriverKeyName = Marshal.AllocHGlobal(iBufferSize);
 									Marshal.StructureToPtr(driver_keyname, pDriverKeyName, true);
@@ -566,7 +564,7 @@ namespace DeviceIO
 										// hubIdx is the position in hub_infos, not a system port
 										// or bus number.
 										dev_info.hubIdx=i;
-										dev_info.portIdx=i2;
+										dev_info.portIdx=portIndex;
 										
 										driver_keyname = (USB.USB_NODE_CONNECTION_DRIVERKEY_NAME)Marshal.PtrToStructure(pDriverKeyName, typeof(USB.USB_NODE_CONNECTION_DRIVERKEY_NAME));
 										
@@ -596,7 +594,7 @@ namespace DeviceIO
 			usb_devs=usb_dev_info_list.ToArray();
 			
 			// Get instanceid
-			IntPtr hDevInfo = USB.SetupDiGetClassDevs(0, "USB", IntPtr.Zero, 2 + 4);
+			IntPtr hDevInfo = USB.SetupDiGetClassDevs(0, "USB", IntPtr.Zero, DIGCF_PRESENT | DIGCF_ALLCLASSES);
 			
 			if(hDevInfo.ToInt64()!=USB.INVALID_HANDLE_VALUE){
 				
@@ -622,11 +620,11 @@ namespace DeviceIO
 						// here only seeds it.
 						Int32 type = USB.REG_SZ;
 						
-						string deviceDesc="";
+						string driverKey="";
 						
                         if (USB.SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfoData, USB.SPDRP_DRIVER, ref type, pBuffer, USB.BUFFER_SIZE, ref RequiredSize))
 						{
-							deviceDesc= Marshal.PtrToStringAuto(pBuffer);
+							driverKey= Marshal.PtrToStringAuto(pBuffer);
 						}
 						
 						for(int j=0;j<usb_dev_info_list.Count;j++){
@@ -634,7 +632,7 @@ namespace DeviceIO
 							// port must equal the SPDRP_DRIVER property. An empty key is never
 							// matched, so a device without that property cannot claim an entry. If
 							// several entries share a key, all of them are filled.
-							if(usb_dev_info_list[j].driverKey == deviceDesc && deviceDesc!=""){
+							if(usb_dev_info_list[j].driverKey == driverKey && driverKey!=""){
 								
 								int iBufferSize=USB.BUFFER_SIZE;
 								
