@@ -93,7 +93,7 @@ namespace Tests
             {
                 if (f is PrilaNor._0.DialogEncryption d)
                 {
-                    d.transport = password;
+                    d.password = password;
                     d.DialogResult = DialogResult.OK;
                 }
                 else if (f == writer && (bool)Private(writer, "isFinished"))

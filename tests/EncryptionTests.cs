@@ -208,7 +208,7 @@ namespace Tests
                 }
                 else if (open is DialogDecryption d)
                 {
-                    d.transport = password;
+                    d.password = password;
                     d.DialogResult = DialogResult.OK;
                 }
                 else if (open is ProcessForm p && (bool)typeof(ProcessForm).GetField("isFinished", Private).GetValue(p))

@@ -88,7 +88,7 @@ namespace Tests
                     DialogDecryption dialog = open as DialogDecryption;
                     if (dialog != null && dialog.Visible && dialog.DialogResult == DialogResult.None)
                     {
-                        dialog.transport = password;
+                        dialog.password = password;
                         dialog.DialogResult = DialogResult.OK;
                         return;
                     }

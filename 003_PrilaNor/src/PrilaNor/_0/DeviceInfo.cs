@@ -66,15 +66,15 @@ namespace PrilaNor._0
             ManagementObjectCollection disks = diskClass.GetInstances();
             string  ltr;
 
-            foreach (ManagementObject disk_ in disks) 
+            foreach (ManagementObject diskDrive in disks) 
             { 
                 // The null check comes first because calling ToString on a missing InterfaceType
                 // would throw.
-                if (disk_["InterfaceType"] != null && disk_["InterfaceType"].ToString() == "USB")
+                if (diskDrive["InterfaceType"] != null && diskDrive["InterfaceType"].ToString() == "USB")
                 { 
                     // Найдены USB – диски, получим дочерние разделы
                     // Диск -> Разделы (ассоц. Win32_DiskDriveToDiskPartition)
-                    foreach (ManagementObject partition in disk_.GetRelated("Win32_DiskPartition")) 
+                    foreach (ManagementObject partition in diskDrive.GetRelated("Win32_DiskPartition")) 
                     {
                         // Разделы -> Логические диски (ассоц. Win32_LogicalDiskToPartition)
                         foreach (ManagementBaseObject part in partition.GetRelated("Win32_LogicalDisk")) 

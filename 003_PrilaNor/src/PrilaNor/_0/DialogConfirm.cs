@@ -76,7 +76,7 @@ namespace PrilaNor._0
             pictureBox_mseeage.Controls.Add(radioButton2);
         }
 
-        private void DialgoConfirm_Load(object sender, EventArgs e)
+        private void DialogConfirm_Load(object sender, EventArgs e)
         {
             this.Location = startPos;
 
@@ -141,7 +141,7 @@ namespace PrilaNor._0
             this.Name = "DialogConfirm";
             this.Text = "DialgoConfirm";
             this.TopMost = true;
-            this.Load += new System.EventHandler(this.DialgoConfirm_Load);
+            this.Load += new System.EventHandler(this.DialogConfirm_Load);
             this.Shown += new System.EventHandler(this.DialogConfirm_Shown);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox_mseeage)).EndInit();
             this.ResumeLayout(false);

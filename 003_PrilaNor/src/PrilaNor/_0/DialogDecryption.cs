@@ -12,7 +12,7 @@ using Delimon.Win32.IO;
 namespace PrilaNor._0
 {
 	/// <summary>
-	/// Password prompt. After OK, transport holds the entered text.
+	/// Password prompt. After OK, password holds the entered text.
 	/// </summary>
 	public class DialogDecryption : Form
 	{
@@ -21,8 +21,8 @@ namespace PrilaNor._0
 
         PictureBoxClass pictureBox_confirm = new PictureBoxClass();
         PictureBoxClass pictureBox_cancel = new PictureBoxClass();
-        public string transport;
-        string strEmptySW;
+        public string password;
+        string strEmptyPassword;
         public Point startPos;
 
 		public DialogDecryption(Language languageLibrary)
@@ -31,7 +31,7 @@ namespace PrilaNor._0
 			// 此為 Windows フォーム デザイナ サポートに必要です。
 			//
 			InitializeComponent();
-            strEmptySW = languageLibrary.ReadString("Setup password", true);
+            strEmptyPassword = languageLibrary.ReadString("Setup password", true);
             label_Decrypt_Password.Text = languageLibrary.ReadString("Please enter a password", true);
             // Splits the leftover width into three equal gaps around the two buttons. For a
             // 420-wide form and 100-wide buttons, blank = (420-200)/3 = 73.
@@ -81,13 +81,13 @@ namespace PrilaNor._0
             // dialog open.
             if (textBox_Decrypt.Text.Length == 0)
             {
-                PublicLibrary.DrawRedFrame(textBox_Decrypt, strEmptySW);
+                PublicLibrary.DrawRedFrame(textBox_Decrypt, strEmptyPassword);
                 DialogResult = DialogResult.None;
             }
             else
             {
-                // transport is set only here, so it stays unset when the dialog is cancelled.
-                transport = textBox_Decrypt.Text;
+                // password is set only here, so it stays unset when the dialog is cancelled.
+                password = textBox_Decrypt.Text;
                 DialogResult = DialogResult.OK;
             }
         }

@@ -7,23 +7,22 @@ namespace PrilaNor._0
     public partial class DialogEncryption : Form
     {
         private const int CS_DROPSHADOW = 0x20000;
-        public string transport;
+        public string password;
         private string strWrongPW;
-        private string strEmptySW;
+        private string strEmptyPassword;
         public Point startPos;
 
         public DialogEncryption(Language languageLibrary)
         {
             InitializeComponent();
             strWrongPW = languageLibrary.ReadString("Passwords are not the same", true);
-            strEmptySW = languageLibrary.ReadString("Setup password", true);
+            strEmptyPassword = languageLibrary.ReadString("Setup password", true);
             Encrypt_Label_Setup.Text = languageLibrary.ReadString("Please enter a password", true);            
             Encrypt_Label_Dcheck.Text = languageLibrary.ReadString("Confirm the password", true); 
-            int pictureBox_Serveroperation_Margin;
             // Splits the width left over after both buttons into three equal gaps (left, between,
             // right). For example, a width of 378 with 100-wide buttons gives a gap of 59.
-            pictureBox_Serveroperation_Margin = (this.Size.Width - pictureBox_confirm.Size.Width * 2) / 3; 
-            pictureBox_confirm.Location = new Point(pictureBox_Serveroperation_Margin, this.Size.Height - pictureBox_confirm.Size.Height - 5);  
+            int buttonGap = (this.Size.Width - pictureBox_confirm.Size.Width * 2) / 3; 
+            pictureBox_confirm.Location = new Point(buttonGap, this.Size.Height - pictureBox_confirm.Size.Height - 5);  
             pictureBox_confirm.Click += new System.EventHandler(pictureBox_confirm_Click); 
             pictureBox_confirm.text = languageLibrary.ReadString("Confirm", true); 
             pictureBox_confirm.fontName = "Verdana"; 
@@ -33,7 +32,7 @@ namespace PrilaNor._0
             pictureBox_confirm.type = 7; 
             this.Controls.Add(pictureBox_confirm);  
             pictureBox_cancel.Click += new System.EventHandler(pictureBox_cancel_Click); 
-            pictureBox_cancel.Location = new Point(pictureBox_confirm.Location.X + pictureBox_confirm.Width + pictureBox_Serveroperation_Margin, pictureBox_confirm.Location.Y);  
+            pictureBox_cancel.Location = new Point(pictureBox_confirm.Location.X + pictureBox_confirm.Width + buttonGap, pictureBox_confirm.Location.Y);  
             pictureBox_cancel.text = languageLibrary.ReadString("Cancel", true); 
             pictureBox_cancel.fontName = "Verdana"; 
             pictureBox_cancel.fontSize = 9; 
@@ -68,7 +67,7 @@ namespace PrilaNor._0
             // accepted.
             if (Encrypt_TextBox_Setup.Text.Length == 0)
             {
-                PublicLibrary.DrawRedFrame(Encrypt_TextBox_Setup, strEmptySW);
+                PublicLibrary.DrawRedFrame(Encrypt_TextBox_Setup, strEmptyPassword);
                 // None keeps a modal dialog open so the user can correct the entry.
                 this.DialogResult = DialogResult.None;
                 return;
@@ -89,15 +88,15 @@ namespace PrilaNor._0
                 return;
             }
 
-            // transport is set before OK closes the dialog, so the caller can read it after
+            // password is set before OK closes the dialog, so the caller can read it after
             // ShowDialog returns OK.
-            transport = Encrypt_TextBox_Setup.Text;
+            password = Encrypt_TextBox_Setup.Text;
             this.DialogResult = DialogResult.OK;
         }
 
         private void pictureBox_cancel_Click(object sender, EventArgs e)
         {
-            // Cancel closes the dialog and leaves transport unset.
+            // Cancel closes the dialog and leaves password unset.
             this.DialogResult = DialogResult.Cancel;
         }
     }

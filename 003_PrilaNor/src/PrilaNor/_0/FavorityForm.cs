@@ -130,10 +130,10 @@ namespace PrilaNor._0
 
             // The Edge favorites folder decides the layout. When present, three browser icons sit
             // at 25, 170 and 320. Otherwise only IE and Chrome are placed, at 80 and 240.
-            bool flag = System.IO.Directory.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Packages\\Microsoft.MicrosoftEdge_8wekyb3d8bbwe\\AC\\MicrosoftEdge\\User\\Default\\Favorites");
+            bool hasEdge = System.IO.Directory.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Packages\\Microsoft.MicrosoftEdge_8wekyb3d8bbwe\\AC\\MicrosoftEdge\\User\\Default\\Favorites");
 
             explorer_ie.Click += new System.EventHandler(explorer_ie_Click);
-            if (flag) explorer_ie.Location = new Point(25, 70);
+            if (hasEdge) explorer_ie.Location = new Point(25, 70);
             else explorer_ie.Location = new Point(80, 70);
             explorer_ie.Size = new Size(120, 180);
             explorer_ie.Image = global::PrilaNor._0.Properties.Resources.icon_ie;
@@ -150,7 +150,7 @@ namespace PrilaNor._0
             explorerList.Add(favorites != "" ? favorites : Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "Favorites"));
 
             explorer_google.Click += new System.EventHandler(explorer_google_Click);
-            if (flag) explorer_google.Location = new Point(320, 70);
+            if (hasEdge) explorer_google.Location = new Point(320, 70);
             else explorer_google.Location = new Point(240, 70);
             explorer_google.Size = new Size(120, 180);
             explorer_google.Image = global::PrilaNor._0.Properties.Resources.icon_chrome;
@@ -162,7 +162,7 @@ namespace PrilaNor._0
             pictureBox_info.Controls.Add(explorer_google);
             explorerList.Add(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Google\\Chrome\\User Data\\Default\\Bookmarks");
             
-            if (flag)
+            if (hasEdge)
             {
                 explorer_edge.Click += new System.EventHandler(explorer_edge_Click);
                 explorer_edge.Location = new Point(170, 70);
@@ -174,7 +174,7 @@ namespace PrilaNor._0
                 explorer_edge.type = 0;
                 explorer_edge.Visible = false;
                 pictureBox_info.Controls.Add(explorer_edge);
-                // The Edge entry exists only when flag is true, so explorerList has index 2 only
+                // The Edge entry exists only when hasEdge is true, so explorerList has index 2 only
                 // then.
                 explorerList.Add(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Packages\\Microsoft.MicrosoftEdge_8wekyb3d8bbwe\\AC\\MicrosoftEdge\\User\\Default\\Favorites");
             }
@@ -215,11 +215,11 @@ namespace PrilaNor._0
 
             Font fontInfo = new Font("Verdana", 9);
             Graphics page = CreateGraphics();
-            SizeF fontSize = page.MeasureString(label_device.Text, fontInfo);
+            SizeF labelSize = page.MeasureString(label_device.Text, fontInfo);
 
             // The combo box is placed 40 px after the measured width of the translated label, so
             // longer translations do not overlap it.
-            comboBoxDevice.Location = new Point(40 + (int)fontSize.Width, 240);
+            comboBoxDevice.Location = new Point(40 + (int)labelSize.Width, 240);
             pictureBox_info.Controls.Add(comboBoxDevice);
 
             backupTimer.Interval = 100;
@@ -661,7 +661,7 @@ namespace PrilaNor._0
                         return;
                     }
 
-                    int length = 0, freeSpacePercentage = 0;
+                    int length = 0, usedSpacePercentage = 0;
                     Bitmap b = new Bitmap(this.defaultImage);
                     using (Graphics g = Graphics.FromImage(b))
                     {
@@ -674,20 +674,20 @@ namespace PrilaNor._0
                         if (di.TotalFreeSpace == 0)
                         {
                             length = imageSize.Width;
-                            freeSpacePercentage = 100;
+                            usedSpacePercentage = 100;
                         }
                         else
                         {
-                            // The name says free, but this is the used share: 100 minus the free
+                            // This is the used share: 100 minus the free
                             // share, in whole percent with long division truncating. Example:
                             // TotalSize 16,000,000,000 and TotalFreeSpace 4,000,000,000 give
                             // 16,000,000,000 / 100 = 160,000,000, then 4,000,000,000 / 160,000,000
                             // = 25, so the value is 75.
-                            freeSpacePercentage = (int)(100 - (di.TotalFreeSpace / (di.TotalSize / 100)));
+                            usedSpacePercentage = (int)(100 - (di.TotalFreeSpace / (di.TotalSize / 100)));
                             // Bar length in pixels scales the same percentage onto the bar image
                             // width. Example: 75% of a 680 px wide image gives 75 * 680 / 100 =
                             // 510.
-                            length = freeSpacePercentage * imageSize.Width / 100;
+                            length = usedSpacePercentage * imageSize.Width / 100;
                         }
                         // Each redraw starts from a copy of defaultImage. The strip is blacked
                         // out, then refilled with the matching slice of the form background taken
@@ -697,7 +697,7 @@ namespace PrilaNor._0
                         g.DrawImage(screen, 3, 3, new Rectangle(new Point(this.pictureBox_disk.Location.X + 3, this.pictureBox_disk.Location.Y + 3), new System.Drawing.Size(686, 12)), GraphicsUnit.Pixel);
                         g.DrawImage(diskbar, 5, 5, new Rectangle(new Point(0, 0), new Size(length, imageSize.Height)), System.Drawing.GraphicsUnit.Pixel);
                         Font font = new Font("Verdana", 8, FontStyle.Bold);
-                        String strShow = freeSpacePercentage.ToString() + "%";
+                        String strShow = usedSpacePercentage.ToString() + "%";
                         int x = 640;
                         // The percentage is drawn one character at a time, 7 px apart from x =
                         // 640. Each character is white where the filled bar already reaches past
@@ -718,9 +718,9 @@ namespace PrilaNor._0
                     this.pictureBox_disk.Image = b;
                     if (old != null) old.Dispose();
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    ex2.ToString();
+                    ex.ToString();
                 }
             }
         }

@@ -26,11 +26,11 @@ namespace PrilaNor._0
 
         public string GetString(string Section, string Key)
         {
-            System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
+            System.Text.StringBuilder buffer = new System.Text.StringBuilder(255);
             // A missing section or key yields the "" default, which the getters below treat as
             // "not set".
-            GetPrivateProfileString(Section, Key, "", temp, 255, path);
-            return temp.ToString();
+            GetPrivateProfileString(Section, Key, "", buffer, 255, path);
+            return buffer.ToString();
 
         }
 
@@ -38,44 +38,44 @@ namespace PrilaNor._0
         {
             // Only "1", "true", "TRUE" and "True" give true; a missing key, "yes" or "tRUE" all
             // give false.
-            bool tmp = true;
-            System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
-            GetPrivateProfileString(Section, Key, "", temp, 255, path);
-            string val = temp.ToString();
-            if (val == "1") tmp = true;
-            else if (val == "true") tmp = true;
-            else if (val == "TRUE") tmp = true;
-            else if (val == "True") tmp = true;
+            bool result = true;
+            System.Text.StringBuilder buffer = new System.Text.StringBuilder(255);
+            GetPrivateProfileString(Section, Key, "", buffer, 255, path);
+            string val = buffer.ToString();
+            if (val == "1") result = true;
+            else if (val == "true") result = true;
+            else if (val == "TRUE") result = true;
+            else if (val == "True") result = true;
             else
-                tmp = false;
-            return tmp;
+                result = false;
+            return result;
         }
         public byte GetUInt8(string Section, string Key)
         {
-            byte temp = 0;
+            byte value = 0;
             string val = GetString(Section, Key);
             // A trailing lowercase "h" marks hex, so "1Fh" gives 31. Parse throws on bad text or
             // on values above 255, such as "300"; a missing key gives 0.
             if (val.EndsWith("h"))
-                temp = Byte.Parse(val.Substring(0, val.Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
+                value = Byte.Parse(val.Substring(0, val.Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
             else if (val != "")
-                temp = Byte.Parse(val);
+                value = Byte.Parse(val);
             else
-                temp = 0;
-            return temp;
+                value = 0;
+            return value;
         }
         public uint GetUInt32(string Section, string Key)
         {
-            uint temp = 0;
+            uint value = 0;
             string val = GetString(Section, Key);
             // "FFFFFFFFh" gives 4294967295. A missing key gives 0, the same as an explicit "0".
             if (val.EndsWith("h"))
-                temp = UInt32.Parse(val.Substring(0, val.Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
+                value = UInt32.Parse(val.Substring(0, val.Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
             else if (val != "")
-                temp = UInt32.Parse(val);
+                value = UInt32.Parse(val);
             else
-                temp = 0;
-            return temp;
+                value = 0;
+            return value;
         }
         public uint[] GetUInt32Array(string Section, string Key)
         {
@@ -86,15 +86,15 @@ namespace PrilaNor._0
             string val = GetString(Section, Key);
             if (val != "")
             {
-                string[] temp = val.Split(',');
+                string[] items = val.Split(',');
 
-                array = new uint[temp.Length];
-                for (int i = 0; i < temp.Length; i++)
+                array = new uint[items.Length];
+                for (int i = 0; i < items.Length; i++)
                 {
-                    if (temp[i].EndsWith("h"))
-                        array[i] = UInt32.Parse(temp[i].Substring(0, temp[i].Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
-                    else if (temp[i] != "")
-                        array[i] = UInt32.Parse(temp[i]);
+                    if (items[i].EndsWith("h"))
+                        array[i] = UInt32.Parse(items[i].Substring(0, items[i].Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
+                    else if (items[i] != "")
+                        array[i] = UInt32.Parse(items[i]);
                     else
                         array[i] = 0;
                 }
@@ -108,15 +108,15 @@ namespace PrilaNor._0
             string val = GetString(Section, Key);
             if (val != "")
             {
-                string[] temp = val.Split(',');
+                string[] items = val.Split(',');
 
-                array = new byte[temp.Length];
-                for (int i = 0; i < temp.Length; i++)
+                array = new byte[items.Length];
+                for (int i = 0; i < items.Length; i++)
                 {
-                    if (temp[i].EndsWith("h"))
-                        array[i] = Byte.Parse(temp[i].Substring(0, temp[i].Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
-                    else if (temp[i] != "")
-                        array[i] = Byte.Parse(temp[i]);
+                    if (items[i].EndsWith("h"))
+                        array[i] = Byte.Parse(items[i].Substring(0, items[i].Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
+                    else if (items[i] != "")
+                        array[i] = Byte.Parse(items[i]);
                     else
                         array[i] = 0;
                 }
@@ -129,15 +129,15 @@ namespace PrilaNor._0
         /// </summary>
         public int GetInt32(string Section, string Key)
         {
-            int temp = 0;
+            int value = 0;
             string val = GetString(Section, Key);
             if (val.EndsWith("h"))
-                temp = Int32.Parse(val.Substring(0, val.Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
+                value = Int32.Parse(val.Substring(0, val.Length - 1), System.Globalization.NumberStyles.AllowHexSpecifier);
             else if (val != "")
-                temp = Int32.Parse(val);
+                value = Int32.Parse(val);
             else
-                temp = -1;
-            return temp;
+                value = -1;
+            return value;
         }
     }
 }

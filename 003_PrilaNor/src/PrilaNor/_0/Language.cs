@@ -39,7 +39,7 @@ namespace PrilaNor._0
         {
             // The stored ID is read before any text exists; the content lists stay empty until
             // initialContent is called, and ReadString needs that to have happened.
-            int foundID = PublicLibrary.GetlanguageID();
+            int foundID = PublicLibrary.GetLanguageID();
             //   0: 預設英文
             //   1: 繁體中文
             //   2: 簡體中文
@@ -111,7 +111,7 @@ namespace PrilaNor._0
         /// </summary>
         public bool changeLanguage(int ID)
         {
-            if (PublicLibrary.SetlanguageID(ID) == true)
+            if (PublicLibrary.SetLanguageID(ID) == true)
             {
                 this.language = ID;
                 this.selectLanguage();
@@ -136,14 +136,14 @@ namespace PrilaNor._0
         private void scanLanguage()
         {
             // The mask keeps only the low 16 bits, the size of a LANGID.
-            int i=GetSystemDefaultLangID() & 0xFFFF;
+            int languageID=GetSystemDefaultLangID() & 0xFFFF;
             // Both Chinese IDs share primary language 4 and keep the whole ID; every other keeps
             // only its primary language (1041 becomes 17), and one with no case falls to English.
-            if (i != 1028 && i != 2052)
+            if (languageID != 1028 && languageID != 2052)
             {
-                i &= 0x3ff;
+                languageID &= 0x3ff;
             }
-            switch  (i)
+            switch  (languageID)
             {
               
                //default English
@@ -1247,7 +1247,7 @@ namespace PrilaNor._0
         public string ReadString(string name)
         {
             // Empty string is returned when the key is not found.
-            string temp = "";
+            string result = "";
             // Linear scan in insertion order, so with duplicate keys the first one wins.
             for (int i = 0; i < labelName.Count(); i++)
             {
@@ -1261,11 +1261,11 @@ namespace PrilaNor._0
                 {
                     // Uses the key's index in the active list; this needs initialContent to have
                     // filled the lists, otherwise the index is out of range.
-                    temp = content_current[i];
+                    result = content_current[i];
                     break;
                 }
             }
-            return temp;
+            return result;
         }
 
         /// <summary>
@@ -1278,20 +1278,20 @@ namespace PrilaNor._0
         {
             // Starts as the empty string, or as the key itself when CantFindReturn is true, so a
             // missing key can show its own name, e.g. "Foo" returns "Foo".
-            string temp = "";
+            string result = "";
             if (CantFindReturn)
-                temp = name;
+                result = name;
             for (int i = 0; i < labelName.Count(); i++)
             {
                 if (labelName[i] == null)
                     break;
                 if (string.Compare(name, labelName[i]) == 0)
                 {
-                    temp = content_current[i];
+                    result = content_current[i];
                     break;
                 }
             }
-            return temp;
+            return result;
         }
 
         /// <summary>
@@ -1304,13 +1304,13 @@ namespace PrilaNor._0
         {
             // Works on a copy so the caller's array is never changed; with CantFindReturn true a
             // missing key stays as it was in the copy.
-            string[] temp = (string[])names.Clone();
-            for (int i = 0; i < temp.Length; i++)
+            string[] result = (string[])names.Clone();
+            for (int i = 0; i < result.Length; i++)
             {
                 // With CantFindReturn false each slot is cleared first, so missing keys come back
                 // as empty strings.
                 if (!CantFindReturn)
-                    temp[i] = "";
+                    result[i] = "";
                 for (int j = 0; j < labelName.Count(); j++)
                 {
                     if (labelName[j] == null)
@@ -1320,12 +1320,12 @@ namespace PrilaNor._0
                     if (string.Compare(names[i], labelName[j]) == 0)
                     {
                         // The first matching key gives the text, as in the single-key overloads.
-                        temp[i] = content_current[j];
+                        result[i] = content_current[j];
                         break;
                     }
                 }
             }
-            return temp;
+            return result;
         }
         #endregion
     }

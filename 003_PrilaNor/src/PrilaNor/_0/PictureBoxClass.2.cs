@@ -19,7 +19,7 @@ namespace PrilaNor._0
         public int type;
         public Point textPos;
         public Color fontColor;
-        public List<string> type2;
+        public List<string> infoValues;
         public Language languageBase;
         public Rectangle scheduleBox;
         public Rectangle targetBox;
@@ -47,11 +47,11 @@ namespace PrilaNor._0
                 Graphics g = CreateGraphics();
                 Font font = new Font(fontName, fontSize);
                 string[] strList = text.Split(' ');
-                int y = (int)Image.Height;
+                int y = Image.Height;
                 for (int i = 0; i < strList.Length; i++)
                 {
-                    SizeF tmpSize = g.MeasureString(strList[i], font);
-                    textPos.X = (this.Width - System.Convert.ToInt16(tmpSize.Width)) / 2;
+                    SizeF size = g.MeasureString(strList[i], font);
+                    textPos.X = (this.Width - System.Convert.ToInt16(size.Width)) / 2;
                     textPos.Y = y;
                     // A disabled control keeps the hover colour rather than the normal blue.
                     if (isMoveIn || !this.Enabled) e.Graphics.DrawString(strList[i], font, bMoveIn, textPos);
@@ -85,28 +85,28 @@ namespace PrilaNor._0
                 Font fBold = new Font(fontName, fontSize, FontStyle.Bold);
                 // These labels are passed as keys to ReadString, and its results are what get
                 // drawn.
-                string[] tmpStr = { "File count", "File size", "Encryption", "Compress", "Schedule", "Destination" };
+                string[] names = { "File count", "File size", "Encryption", "Compress", "Schedule", "Destination" };
                 textPos.Y = 10;
                 // Rows are 20 px apart from Y = 10. With data, the schedule label is at 90,
                 // scheduleBox at 110, the destination label at 140 and targetBox at 160.
                 for (int i = 0; i < 6; i++)
                 {
                     textPos.X = 10;
-                    string tmp = languageBase.ReadString(tmpStr[i], true);
-                    tmp = tmp + " : ";
-                    e.Graphics.DrawString(tmp, fBold, Brushes.Black, textPos);
+                    string name = languageBase.ReadString(names[i], true);
+                    name = name + " : ";
+                    e.Graphics.DrawString(name, fBold, Brushes.Black, textPos);
                     Graphics g = CreateGraphics();
-                    SizeF tmpSize = g.MeasureString(tmp, fNorm);
-                    textPos.X = textPos.X + System.Convert.ToInt16(tmpSize.Width);
+                    SizeF size = g.MeasureString(name, fNorm);
+                    textPos.X = textPos.X + System.Convert.ToInt16(size.Width);
                     // Languages 0 and 4 get an extra 10 px between label and value; language 4
                     // gets a further 2 px on the first row.
                     if (languageBase.language == 0 || languageBase.language == 4)
                     {
                         textPos.X += 10;
                     }
-                    // A non-empty type2 must hold at least five entries, since indices 0 to 4 are
+                    // A non-empty infoValues must hold at least five entries, since indices 0 to 4 are
                     // read; index 5 is never read.
-                    if (type2 != null && type2.Count > 0)
+                    if (infoValues != null && infoValues.Count > 0)
                     {
                         switch (i)
                         {
@@ -115,24 +115,24 @@ namespace PrilaNor._0
                                 {
                                     textPos.X += 2;
                                 }
-                                e.Graphics.DrawString(type2[i], fNorm, Brushes.Black, textPos);
+                                e.Graphics.DrawString(infoValues[i], fNorm, Brushes.Black, textPos);
                                 break;
                             case 1:
                                 // Convert.ToInt64 throws on non-numeric text and gives 0 for null.
-                                Int64 tmpSize1 = System.Convert.ToInt64(type2[1]);
-                                e.Graphics.DrawString(PublicLibrary.FormatFileSize(tmpSize1), fNorm, Brushes.Black, textPos);
+                                Int64 filesize = System.Convert.ToInt64(infoValues[1]);
+                                e.Graphics.DrawString(PublicLibrary.FormatFileSize(filesize), fNorm, Brushes.Black, textPos);
                                 break;
                             case 2:
                             case 3:
                                 // Only the exact string "YES" shows the localized Yes; anything
                                 // else, including "yes", shows No.
-                                e.Graphics.DrawString(type2[i] == "YES" ? languageBase.ReadString("Yes", true) : languageBase.ReadString("No", true), fNorm, Brushes.Black, textPos);
+                                e.Graphics.DrawString(infoValues[i] == "YES" ? languageBase.ReadString("Yes", true) : languageBase.ReadString("No", true), fNorm, Brushes.Black, textPos);
                                 break;
                             // The schedule row reserves a band below its value. scheduleBox gets
                             // only a position and a width of control width minus 20 (10 px each
                             // side), with height 0.
                             case 4:
-                                e.Graphics.DrawString(type2[i], fNorm, Brushes.Black, textPos);
+                                e.Graphics.DrawString(infoValues[i], fNorm, Brushes.Black, textPos);
                                 textPos.X = 10;
                                 textPos.Y += 20;
                                 scheduleBox = new Rectangle(10, textPos.Y, this.Size.Width - 20, 0);
@@ -150,7 +150,7 @@ namespace PrilaNor._0
                     }
                     else
                     {
-                        // The extra 30 keeps the destination label at Y = 140 whether or not type2
+                        // The extra 30 keeps the destination label at Y = 140 whether or not infoValues
                         // has data, matching the 20 + 10 added by case 4.
                         if(i == 4)
                         {
@@ -169,46 +169,46 @@ namespace PrilaNor._0
                 e.Graphics.DrawImage(Image, 0, (this.Size.Height - Image.Size.Height) / 2);//structure/btn_get_archive_info
                 Graphics g = CreateGraphics();
                 Font font = new Font(fontName, fontSize);
-                SizeF tmpSize = g.MeasureString(text, font);
-                if(tmpSize.Width > (this.Size.Width - Image.Size.Width - 10))
+                SizeF size = g.MeasureString(text, font);
+                if(size.Width > (this.Size.Width - Image.Size.Width - 10))
                 {
                     string[] strList = text.Split(' ');
-                    List<string> tmpStrList = new List<string>();
-                    string tmpStr="";
-                    string tmpStr1="";
+                    List<string> lines = new List<string>();
+                    string line="";
+                    string candidate="";
                     // Greedy word wrap: words are added while the line fits. A word that does not
                     // fit starts a new line, and a single word wider than the space stays whole on
                     // its own line.
                     for (int i = 0; i < strList.Length; i++)
                     {
-                        if (tmpStr.Length != 0) tmpStr += ' ';
-                        tmpStr1 = tmpStr;
-                        tmpStr1 += strList[i];
-                        tmpSize = g.MeasureString(tmpStr1, font);
-                        if (tmpSize.Width > (this.Size.Width - Image.Size.Width - 10))
+                        if (line.Length != 0) line += ' ';
+                        candidate = line;
+                        candidate += strList[i];
+                        size = g.MeasureString(candidate, font);
+                        if (size.Width > (this.Size.Width - Image.Size.Width - 10))
                         {
-                            // When the first word already overflows, tmpStr is empty, so no blank
+                            // When the first word already overflows, line is empty, so no blank
                             // line is added.
-                            if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
-                            tmpStr = strList[i];
+                            if (line.Length != 0) lines.Add(line);
+                            line = strList[i];
                         }
                         else
                         {
-                            tmpStr += strList[i];
+                            line += strList[i];
                         }
                     }
-                    if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
+                    if (line.Length != 0) lines.Add(line);
                     // The block of lines is centred vertically. For example, height 60, font
                     // height 15 and two lines start at Y = 15.
-                    int y = (this.Size.Height - (font.Height*tmpStrList.Count)) / 2;
+                    int y = (this.Size.Height - (font.Height*lines.Count)) / 2;
 
-                    for (int i = 0; i < tmpStrList.Count; i++)
+                    for (int i = 0; i < lines.Count; i++)
                     {
-                        tmpSize = g.MeasureString(tmpStrList[i], font);
+                        size = g.MeasureString(lines[i], font);
                         textPos.X = Image.Size.Width+10;
                         textPos.Y = y;
-                        if (isMoveIn) e.Graphics.DrawString(tmpStrList[i], font, bMoveIn, textPos);
-                        else e.Graphics.DrawString(tmpStrList[i], font, new SolidBrush(Color.Black), textPos);
+                        if (isMoveIn) e.Graphics.DrawString(lines[i], font, bMoveIn, textPos);
+                        else e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.Black), textPos);
                         y += font.Height;
                         
                     }
@@ -226,42 +226,42 @@ namespace PrilaNor._0
                 e.Graphics.DrawImage(Image, (this.Size.Width - Image.Size.Width) / 2, 0);         //structure/GetArchive/btn_return
                 Graphics g = CreateGraphics();
                 Font font = new Font(fontName, fontSize);
-                SizeF tmpSize = g.MeasureString(text, font);
+                SizeF size = g.MeasureString(text, font);
                 // Mode 5: text goes below the image, starting 20 px under it. Wrapping starts when
                 // the text is wider than the width minus image width minus 10, but lines are then
                 // filled up to the full width minus 10.
-                if (tmpSize.Width > (this.Size.Width - Image.Size.Width - 10))
+                if (size.Width > (this.Size.Width - Image.Size.Width - 10))
                 {
                     string[] strList = text.Split(' ');
-                    List<string> tmpStrList = new List<string>();
-                    string tmpStr = "";
-                    string tmpStr1 = "";
+                    List<string> lines = new List<string>();
+                    string line = "";
+                    string candidate = "";
                     for (int i = 0; i < strList.Length; i++)
                     {
-                        if (tmpStr.Length != 0) tmpStr += ' ';
-                        tmpStr1 = tmpStr;
-                        tmpStr1 += strList[i];
-                        tmpSize = g.MeasureString(tmpStr1, font);
-                        if (tmpSize.Width > (this.Size.Width - 10))
+                        if (line.Length != 0) line += ' ';
+                        candidate = line;
+                        candidate += strList[i];
+                        size = g.MeasureString(candidate, font);
+                        if (size.Width > (this.Size.Width - 10))
                         {
-                            if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
-                            tmpStr = strList[i];
+                            if (line.Length != 0) lines.Add(line);
+                            line = strList[i];
                         }
                         else
                         {
-                            tmpStr += strList[i];
+                            line += strList[i];
                         }
                     }
-                    if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
+                    if (line.Length != 0) lines.Add(line);
                     int y = Image.Height + 20;
 
-                    for (int i = 0; i < tmpStrList.Count; i++)
+                    for (int i = 0; i < lines.Count; i++)
                     {
-                        tmpSize = g.MeasureString(tmpStrList[i], font);
+                        size = g.MeasureString(lines[i], font);
                         textPos.X = 0;
                         textPos.Y = y;
-                        if (isMoveIn) e.Graphics.DrawString(tmpStrList[i], font, bMoveIn, textPos);
-                        else e.Graphics.DrawString(tmpStrList[i], font, new SolidBrush(Color.Black), textPos);
+                        if (isMoveIn) e.Graphics.DrawString(lines[i], font, bMoveIn, textPos);
+                        else e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.Black), textPos);
                         // Wrapped lines are left-aligned at X = 0, with 5 px extra between lines.
                         y += font.Height + 5;
                     }
@@ -270,7 +270,7 @@ namespace PrilaNor._0
                 {
                     // Centred on the image width, not the control width. An image 80 wide and text
                     // 50 wide gives X = 15.
-                    textPos.X = (Image.Size.Width - System.Convert.ToInt16(tmpSize.Width)) / 2;
+                    textPos.X = (Image.Size.Width - System.Convert.ToInt16(size.Width)) / 2;
                     textPos.Y = Image.Height + 20;
                     if (isMoveIn) e.Graphics.DrawString(text, font, bMoveIn, textPos);
                     else e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
@@ -284,47 +284,47 @@ namespace PrilaNor._0
                 e.Graphics.DrawImage(Image, 0, 0);
                 Graphics g = CreateGraphics();
                 Font font = new Font(fontName, fontSize);
-                SizeF tmpSize = g.MeasureString(text, font);
-                if (tmpSize.Width > (this.Size.Width - 10))
+                SizeF size = g.MeasureString(text, font);
+                if (size.Width > (this.Size.Width - 10))
                 {
                     string[] strList = text.Split(' ');
-                    List<string> tmpStrList = new List<string>();
-                    string tmpStr = "";
-                    string tmpStr1 = "";
+                    List<string> lines = new List<string>();
+                    string line = "";
+                    string candidate = "";
                     for (int i = 0; i < strList.Length; i++)
                     {
-                        if (tmpStr.Length != 0) tmpStr += ' ';
-                        tmpStr1 = tmpStr;
-                        tmpStr1 += strList[i];
-                        tmpSize = g.MeasureString(tmpStr1, font);
-                        if (tmpSize.Width > (this.Size.Width - 10))
+                        if (line.Length != 0) line += ' ';
+                        candidate = line;
+                        candidate += strList[i];
+                        size = g.MeasureString(candidate, font);
+                        if (size.Width > (this.Size.Width - 10))
                         {
-                            if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
-                            tmpStr = strList[i];
+                            if (line.Length != 0) lines.Add(line);
+                            line = strList[i];
                         }
                         else
                         {
-                            tmpStr += strList[i];
+                            line += strList[i];
                         }
                     }
-                    if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
+                    if (line.Length != 0) lines.Add(line);
                     // The block sits half a line above centre. For example, height 100, font
                     // height 20 and two lines start at Y = 20.
-                    int y = (Image.Height - tmpStrList.Count * font.Height - font.Height) / 2;
+                    int y = (Image.Height - lines.Count * font.Height - font.Height) / 2;
 
-                    for (int i = 0; i < tmpStrList.Count; i++)
+                    for (int i = 0; i < lines.Count; i++)
                     {
-                        tmpSize = g.MeasureString(tmpStrList[i], font);
+                        size = g.MeasureString(lines[i], font);
                         textPos.X = 5;
                         textPos.Y = y;
                         // Wrapped lines use fontColor at X = 5.
-                        e.Graphics.DrawString(tmpStrList[i], font, new SolidBrush(fontColor), textPos);
+                        e.Graphics.DrawString(lines[i], font, new SolidBrush(fontColor), textPos);
                         y += font.Height + 5;
                     }
                 }
                 else
                 {
-                    textPos.X = (Image.Size.Width - System.Convert.ToInt16(tmpSize.Width)) / 2;
+                    textPos.X = (Image.Size.Width - System.Convert.ToInt16(size.Width)) / 2;
                     textPos.Y = (Image.Height - font.Height) / 2;
                     e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
                 }
@@ -341,47 +341,47 @@ namespace PrilaNor._0
 
                 Graphics g = CreateGraphics();
                 Font font = new Font(fontName, fontSize);
-                SizeF tmpSize = g.MeasureString(text, font);
-                if (tmpSize.Width > (this.Size.Width - 10))
+                SizeF size = g.MeasureString(text, font);
+                if (size.Width > (this.Size.Width - 10))
                 {
                     string[] strList = text.Split(' ');
-                    List<string> tmpStrList = new List<string>();
-                    string tmpStr = "";
-                    string tmpStr1 = "";
+                    List<string> lines = new List<string>();
+                    string line = "";
+                    string candidate = "";
                     for (int i = 0; i < strList.Length; i++)
                     {
-                        if (tmpStr.Length != 0) tmpStr += ' ';
-                        tmpStr1 = tmpStr;
-                        tmpStr1 += strList[i];
-                        tmpSize = g.MeasureString(tmpStr1, font);
-                        if (tmpSize.Width > (this.Size.Width - 10))
+                        if (line.Length != 0) line += ' ';
+                        candidate = line;
+                        candidate += strList[i];
+                        size = g.MeasureString(candidate, font);
+                        if (size.Width > (this.Size.Width - 10))
                         {
-                            if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
-                            tmpStr = strList[i];
+                            if (line.Length != 0) lines.Add(line);
+                            line = strList[i];
                         }
                         else
                         {
-                            tmpStr += strList[i];
+                            line += strList[i];
                         }
                     }
-                    if (tmpStr.Length != 0) tmpStrList.Add(tmpStr);
+                    if (line.Length != 0) lines.Add(line);
                     // For example, height 40, font height 12 and two lines start at Y = 8.
-                    int y = (Image.Height - tmpStrList.Count * font.Height) / 2;
+                    int y = (Image.Height - lines.Count * font.Height) / 2;
 
-                    for (int i = 0; i < tmpStrList.Count; i++)
+                    for (int i = 0; i < lines.Count; i++)
                     {
-                        tmpSize = g.MeasureString(tmpStrList[i], font);
-                        textPos.X = (Image.Size.Width - System.Convert.ToInt16(tmpSize.Width)) / 2;
+                        size = g.MeasureString(lines[i], font);
+                        textPos.X = (Image.Size.Width - System.Convert.ToInt16(size.Width)) / 2;
                         textPos.Y = y;
-                        if (isMoveIn) e.Graphics.DrawString(tmpStrList[i], font, new SolidBrush(Color.White), textPos);
-                        else e.Graphics.DrawString(tmpStrList[i], font, new SolidBrush(Color.Black), textPos);
+                        if (isMoveIn) e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.White), textPos);
+                        else e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.Black), textPos);
                         y += font.Height;
                     }
 
                 }
                 else
                 {
-                    textPos.X = (Image.Size.Width - System.Convert.ToInt16(tmpSize.Width)) / 2;
+                    textPos.X = (Image.Size.Width - System.Convert.ToInt16(size.Width)) / 2;
                     textPos.Y = (Image.Height - font.Height) / 2;
                     if (isMoveIn) e.Graphics.DrawString(text, font, new SolidBrush(Color.White), textPos);
                     else e.Graphics.DrawString(text, font, new SolidBrush(Color.Black), textPos);
@@ -407,7 +407,7 @@ namespace PrilaNor._0
 
         /// <summary>
         /// Both boxes hold what the last mode 3 paint with data computed. Before that, or when
-        /// type2 is empty, they keep their earlier value, initially an empty Rectangle.
+        /// infoValues is empty, they keep their earlier value, initially an empty Rectangle.
         /// </summary>
         public void getScheduleBoxInfo(ref Rectangle box)
         {

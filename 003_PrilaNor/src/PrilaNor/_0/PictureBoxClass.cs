@@ -2,7 +2,7 @@
  * Draws a transparent picture box in one of eight layouts chosen by the type field: image buttons
  * with centred or word-wrapped captions, hover image swaps, and a six-row backup info panel.
  * Callers set the public fields (text, fontName, fontSize, images, type, and for the panel also
- * type2 and languageBase) before the control paints. Mouse enter and leave flip a private hover
+ * infoValues and languageBase) before the control paints. Mouse enter and leave flip a private hover
  * flag and repaint, and OnPaint reads that flag to pick brushes or swap images. While painting the
  * panel it records two zero-height rectangles, which callers read back through getScheduleBoxInfo
  * and getTargetBoxInfo.
@@ -42,7 +42,7 @@ namespace PrilaNor._0
         /// count parsed as Int64, 2 and 3 are compared with YES, and 4 is the schedule text. When
         /// null or empty, only the labels are drawn; otherwise indices 0 to 4 must exist.
         /// </summary>
-        public List<string> type2;
+        public List<string> infoValues;
         /// <summary>
         /// Supplies the localized labels for type 3 and must be set before that type paints.
         /// </summary>
@@ -55,7 +55,7 @@ namespace PrilaNor._0
         public SolidBrush bMoveOut = new SolidBrush(Color.FromArgb(0x27, 0xAA, 0xE1));
         /// <summary>
         /// Zero-height rectangles spanning the panel width less a 10 px margin on each side. They
-        /// are set only while type 3 paints with type2 values and stay empty until then.
+        /// are set only while type 3 paints with infoValues values and stay empty until then.
         /// </summary>
         public Rectangle scheduleBox;
         public Rectangle targetBox;
@@ -133,13 +133,13 @@ namespace PrilaNor._0
                 }
                 // Labels are drawn bold but measured with the regular font to place the value that
                 // follows them.
-                Font fontTmp = new Font(fontName, fontSize);
+                Font fontNormal = new Font(fontName, fontSize);
                 Font fontBold = new Font(fontName, fontSize, FontStyle.Bold);
-                // Keys passed to ReadString. Their order fixes which type2 index fills each row.
+                // Keys passed to ReadString. Their order fixes which infoValues index fills each row.
                 string[] names = { "File count", "File size", "Encryption", "Compress", "Schedule", "Destination" };
                 // Rows are 20 px apart starting at y 10, so rows 0 to 4 sit at 10, 30, 50, 70 and
                 // 90. The schedule row adds 30 px more, putting the last row at 140 both with and
-                // without type2.
+                // without infoValues.
                 textPos.Y = 10;
                 for (int i = 0; i < 6; ++i)
                 {
@@ -148,13 +148,13 @@ namespace PrilaNor._0
                     name += " : ";
                     e.Graphics.DrawString(name, fontBold, Brushes.Black, textPos);
                     Graphics g = CreateGraphics();
-                    SizeF size = g.MeasureString(name, fontTmp);
+                    SizeF size = g.MeasureString(name, fontNormal);
                     textPos.X += Convert.ToInt16(size.Width);
                     // Adds an extra 10 px gap after the label when the language is ko or ja; ja
                     // gets 2 px more on the file count row.
                     if (languageBase.language == Language.Type.ko || languageBase.language == Language.Type.ja)
                         textPos.X += 10;
-                    if (type2 != null && type2.Count > 0)
+                    if (infoValues != null && infoValues.Count > 0)
                     {
                         switch (i)
                         {
@@ -162,7 +162,7 @@ namespace PrilaNor._0
                                 {
                                     if (languageBase.language == Language.Type.ja)
                                         textPos.X += 2;
-                                    e.Graphics.DrawString(type2[i], fontTmp, Brushes.Black, textPos);
+                                    e.Graphics.DrawString(infoValues[i], fontNormal, Brushes.Black, textPos);
                                     break;
                                 }
                             case 1:
@@ -170,8 +170,8 @@ namespace PrilaNor._0
                                     // Convert.ToInt64 throws a FormatException if the entry isn't
                                     // a whole number. The parsed byte count is then formatted by
                                     // PublicLibrary.FormatFileSize.
-                                    Int64 filesize = Convert.ToInt64(type2[1]);
-                                    e.Graphics.DrawString(PublicLibrary.FormatFileSize(filesize), fontTmp, Brushes.Black, textPos);
+                                    Int64 filesize = Convert.ToInt64(infoValues[1]);
+                                    e.Graphics.DrawString(PublicLibrary.FormatFileSize(filesize), fontNormal, Brushes.Black, textPos);
                                     break;
                                 }
                             case 2:
@@ -179,7 +179,7 @@ namespace PrilaNor._0
                                 {
                                     // Any value other than exactly YES, including lower-case yes,
                                     // shows the localized No.
-                                    e.Graphics.DrawString(languageBase.ReadString(type2[i] == "YES" ? "Yes" : "No", true), fontTmp, Brushes.Black, textPos);
+                                    e.Graphics.DrawString(languageBase.ReadString(infoValues[i] == "YES" ? "Yes" : "No", true), fontNormal, Brushes.Black, textPos);
                                     break;
                                 }
                             case 4:
@@ -187,7 +187,7 @@ namespace PrilaNor._0
                                     // After the schedule text, the row advances 20 px, records
                                     // scheduleBox there and adds 10 px more. Starting from y 90,
                                     // the box lands at 110 and the next row at 140.
-                                    e.Graphics.DrawString(type2[i], fontTmp, Brushes.Black, textPos);
+                                    e.Graphics.DrawString(infoValues[i], fontNormal, Brushes.Black, textPos);
                                     textPos.X = 10;
                                     textPos.Y += 20;
                                     scheduleBox = new Rectangle(10, textPos.Y, Size.Width - 20, 0);
@@ -234,45 +234,45 @@ namespace PrilaNor._0
                     if (size.Width > Size.Width - Image.Size.Width - 10)        //two line
                     {
                         string[] words = text.Split(' ');
-                        List<string> strs = new List<string>();
-                        string gap = "";
-                        string str = "";
-                        // Greedy wrap: gap holds the line being built, and each word is tried on
-                        // it. If a word makes the line too wide, gap is committed with its
+                        List<string> lines = new List<string>();
+                        string line = "";
+                        string candidate = "";
+                        // Greedy wrap: line holds the text being built, and each word is tried on
+                        // it. If a word makes it too wide, line is committed with its
                         // trailing space and the word starts a new line. With room for "Back up"
                         // only, "Back up now" yields "Back up " and "now". A single word wider
                         // than the limit still gets a line of its own.
                         for (int i = 0; i < words.Length; ++i)
                         {
-                            if (gap.Length != 0)
-                                gap += ' ';
-                            str = gap;
-                            str += words[i];
-                            size = g.MeasureString(str, font);
+                            if (line.Length != 0)
+                                line += ' ';
+                            candidate = line;
+                            candidate += words[i];
+                            size = g.MeasureString(candidate, font);
                             if (size.Width > Size.Width - Image.Size.Width - 10)
                             {
-                                if (gap.Length != 0)
-                                    strs.Add(gap);
-                                gap = words[i];
+                                if (line.Length != 0)
+                                    lines.Add(line);
+                                line = words[i];
                             }
                             else
-                                gap += words[i];
+                                line += words[i];
                         }
-                        if (gap.Length != 0)
-                            strs.Add(gap);
+                        if (line.Length != 0)
+                            lines.Add(line);
 
                         // Centres the block of lines vertically: in a 60 px high control with 15
                         // px lines, two lines start at y 15.
-                        int y = (Size.Height - font.Height * strs.Count) / 2;
-                        for (int i = 0; i < strs.Count; ++i)
+                        int y = (Size.Height - font.Height * lines.Count) / 2;
+                        for (int i = 0; i < lines.Count; ++i)
                         {
-                            size = g.MeasureString(strs[i], font);
+                            size = g.MeasureString(lines[i], font);
                             textPos.X = Image.Size.Width + 10;
                             textPos.Y = y;
                             if (isMoveIn)
-                                e.Graphics.DrawString(strs[i], font, bMoveIn, textPos);
+                                e.Graphics.DrawString(lines[i], font, bMoveIn, textPos);
                             else
-                                e.Graphics.DrawString(strs[i], font, new SolidBrush(Color.Black), textPos);
+                                e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.Black), textPos);
                             y += font.Height;
                         }
                     }
@@ -297,38 +297,38 @@ namespace PrilaNor._0
                     if (size.Width > Size.Width - 78)    //two line
                     {
                         string[] words = text.Split(' ');
-                        List<string> strs = new List<string>();
-                        string gap = "";
-                        string str = "";
+                        List<string> lines = new List<string>();
+                        string line = "";
+                        string candidate = "";
                         for (int i = 0; i < words.Length; ++i)
                         {
-                            if (gap.Length != 0)
-                                gap += ' ';
-                            str = gap;
-                            str += words[i];
-                            size = g.MeasureString(str, font);
+                            if (line.Length != 0)
+                                line += ' ';
+                            candidate = line;
+                            candidate += words[i];
+                            size = g.MeasureString(candidate, font);
                             if (size.Width > Size.Width - 78)
                             {
-                                if (gap.Length != 0)
-                                    strs.Add(gap);
-                                gap = words[i];
+                                if (line.Length != 0)
+                                    lines.Add(line);
+                                line = words[i];
                             }
                             else
-                                gap += words[i];
+                                line += words[i];
                         }
-                        if (gap.Length != 0)
-                            strs.Add(gap);
+                        if (line.Length != 0)
+                            lines.Add(line);
 
-                        int y = (Size.Height - font.Height * strs.Count) / 2;
-                        for (int i = 0; i < strs.Count; ++i)
+                        int y = (Size.Height - font.Height * lines.Count) / 2;
+                        for (int i = 0; i < lines.Count; ++i)
                         {
-                            size = g.MeasureString(strs[i], font);
+                            size = g.MeasureString(lines[i], font);
                             textPos.X = 78;
                             textPos.Y = y;
                             if (isMoveIn)
-                                e.Graphics.DrawString(strs[i], font, bMoveIn, textPos);
+                                e.Graphics.DrawString(lines[i], font, bMoveIn, textPos);
                             else
-                                e.Graphics.DrawString(strs[i], font, new SolidBrush(Color.FromArgb(0, 129, 179)), textPos);
+                                e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.FromArgb(0, 129, 179)), textPos);
                             y += font.Height;
                         }
                     }
@@ -356,40 +356,40 @@ namespace PrilaNor._0
                 if (size.Width > Size.Width - Image.Size.Width - 10)        //two line
                 {
                     string[] words = text.Split(' ');
-                    List<string> strs = new List<string>();
-                    string gap = "";
-                    string str = "";
+                    List<string> lines = new List<string>();
+                    string line = "";
+                    string candidate = "";
                     for (int i = 0; i < words.Length; ++i)
                     {
-                        if (gap.Length != 0)
-                            gap += ' ';
-                        str = gap;
-                        str += words[i];
-                        size = g.MeasureString(str, font);
+                        if (line.Length != 0)
+                            line += ' ';
+                        candidate = line;
+                        candidate += words[i];
+                        size = g.MeasureString(candidate, font);
                         if (size.Width > Size.Width - 10)
                         {
-                            if (gap.Length != 0)
-                                strs.Add(gap);
-                            gap = words[i];
+                            if (line.Length != 0)
+                                lines.Add(line);
+                            line = words[i];
                         }
                         else
-                            gap += words[i];
+                            line += words[i];
                     }
-                    if (gap.Length != 0)
-                        strs.Add(gap);
+                    if (line.Length != 0)
+                        lines.Add(line);
 
                     // Wrapped lines are left-aligned at x 0 and spaced 5 px more than the font
                     // height.
                     int y = Image.Height + 20;
-                    for (int i = 0; i < strs.Count; ++i)
+                    for (int i = 0; i < lines.Count; ++i)
                     {
-                        size = g.MeasureString(strs[i], font);
+                        size = g.MeasureString(lines[i], font);
                         textPos.X = 0;
                         textPos.Y = y;
                         if (isMoveIn)
-                            e.Graphics.DrawString(strs[i], font, bMoveIn, textPos);
+                            e.Graphics.DrawString(lines[i], font, bMoveIn, textPos);
                         else
-                            e.Graphics.DrawString(strs[i], font, new SolidBrush(Color.Black), textPos);
+                            e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.Black), textPos);
                         y += font.Height + 5;
                     }
                 }
@@ -417,37 +417,37 @@ namespace PrilaNor._0
                 if (size.Width > Size.Width - 10)        //two line
                 {
                     string[] words = text.Split(' ');
-                    List<string> strs = new List<string>();
-                    string gap = "";
-                    string str = "";
+                    List<string> lines = new List<string>();
+                    string line = "";
+                    string candidate = "";
                     for (int i = 0; i < words.Length; ++i)
                     {
-                        if (gap.Length != 0)
-                            gap += ' ';
-                        str = gap;
-                        str += words[i];
-                        size = g.MeasureString(str, font);
+                        if (line.Length != 0)
+                            line += ' ';
+                        candidate = line;
+                        candidate += words[i];
+                        size = g.MeasureString(candidate, font);
                         if (size.Width > Size.Width - 10)
                         {
-                            if (gap.Length != 0)
-                                strs.Add(gap);
-                            gap = words[i];
+                            if (line.Length != 0)
+                                lines.Add(line);
+                            line = words[i];
                         }
                         else
-                            gap += words[i];
+                            line += words[i];
                     }
-                    if (gap.Length != 0)
-                        strs.Add(gap);
+                    if (line.Length != 0)
+                        lines.Add(line);
 
                     // Starts one line height above true centre: for a 100 px image, two 15 px
                     // lines start at y 27.
-                    int y = (Image.Height - strs.Count * font.Height - font.Height) / 2;
-                    for (int i = 0; i < strs.Count; ++i)
+                    int y = (Image.Height - lines.Count * font.Height - font.Height) / 2;
+                    for (int i = 0; i < lines.Count; ++i)
                     {
-                        size = g.MeasureString(strs[i], font);
+                        size = g.MeasureString(lines[i], font);
                         textPos.X = 5;
                         textPos.Y = y;
-                        e.Graphics.DrawString(strs[i], font, new SolidBrush(fontColor), textPos);
+                        e.Graphics.DrawString(lines[i], font, new SolidBrush(fontColor), textPos);
                         y += font.Height + 5;
                     }
                 }
@@ -474,39 +474,39 @@ namespace PrilaNor._0
                 if (size.Width > Size.Width - 10)        //two line
                 {
                     string[] words = text.Split(' ');
-                    List<string> strs = new List<string>();
-                    string gap = "";
-                    string str = "";
+                    List<string> lines = new List<string>();
+                    string line = "";
+                    string candidate = "";
                     for (int i = 0; i < words.Length; ++i)
                     {
-                        if (gap.Length != 0)
-                            gap += ' ';
-                        str = gap;
-                        str += words[i];
-                        size = g.MeasureString(str, font);
+                        if (line.Length != 0)
+                            line += ' ';
+                        candidate = line;
+                        candidate += words[i];
+                        size = g.MeasureString(candidate, font);
                         if (size.Width > Size.Width - 10)
                         {
-                            if (gap.Length != 0)
-                                strs.Add(gap);
-                            gap = words[i];
+                            if (line.Length != 0)
+                                lines.Add(line);
+                            line = words[i];
                         }
                         else
-                            gap += words[i];
+                            line += words[i];
                     }
-                    if (gap.Length != 0)
-                        strs.Add(gap);
+                    if (line.Length != 0)
+                        lines.Add(line);
 
-                    int y = (Image.Height - strs.Count * font.Height) / 2;
-                    for (int i = 0; i < strs.Count; ++i)
+                    int y = (Image.Height - lines.Count * font.Height) / 2;
+                    for (int i = 0; i < lines.Count; ++i)
                     {
-                        size = g.MeasureString(strs[i], font);
+                        size = g.MeasureString(lines[i], font);
                         // Centres each wrapped line on its own measured width.
                         textPos.X = (Image.Size.Width - Convert.ToInt16(size.Width)) / 2;
                         textPos.Y = y;
                         if (isMoveIn)
-                            e.Graphics.DrawString(strs[i], font, new SolidBrush(Color.White), textPos);
+                            e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.White), textPos);
                         else
-                            e.Graphics.DrawString(strs[i], font, new SolidBrush(Color.Black), textPos);
+                            e.Graphics.DrawString(lines[i], font, new SolidBrush(Color.Black), textPos);
                         y += font.Height;
                     }
                 }

@@ -59,17 +59,16 @@ namespace PrilaNor._0
         {
             // The list includes this process, so one entry means no other copy is running.
             Process thisProc = Process.GetCurrentProcess();
-            List<Process> procNum = new List<Process>();
-            Process[] temp = Process.GetProcesses();
-            foreach (Process p in temp)
+            List<Process> runningCopies = new List<Process>();
+            foreach (Process p in Process.GetProcesses())
             {
                 // Under Mono another copy is named after mono; its program is in its command line.
                 if (p.ProcessName == "SP Widget 3.0" || p.ProcessName.StartsWith("mono") && System.IO.File.Exists("/proc/" + p.Id + "/cmdline") && Array.Exists(System.IO.File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0'), a => System.IO.Path.GetFileNameWithoutExtension(a) == "SP Widget 3.0"))
-                    procNum.Add(p);
+                    runningCopies.Add(p);
             }
 
             // With no other copy, the application runs here and MainForm gets all arguments.
-            if (procNum.Count <= 1)
+            if (runningCopies.Count <= 1)
             {
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
@@ -79,7 +78,7 @@ namespace PrilaNor._0
             {
                 if (args.Length != 0)
                 {
-                    foreach (Process p in procNum)
+                    foreach (Process p in runningCopies)
                     {
                         if (p.Id != thisProc.Id)
                         {

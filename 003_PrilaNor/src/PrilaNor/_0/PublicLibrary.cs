@@ -100,18 +100,18 @@ namespace PrilaNor._0
                 string startP = Application.StartupPath;
                 Microsoft.Win32.RegistryKey classesRoot = Microsoft.Win32.Registry.ClassesRoot;
                 //call cmd line ex: JALVAVEL-Aes-Decryption.exe
-                Microsoft.Win32.RegistryKey key = classesRoot.CreateSubKey(".spe");
-                key.SetValue("", "spefile");
-                Microsoft.Win32.RegistryKey key2 = classesRoot.CreateSubKey(".spe\\shell\\open\\command");
+                Microsoft.Win32.RegistryKey extensionKey = classesRoot.CreateSubKey(".spe");
+                extensionKey.SetValue("", "spefile");
+                Microsoft.Win32.RegistryKey extensionCommandKey = classesRoot.CreateSubKey(".spe\\shell\\open\\command");
                 // %1 is quoted so that a file path with spaces reaches the decryptor as one
                 // argument.
-                string s = String.Format("\"{0}\\JALVAVEL-Aes-Decryption.exe\" \"%1\"",startP);
-                key2.SetValue("", s);
-                Microsoft.Win32.RegistryKey key3 = classesRoot.CreateSubKey("spefile");
-                key3.SetValue("", "JALVAVEL Encryption Data File");
+                string openCommand = String.Format("\"{0}\\JALVAVEL-Aes-Decryption.exe\" \"%1\"",startP);
+                extensionCommandKey.SetValue("", openCommand);
+                Microsoft.Win32.RegistryKey typeKey = classesRoot.CreateSubKey("spefile");
+                typeKey.SetValue("", "JALVAVEL Encryption Data File");
                 classesRoot.CreateSubKey(@"spefile\DefaultIcon");
-                Microsoft.Win32.RegistryKey key4 = classesRoot.CreateSubKey(@"spefile\shell\open\command");
-                key4.SetValue("", s);
+                Microsoft.Win32.RegistryKey typeCommandKey = classesRoot.CreateSubKey(@"spefile\shell\open\command");
+                typeCommandKey.SetValue("", openCommand);
             }
             catch (Exception e)
             {
@@ -123,7 +123,7 @@ namespace PrilaNor._0
         /// If the value is missing, -1 is stored and returned. The (int) cast expects a DWORD
         /// value; any other type throws, which is caught, and -1 is returned.
         /// </summary>
-        public static int GetlanguageID()
+        public static int GetLanguageID()
         {
             int id = -1; //language id
             try
@@ -157,10 +157,10 @@ namespace PrilaNor._0
         }
 
         /// <summary>
-        /// This opens the key but never creates it. It returns false until GetlanguageID has
+        /// This opens the key but never creates it. It returns false until GetLanguageID has
         /// created the key.
         /// </summary>
-        public static bool SetlanguageID(int id)
+        public static bool SetLanguageID(int id)
         {
             bool ret = false;
             try
@@ -299,24 +299,24 @@ namespace PrilaNor._0
             // The buffer is sized from the encrypted file length and the decrypted bytes are
             // copied into it. target is then trimmed to the count actually read. On a
             // CryptographicException the method returns false and leaves target unchanged.
-            byte[] temp = new byte[fs.Length];
+            byte[] decrypted = new byte[fs.Length];
             int length = 0;
             try
             {
                 int num_read = 0;
                 byte[] buffer = new byte[4096];
 
-                SharpAESCrypt ret = new SharpAESCrypt("TASK_INFO_PASSWORD_PLACEHOLDER", fs, OperationMode.Decrypt, false);
+                SharpAESCrypt aesStream = new SharpAESCrypt("TASK_INFO_PASSWORD_PLACEHOLDER", fs, OperationMode.Decrypt, false);
                 // read all of the data, decryption
-                while ((num_read = ret.Read(buffer, 0, buffer.Length)) != 0)
+                while ((num_read = aesStream.Read(buffer, 0, buffer.Length)) != 0)
                 {
                     // Each chunk is appended at offset length, so the chunks stay in order.
-                    Array.Copy(buffer, 0, temp, length, num_read);
+                    Array.Copy(buffer, 0, decrypted, length, num_read);
                     length += num_read;
                 }
 
                 target = new byte[length];
-                Array.Copy(temp, target, target.Length);
+                Array.Copy(decrypted, target, target.Length);
                 return true;
             }
             catch (CryptographicException )

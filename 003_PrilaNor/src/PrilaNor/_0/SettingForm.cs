@@ -83,7 +83,7 @@ namespace PrilaNor._0
         /// <summary>
         /// list and folder are parallel arrays. The combo box index taken from list picks the
         /// same-index folder for the manual download address, so both must keep the same order and
-        /// length, and PublicLibrary.GetlanguageID must return an index inside them.
+        /// length, and PublicLibrary.GetLanguageID must return an index inside them.
         /// </summary>
         private string[] list = { "ENGLISH", "繁體中文", "简体中文", "日本語", "PYCCKИй" };
 
@@ -151,7 +151,7 @@ namespace PrilaNor._0
             this.pictureBox_info.Location = new Point(53, 135);
             this.pictureBox_info.Size = new Size(694, 359);
 
-            int languageId = PublicLibrary.GetlanguageID();
+            int languageId = PublicLibrary.GetLanguageID();
             this.pictureBox_info.BackColor = Color.Transparent;
             
             for (int i = 0; i < list.Length; i++)
@@ -340,21 +340,21 @@ namespace PrilaNor._0
             string to_folder = Path.Combine(Application.StartupPath, "Manual");
             to = Path.Combine(to_folder, "JALVAVEL Widget V3.0 Manual.pdf");
             DialogResult re = DialogResult.OK;
-            // fi ends up true only if the manual exists and is not empty, so a zero-byte file
+            // hasManual ends up true only if the manual exists and is not empty, so a zero-byte file
             // counts as missing.
-            bool fi = File.Exists(to);
+            bool hasManual = File.Exists(to);
             bool checkRadio = true;
 
-            if (fi)
+            if (hasManual)
             {
                 FileInfo f = new FileInfo(to);
-                fi = f.Length != 0;
+                hasManual = f.Length != 0;
             }
 
             // With a usable local copy the user chooses between downloading again and opening it.
             // With no usable copy no dialog appears, re stays OK and checkRadio stays true, so the
             // code goes to the download branch.
-            if (fi)
+            if (hasManual)
             {
                 string[] para = new string[4];
                 para[0] = this.languageBase.ReadString("Cancel", true);
@@ -370,7 +370,7 @@ namespace PrilaNor._0
                 {
                     // A checked radioButton1 keeps checkRadio true and leads to the download;
                     // otherwise the existing file is opened.
-                    checkRadio = (bool)dg_confirm.radioButton1.Checked;
+                    checkRadio = dg_confirm.radioButton1.Checked;
                 }
                 dg_confirm.Dispose();
                 dg_confirm = null;
@@ -382,7 +382,7 @@ namespace PrilaNor._0
             {
                 return;
             }
-            else if (checkRadio || (!fi))
+            else if (checkRadio || (!hasManual))
             {
                 if (SystemInformation.Network)
                 {
@@ -425,7 +425,7 @@ namespace PrilaNor._0
                     return;
                 }
             }
-            else if (fi)
+            else if (hasManual)
             {
                 PublicLibrary.openFile(to);
             }
@@ -440,13 +440,13 @@ namespace PrilaNor._0
             dg_progress = null;
             changeButtonState(true);
             //check file
-            bool fi = File.Exists(to);
-            if (fi)
+            bool hasManual = File.Exists(to);
+            if (hasManual)
             {
                 FileInfo f = new FileInfo(to);
-                fi = f.Length != 0;
+                hasManual = f.Length != 0;
             }
-            if (fi)
+            if (hasManual)
             {
                 PublicLibrary.openFile(to);
             }
@@ -478,7 +478,7 @@ namespace PrilaNor._0
                 // The shared Language object is switched first, so each ReadString after it
                 // returns text in the new language; Refresh repaints each button whose caption
                 // changed.
-                int languageId = (int)this.comboBoxLanguage.SelectedIndex;
+                int languageId = this.comboBoxLanguage.SelectedIndex;
                 this.languageBase.changeLanguage(languageId);
                 this.labelLanguage.Text = this.languageBase.ReadString("Language", true) + " :";
                 this.pictureBox_back.text = this.languageBase.ReadString("Back", true);
