@@ -436,8 +436,7 @@ namespace PrilaNor._0
             switch (m.Msg)
             {
                 case WM_COPYDATA: //處理WM_COPYDATA訊息
-                    COPYDATASTRUCT cds = new COPYDATASTRUCT();
-                    cds = (COPYDATASTRUCT)m.GetLParam(cds.GetType());
+                    COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
                     taskQueue.addTask(cds.lpData);
                     break;
                 case WM_NCHITTEST:

@@ -261,12 +261,9 @@ namespace PrilaNor._0
             // fully here and never reaches the base procedure.
             if (m.Msg == 0x004A)
             {
-                COPYDATASTRUCT MyStruct = new COPYDATASTRUCT();
-                Type MyType = MyStruct.GetType();
+                COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
 
-                MyStruct = (COPYDATASTRUCT)m.GetLParam(MyType);
-
-                taskQueue.addTask(MyStruct.lpData);
+                taskQueue.addTask(cds.lpData);
                 return;
             }
             else if (m.Msg == 0x84) //WM_NCHITTEST

@@ -370,10 +370,7 @@ namespace PrilaNor._0
 				// string. cbData and dwData are not read, and the text is queued exactly as
 				// received.
 				case 0x4A:  //WM_COPYDATA
-					COPYDATASTRUCT cds;
-					cds = new COPYDATASTRUCT();
-					Type mytype = cds.GetType();
-					cds = (COPYDATASTRUCT) m.GetLParam(mytype);
+					COPYDATASTRUCT cds = (COPYDATASTRUCT) m.GetLParam(typeof(COPYDATASTRUCT));
 					taskQueue.addTask(cds.lpData);
 					break;
 				default:
@@ -394,7 +391,7 @@ namespace PrilaNor._0
 			pictureBox_info.Visible = true;
 			Application.DoEvents();
 			
-			// OTB function, auto backup to local devoce when plugin the external devoce.
+			// OTB function, auto backup to local device when plugin the external device.
 			taskQueue.OTBdeviceCheck();
 			
 			drawLastbackupInfo();
@@ -541,14 +538,14 @@ namespace PrilaNor._0
 			}
 		}
 
-		//20130222 add for OTB devoce
+		//20130222 add for OTB device
 		public void backupEvent(string taskName)
 		{
 			backupTaskName = taskName;
 			backupTimer.Start();
 		}
 		
-		//20130222 add for OTB devoce
+		//20130222 add for OTB device
 		private void backupTimer_Tick(object sender, System.EventArgs e)
 		{
 			// Stopped first so a single request opens a single dialog.

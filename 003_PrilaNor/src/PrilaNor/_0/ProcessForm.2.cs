@@ -683,10 +683,8 @@ namespace PrilaNor._0
                     }
                     break;
                 case 0x4A:
-                    COPYDATASTRUCT MyCDS = new COPYDATASTRUCT();
-                    Type mytype = MyCDS.GetType();
-                    MyCDS = (COPYDATASTRUCT)m.GetLParam(mytype);
-                    taskQueue.addTask(MyCDS.lpData);
+                    COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+                    taskQueue.addTask(cds.lpData);
                     break;
                 default:
                     base.WndProc(ref m);

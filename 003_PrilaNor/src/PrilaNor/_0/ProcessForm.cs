@@ -544,11 +544,8 @@ namespace PrilaNor._0
                     break;
                 case 0x4A:
                     {
-                        COPYDATASTRUCT cds = new COPYDATASTRUCT();
-                        Type mytype = cds.GetType();
-
                         // ¨ú±oÀɮת¦WºÙ®É
-                        cds = (COPYDATASTRUCT)m.GetLParam(mytype);
+                        COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
 
                         taskQueue.addTask(cds.lpData);
 

@@ -296,12 +296,10 @@ namespace PrilaNor._0
             switch (m.Msg)
             {
                 case 0x4A://WM_COPYDATA
-                    COPYDATASTRUCT mystr = new COPYDATASTRUCT();
-                    Type mytype = mystr.GetType();
                     // GetLParam copies the sender's COPYDATASTRUCT out of LParam, and lpData is
                     // read back as an ANSI string.
-                    mystr = (COPYDATASTRUCT)m.GetLParam(mytype);
-                    this.taskQueue.addTask(mystr.lpData);
+                    COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+                    this.taskQueue.addTask(cds.lpData);
                     break;
                 // WM_NCHITTEST: after default processing, a hit in the client area (HTCLIENT, 1)
                 // is reported as the caption (HTCAPTION, 2), so dragging anywhere on the
