@@ -62,9 +62,16 @@ namespace PrilaNor._0
             List<Process> runningCopies = new List<Process>();
             foreach (Process p in Process.GetProcesses())
             {
-                // Under Mono another copy is named after mono; its program is in its command line.
-                if (p.ProcessName == "SP Widget 3.0" || p.ProcessName.StartsWith("mono") && System.IO.File.Exists("/proc/" + p.Id + "/cmdline") && Array.Exists(System.IO.File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0'), a => System.IO.Path.GetFileNameWithoutExtension(a) == "SP Widget 3.0"))
-                    runningCopies.Add(p);
+                try
+                {
+                    // Under Mono another copy is named after mono; its program is in its command line.
+                    if (p.ProcessName == "SP Widget 3.0" || p.ProcessName.StartsWith("mono") && System.IO.File.Exists("/proc/" + p.Id + "/cmdline") && Array.Exists(System.IO.File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0'), a => System.IO.Path.GetFileNameWithoutExtension(a) == "SP Widget 3.0"))
+                        runningCopies.Add(p);
+                }
+                catch (Exception)
+                {
+                    continue; // it ended after the list was taken
+                }
             }
 
             // With no other copy, the application runs here and MainForm gets all arguments.
