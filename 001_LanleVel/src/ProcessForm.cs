@@ -382,7 +382,7 @@ namespace LanleVel
                                     fs_source.Close();
                                     outputFS.Close();
                                     deleteFile(file_dest);
-                                    MessageBox.Show(this.languageBase.ReadString("Not a valid password", true));
+                                    Invoke((MethodInvoker)(() => MessageBox.Show(this.languageBase.ReadString("Not a valid password", true))));
                                     break;
                                 }
                                 catch (Exception ex)

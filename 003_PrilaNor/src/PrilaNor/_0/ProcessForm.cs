@@ -1036,7 +1036,7 @@ namespace PrilaNor._0
                                 fsSource.Close();
                                 fsDest.Close();
                                 deleteFile(fileOut);
-                                MessageBox.Show(languageBase.ReadString("Not a valid password", true));
+                                Invoke((MethodInvoker)(() => MessageBox.Show(languageBase.ReadString("Not a valid password", true))));
                                 break;
                             }
                             catch (Exception err)
